@@ -1,0 +1,4 @@
+namespace BRILERO.Module.Base
+{
+    public delegate void OnModuleStatusChangedEventHandler(IModule sender, ModuleStatus status);
+}

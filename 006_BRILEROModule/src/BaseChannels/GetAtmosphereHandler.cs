@@ -1,0 +1,4 @@
+namespace BRILERO.Module.BaseChannels
+{
+    public delegate float GetAtmosphereHandler();
+}

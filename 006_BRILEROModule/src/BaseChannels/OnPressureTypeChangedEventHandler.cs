@@ -1,0 +1,6 @@
+using SelreFen.Application.Core;
+
+namespace BRILERO.Module.BaseChannels
+{
+    public delegate void OnPressureTypeChangedEventHandler(PressureChannel sender, PressureType value);
+}

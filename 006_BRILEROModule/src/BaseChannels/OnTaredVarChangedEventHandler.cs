@@ -1,0 +1,7 @@
+using BRILERO.Module.Base;
+using BRILERO.Module.Common;
+
+namespace BRILERO.Module.BaseChannels
+{
+    public delegate void OnTaredVarChangedEventHandler(IChannel sender, TVar value);
+}

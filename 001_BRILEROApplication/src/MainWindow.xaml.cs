@@ -331,10 +331,10 @@ namespace BRILERO.Application
 
             if (result)
             {
-                AboutButton.IsChecked = AboutButton.Name == element.Name;
-                OptionsButton.IsChecked = OptionsButton.Name == element.Name;
-                StartButton.IsChecked = StartButton.Name == element.Name;
-                StopButton.IsChecked = StopButton.Name == element.Name;
+                AboutButton.IsChecked = AboutButton.Name == button.Name;
+                OptionsButton.IsChecked = OptionsButton.Name == button.Name;
+                StartButton.IsChecked = StartButton.Name == button.Name;
+                StopButton.IsChecked = StopButton.Name == button.Name;
                 _previousButton = button;
             }
             else

@@ -1,10 +1,10 @@
 using BRILERO.Core.Helper;
 using BRILERO.Core.Reports;
-using MINEVEX.Common;
+using APTAT.Common;
 
 namespace BRILERO.Core
 {
-    public class DependencyLocator : MINEVEX.Common.IDependencyLocatorModule
+    public class DependencyLocator : APTAT.Common.IDependencyLocatorModule
     {
         public void RegisterDependencies(ICompositionHelper resolver)
         {

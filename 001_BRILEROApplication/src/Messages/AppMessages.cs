@@ -17,7 +17,8 @@ namespace BRILERO.Application.Messages
         Report,
         Options,
         About,
-        StopConfirmation
+        StopConfirmation,
+        None
     }
 
     /// <summary>

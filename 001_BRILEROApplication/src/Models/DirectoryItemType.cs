@@ -8,5 +8,7 @@ namespace BRILERO.Application.Models
         Root,
         OrgUnit,
         Computer,
+        Domain = Root,
+        Group = OrgUnit,
     }
 }

@@ -1,4 +1,4 @@
-using MINEVEX.DeploymentCore;
+using APTAT.DeploymentCore;
 using BRILERO.Application.Models;
 using BRILERO.Core.Reports;
 using System;
@@ -18,7 +18,7 @@ namespace BRILERO.Application.Services
         }
 
         /// <summary>
-        /// Returns the PDF path first and the HTML path second, both built from the same report
+        /// Returns the PDF path first and the CSV path second, both built from the same report
         /// data.
         /// </summary>
         public async Task<Tuple<string, string>> BuildDiscoveryAndDeploymentReport(
@@ -26,7 +26,7 @@ namespace BRILERO.Application.Services
             DeploymentItem[] targetsByWorkgroup, Guid operationUid)
         {
             // Each group is mapped separately so the report keeps workgroup, IP discovery and
-            // domain targets apart; a null array throws here.
+            // domain targets apart; a group that resolved nothing (null) maps to no rows.
             var reportDataAsDeploymentReportModelForWorkgroups = MapTo(targetsByWorkgroup);
             var reportDataAsDeploymentReportModelForDiscoveries = MapTo(targetsByIp);
             var reportDataAsDeploymentReportModelForDomains = MapTo(targetsByDomain);
@@ -54,7 +54,7 @@ namespace BRILERO.Application.Services
         {
             // A missing system kind falls back to the enum default before conversion to a family
             // kind.
-            return new DeploymentReportModel(items.Select(i => new DetailsOfScan
+            return new DeploymentReportModel((items ?? new DeploymentItem[0]).Select(i => new DetailsOfScan
                 {
                     OS = i.OS,
                     PackageName = i.PackageName,

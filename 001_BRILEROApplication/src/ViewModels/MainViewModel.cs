@@ -1,4 +1,4 @@
-using MINEVEX.Common;
+using APTAT.Common;
 using BRILERO.Application.Messages;
 using BRILERO.Application.Models;
 using BRILERO.Application.Services;

@@ -1,4 +1,4 @@
-using MINEVEX.Common.Extensions;
+using APTAT.Common.Extensions;
 using System;
 using System.ComponentModel;
 using System.IO;

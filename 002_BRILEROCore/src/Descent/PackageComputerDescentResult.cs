@@ -1,6 +1,6 @@
 using System;
-using MINEVEX.DeploymentCore;
-using MINEVEX.DeploymentCore.Descent;
+using APTAT.DeploymentCore;
+using APTAT.DeploymentCore.Descent;
 
 namespace BRILERO.Core.Descent
 {

@@ -176,7 +176,7 @@ namespace BRILERO.Core.Descent
                     if (valueIndex == -1)
                         parameters += string.Format(@" transforms=""{0}""", mstRemotePath);
                     else
-                        parameters.Insert(valueIndex - 1, string.Format(@";""{0}""", mstRemotePath));
+                        parameters = parameters.Insert(valueIndex, string.Format(@";""{0}""", mstRemotePath));
                 }
                 else
                 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MINEVEX.DeploymentCore;
+using APTAT.DeploymentCore;
 
 namespace BRILERO.Core.Reports
 {

@@ -1,5 +1,5 @@
 using System;
-using MINEVEX.DeploymentCore;
+using APTAT.DeploymentCore;
 
 namespace BRILERO.Core.Reports
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using MINEVEX.DeploymentCore;
+using APTAT.DeploymentCore;
 
 namespace BRILERO.Core.Reports
 {

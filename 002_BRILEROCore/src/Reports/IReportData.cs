@@ -1,4 +1,4 @@
-using ReportChartData = BRILERO.Core.ChartData;
+using ReportChartData = BRILERO.Core.Reports.ChartData;
 using System;
 
 namespace BRILERO.Core.Reports

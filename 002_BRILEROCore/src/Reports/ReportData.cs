@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MINEVEX.Common;
-using MINEVEX.DeploymentCore;
+using APTAT.Common;
+using APTAT.DeploymentCore;
 
 namespace BRILERO.Core.Reports
 {

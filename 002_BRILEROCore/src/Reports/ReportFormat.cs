@@ -7,5 +7,7 @@ namespace BRILERO.Core.Reports
 	{
 		PDF,
 		CSV,
+		Pdf = PDF,
+		Html = CSV,
 	}
 }

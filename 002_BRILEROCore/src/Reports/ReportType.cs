@@ -5,6 +5,8 @@ namespace BRILERO.Core.Reports
 	/// </summary>
 	public enum ReportType
 	{
-		DeploymentReport
+		DeploymentReport,
+		Default = DeploymentReport,
+		Deployment = DeploymentReport
 	}
 }

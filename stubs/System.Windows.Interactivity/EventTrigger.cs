@@ -1,0 +1,57 @@
+// Stand-in for System.Windows.Interactivity.EventTrigger: invokes its actions when the element raises
+// the named event.
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Windows.Markup;
+
+namespace System.Windows.Interactivity
+{
+    [ContentProperty("Actions")]
+    public class EventTrigger : Freezable, IAttachedObject
+    {
+        public EventTrigger()
+        {
+            Actions = new Collection<IAttachedObject>();
+        }
+
+        public string EventName { get; set; }
+
+        public Collection<IAttachedObject> Actions { get; private set; }
+
+        public DependencyObject AssociatedObject { get; private set; }
+
+        public void Attach(DependencyObject dependencyObject)
+        {
+            AssociatedObject = dependencyObject;
+            foreach (var action in Actions)
+            {
+                action.Attach(dependencyObject);
+            }
+            var eventInfo = dependencyObject.GetType().GetEvent(EventName);
+            var handler = GetType().GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            eventInfo.AddEventHandler(dependencyObject, Delegate.CreateDelegate(eventInfo.EventHandlerType, this, handler));
+        }
+
+        public void Detach()
+        {
+            foreach (var action in Actions)
+            {
+                action.Detach();
+            }
+            AssociatedObject = null;
+        }
+
+        private void OnEvent(object sender, EventArgs e)
+        {
+            foreach (var action in Actions)
+            {
+                action.GetType().GetMethod("CallInvoke").Invoke(action, new object[] { e });
+            }
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new EventTrigger();
+        }
+    }
+}

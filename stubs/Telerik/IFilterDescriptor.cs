@@ -1,0 +1,8 @@
+// Stand-in for Telerik.Windows.Data.IFilterDescriptor.
+namespace Telerik.Windows.Data
+{
+    public interface IFilterDescriptor
+    {
+        bool Matches(object item);
+    }
+}

@@ -34,7 +34,7 @@ namespace BRILERO.Core.TelerikReports
             var table = new Table { Title = title, DataSource = dataSource };
             table.Columns.Add(new TableColumn { Header = "IP", Value = "{Fields.IP}" });
             table.Columns.Add(new TableColumn { Header = "Device Name", Value = "{Fields.DeviceName}", Width = 1.5 });
-            table.Columns.Add(new TableColumn { Header = "OS", Value = "{Fields.OS}" });
+            table.Columns.Add(new TableColumn { Header = "OS", Value = "{Fields.OS}", Width = 1.5 });
             table.Columns.Add(new TableColumn { Header = "Status", Value = "{Fields.DeploymentStatus}" });
             table.Columns.Add(new TableColumn { Header = "Details", Value = "{Fields.Details}", Width = 2 });
             table.Columns.Add(new TableColumn { Header = "Package", Value = "{Fields.PackageName}", Width = 1.5 });

@@ -32,6 +32,9 @@ namespace Telerik.Reporting.Processing
             }
             var report = ((InstanceReportSource)reportSource).ReportDocument;
             _document = new PdfDocument();
+            // PDFsharp's deflate streams fail their checksum under Mono; the document is written uncompressed.
+            _document.Options.NoCompression = true;
+            _document.Options.CompressContentStreams = false;
             NewPage();
             foreach (var item in report.Items)
             {
@@ -72,7 +75,7 @@ namespace Telerik.Reporting.Processing
 
         private void WriteLine(string[] cells, double[] widths, double size, bool bold)
         {
-            var font = new XFont("Arial", size, bold ? XFontStyleEx.Bold : XFontStyleEx.Regular);
+            var font = new XFont("Arial", size, bold ? XFontStyleEx.Bold : XFontStyleEx.Regular, new XPdfFontOptions(PdfFontEncoding.WinAnsi));
             var height = size * 1.6;
             if (_y + height > _graphics.PageSize.Height - Margin)
             {

@@ -1,12 +1,12 @@
 // Stand-in for the APTAT descent subsystem.
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 
 namespace APTAT.DeploymentCore.Descent
 {
     /// <summary>
-    /// Starts each scan on a worker with a tracker that feeds its result object.
+    /// Starts each scan (its jobs run on their own threads) with a tracker that feeds its result
+    /// object.
     /// </summary>
     public class DescentSubSystem : IDescentSubSystem
     {
@@ -22,7 +22,7 @@ namespace APTAT.DeploymentCore.Descent
                 _results[operationUid] = (IDescentResult)result;
                 _scanners.Add(scanner);
             }
-            Task.Run(() => scanner.StartScan(new ChangeTrackingSubSystem((DescentResult)result), result));
+            scanner.StartScan(new ChangeTrackingSubSystem((DescentResult)result), result);
         }
 
         public IDescentResult GetDescentResultsByOperationUid(Guid operationUid)

@@ -4,19 +4,13 @@ using SelreFen.Protocols.SCPI;
 using SelreFen.Comm.CommEntity;
 using SelreFen.Comm;
 using SelreFen.Protocols.SCPI.Framewroks;
-using BRILERO.Communication.MyProtocol.Packet;
-using BRILERO.Core.Common;
-using BRILERO.Core.ExternalModules;
 using BRILERO.Module.ChannelConfigs;
 using BRILERO.Module.BaseChannels;
 using BRILERO.Module.Temperature.Channels;
-using BRILERO.Core.Temperature;
 using BRILERO.Module.Base;
 using BRILERO.Module.Functions;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
-using BRILERO.Module.Options;
-using BRILERO.Module.Themes;
 namespace BRILERO.SCPI
 {
     public partial class SCPICommand

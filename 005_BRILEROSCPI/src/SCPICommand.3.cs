@@ -561,7 +561,7 @@ namespace BRILERO.SCPI
             {
                 StringBuilder builder = new StringBuilder();
                 BMPLiveData data = new BMPLiveData();
-                BMP.Entity.GetLiveData(ref data);
+                BMP.Entity.GetLiveData(out data);
 
                 builder.Append($"{data.PressureProduce},");
                 builder.Append($"{data.PressureMulti},");

@@ -20,7 +20,6 @@ using SelreFen.OS.Platform;
 using BRILERO.Core;
 using BRILERO.Core.Settings;
 using BRILERO.Core.Platform;
-using BRILERO.Communication;
 using BRILERO.Core.Platform.BMP;
 using BRILERO.Module.BaseChannels;
 
@@ -647,7 +646,7 @@ namespace BRILERO.SCPI
                     {
                         string newCmd = string.Empty;
                         HumidityModule hmModule = (HumidityModule)module;
-                        flag = hmModule.HMCommands.ForwardCommand(cmd, ref newCmd);
+                        flag = hmModule.HMCommands.ForwardCommand(cmd, out newCmd);
                         if (!string.IsNullOrEmpty(newCmd))
                         {
                             ScpiListener.Entity.WriteToOutBuffer(newCmd);

@@ -13,7 +13,6 @@ using BRILERO.Diagnosis;
 using BRILERO.Module.Base;
 using BRILERO.Module.BaseChannels;
 using BRILERO.Module.ChannelConfigs;
-using BRILERO.Module.Common.Drivers;
 using BRILERO.Module.Temperature;
 using BRILERO.Module.Temperature.Channels;
 using BRILERO.Module.ExternalModules;

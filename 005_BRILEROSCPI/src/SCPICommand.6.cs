@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using SelreFen.Application.Core;
 using SelreFen.Protocols;
 using SelreFen.Protocols.SCPI;
-using SelreFen.Protocols.SCPI.ScpiListener;
+using static SelreFen.Protocols.SCPI.ScpiListener;
 using SelreFen.OS;
 using SelreFen.IO.Log;
 

@@ -2,10 +2,6 @@ namespace BRILERO.SCPI
 {
 	using System;
 	using System.IO.Ports;
-	using BRILERO.Core.Command;
-	using BRILERO.Core.Model;
-	using BRILERO.Core.Services;
-	using BRILERO.Model;
 
 	public partial class SCPICommand
 	{

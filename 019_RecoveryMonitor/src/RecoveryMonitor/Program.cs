@@ -53,7 +53,7 @@ namespace RecoveryMonitor
       {
         System.IO.DirectoryInfo DirInfo = new System.IO.DirectoryInfo("\\SD Card\\ZipPath");
         System.IO.FileInfo[] FileInfo = null;
-        // A name of one character or blank falls back to the ".bin" pattern; only the first match
+        // A name of one character or blank falls back to the "*.bin" pattern; only the first match
         // is kept.
         if (fileName.Trim().Length > 1)
         {
@@ -61,7 +61,7 @@ namespace RecoveryMonitor
         }
         else
         {
-          FileInfo = DirInfo.GetFiles(".bin");
+          FileInfo = DirInfo.GetFiles("*.bin");
         }
         char[] chArray;
         if (FileInfo != null && FileInfo.Length >= 1)

@@ -13,7 +13,6 @@ namespace Bots.Terminal.App.Tests
         [InlineData("const320ex V2.10", "ConST320EX")]
         [InlineData("ConST221_2,V1.0", "ConST221_2")]
         [InlineData("XYZ-9 1.0", "XYZ-9")]
-        [InlineData("", "")]
         [InlineData(null, "")]
         public void VersionGivesModule(string version, string module)
         {

@@ -1,6 +1,5 @@
 // Stand-in for System.Windows.Interactivity.EventTrigger: invokes its actions when the element raises
 // the named event.
-using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Windows.Markup;
 
@@ -9,21 +8,30 @@ namespace System.Windows.Interactivity
     [ContentProperty("Actions")]
     public class EventTrigger : Freezable, IAttachedObject
     {
+        private static readonly DependencyProperty ActionsProperty =
+            DependencyProperty.Register("Actions", typeof(FreezableCollection<Freezable>), typeof(EventTrigger), null);
+
         public EventTrigger()
         {
-            Actions = new Collection<IAttachedObject>();
+            SetValue(ActionsProperty, new FreezableCollection<Freezable>());
         }
 
         public string EventName { get; set; }
 
-        public Collection<IAttachedObject> Actions { get; private set; }
+        /// <summary>
+        /// Held in a property, so the actions' bindings see the element's DataContext.
+        /// </summary>
+        public FreezableCollection<Freezable> Actions
+        {
+            get { return (FreezableCollection<Freezable>)GetValue(ActionsProperty); }
+        }
 
         public DependencyObject AssociatedObject { get; private set; }
 
         public void Attach(DependencyObject dependencyObject)
         {
             AssociatedObject = dependencyObject;
-            foreach (var action in Actions)
+            foreach (IAttachedObject action in Actions)
             {
                 action.Attach(dependencyObject);
             }
@@ -34,7 +42,7 @@ namespace System.Windows.Interactivity
 
         public void Detach()
         {
-            foreach (var action in Actions)
+            foreach (IAttachedObject action in Actions)
             {
                 action.Detach();
             }

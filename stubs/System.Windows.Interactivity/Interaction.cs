@@ -1,5 +1,4 @@
 // Stand-in for System.Windows.Interactivity.Interaction: the attached Behaviors and Triggers lists.
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 namespace System.Windows.Interactivity
@@ -35,20 +34,25 @@ namespace System.Windows.Interactivity
     }
 
     /// <summary>
-    /// Attaches each item added to the owner element.
+    /// Attaches each item added to the owner element. A freezable collection held in a property of
+    /// the element, so its items' bindings see the element's DataContext.
     /// </summary>
-    public class AttachedCollection : ObservableCollection<IAttachedObject>
+    public class AttachedCollection : FreezableCollection<Freezable>
     {
         private readonly DependencyObject _owner;
 
         public AttachedCollection(DependencyObject owner)
         {
             _owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            base.OnCollectionChanged(e);
+            if (_owner == null)
+            {
+                return;
+            }
             if (e.NewItems != null)
             {
                 foreach (IAttachedObject item in e.NewItems)
@@ -63,6 +67,11 @@ namespace System.Windows.Interactivity
                     item.Detach();
                 }
             }
+        }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return new AttachedCollection(null);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace BRILERO.Application.Services
             };
 
             // Builds run on the thread pool, one after the other, so the caller's thread is not
-            // blocked and the HTML build starts only after the PDF is done.
+            // blocked and the CSV build (ReportFormat.Html) starts only after the PDF is done.
             var pdfReportPath = await Task.Run(() => _reportBuilder.Build(reportData, ReportType.Deployment, ReportFormat.Pdf));
 
             var htmlPath = await Task.Run(() => _reportBuilder.Build(reportData, ReportType.Deployment, ReportFormat.Html));

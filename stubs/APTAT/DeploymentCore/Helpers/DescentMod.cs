@@ -111,7 +111,7 @@ namespace APTAT.DeploymentCore.Descent.Helpers
             {
                 tp.DescentCallback.Completed(DescentStatus.ScanAbortedByUser, 0, null);
             }
-            catch (FileNotFoundException e)
+            catch (FileNotFoundException)
             {
                 tp.DescentCallback.Completed(DescentStatus.DescentError, 2, null);
             }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using SelreFen.OS;
-using SelreFen.Diagnostics;
 
 using BRILERO.Core.Platform;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 
 using SelreFen.OS;
-using SelreFen.Diagnostics;
 
 using BRILERO.Core.Platform;
 using BRILERO.Windows.Forms;

@@ -2,7 +2,6 @@ using System.Drawing.Drawing2D;
 using SelreFen.OS;
 using SelreFen.IO;
 using SelreFen.Windows.Forms;
-using SelreFen.Scanner;
 using BRILERO.Core.Scanner;
 
 namespace BRILERO.Windows.Forms

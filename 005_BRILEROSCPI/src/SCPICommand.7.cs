@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using SelreFen.IO.Profile;
 using System.Security.Cryptography;
 using SelreFen.OS;
-using SelreFen.Diagnostics;
 using BRILERO.UI;
 using SelreFen.Protocols.UWP;
 using SelreFen.IO.Log;

@@ -17,7 +17,6 @@ using SelreFen.Application.ExceptionV2;
 using SelreFen.Conversion;
 using SelreFen.Protocols.Cppi;
 using SelreFen.SensorLib;
-using SelreFen.Calculator.Formulae;
 using SelreFen.IO.Profile;
 using BRILERO.Module.ChannelConfigs;
 using BRILERO.Module.Temperature.Diagnosis;

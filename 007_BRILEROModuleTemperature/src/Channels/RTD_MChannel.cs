@@ -16,8 +16,6 @@ using SelreFen.SensorLib;
 using SelreFen.SensorLib.DataAccess;
 using SelreFen.Formulae.Temperature;
 using SelreFen.Conversion;
-using SelreFen.Message;
-using SelreFen.Message.Diagnosis;
 
 
 namespace BRILERO.Module.Temperature.Channels

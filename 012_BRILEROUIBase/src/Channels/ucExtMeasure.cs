@@ -6,7 +6,6 @@ using System.Drawing;
 using SelreFen.OS;
 using SelreFen.Conversion;
 using SelreFen.Application.Core;
-using SelreFen.Application.Secure;
 using BRILERO.Core;
 using BRILERO.Core.Extensions;
 using BRILERO.Module;

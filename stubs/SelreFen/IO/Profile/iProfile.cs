@@ -104,7 +104,7 @@ namespace SelreFen.IO.Profile
         /// <summary>
         /// A CE path with this machine's separators.
         /// </summary>
-        public static string MapPath(string path)
+        internal static string MapPath(string path)
         {
             return Path.DirectorySeparatorChar == '\\' ? path : path.Replace('\\', Path.DirectorySeparatorChar);
         }

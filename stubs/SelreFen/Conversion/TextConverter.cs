@@ -20,9 +20,17 @@ namespace SelreFen.Conversion
         /// <summary>
         /// The value with the given number of decimals.
         /// </summary>
-        public static string Format(double value, int decimals)
+        public static string Format(this double value, int decimals)
         {
             return Format(value, decimals, false);
+        }
+
+        /// <summary>
+        /// The value with the given number of decimals.
+        /// </summary>
+        public static string Format(this float value, int decimals)
+        {
+            return Format((double)value, decimals, false);
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using SelreFen.OS;
 using SelreFen.Windows.Forms;
-using BRILERO.Core.Sound;
 using Resources;
 
 namespace BRILERO.Windows.Forms

@@ -628,7 +628,7 @@ namespace BRILERO.Windows.Forms
                 else if (HeadTextAlign == VerticalAlignment.Middle)
                     yOffset = (Height - textHeight) / 2;
                 else
-                    yOffset = Height - 4;
+                    yOffset = Height - textHeight - 4;
             }
 
             Rectangle r = new Rectangle(xOffset, yOffset, textWidth, textHeight);

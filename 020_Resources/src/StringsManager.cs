@@ -8,7 +8,7 @@ namespace Resources
     public class StringsManager
     {
         public static readonly string LangRootPath = string.Format(@"{0}\lang",
-            Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
+            Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
         /// <summary>
         /// Must stay below LangRootPath: static fields initialize in textual order, so moving it up
         /// passes a null path.

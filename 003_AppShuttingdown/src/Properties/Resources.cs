@@ -1,5 +1,6 @@
 namespace App.Shuttingdown.Properties
 {
+    using System.CodeDom.Compiler;
     using System.ComponentModel;
     using System.Diagnostics;
     using System.Globalization;

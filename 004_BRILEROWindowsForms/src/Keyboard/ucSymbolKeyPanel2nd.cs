@@ -109,12 +109,12 @@ namespace BRILERO.Windows.Forms.Keyboard
 
 
 
-            // Index 2 is removed and rebuilt with the width that matches whether the language key
-            // follows it.
+            // Index 2 (and the language key at index 3) is removed and rebuilt with the width that
+            // matches whether the language key follows it.
             if (this.IsSupportLanguageChange)
             {
 
-                this.KeyButtons[4].RemoveAt(2);
+                this.KeyButtons[4].RemoveRange(2, 2);
 
                 this.KeyButtons[4].Insert(2, new ucKeyButton(ucKeyType.BackgroundFunction, ' ', new Rectangle(150, 267, 134, 65)));
 

@@ -76,7 +76,8 @@ namespace BRILERO.Windows.Forms.Keyboard
         }
 
         /// <summary>
-        /// Rebuilds only the row 4 space slot for the current language-change setting.
+        /// Rebuilds the row 4 space slot (and the language key beside it) for the current
+        /// language-change setting.
         /// </summary>
         public override void RefreshPanelKey(bool isChineseInput)
         {
@@ -84,7 +85,7 @@ namespace BRILERO.Windows.Forms.Keyboard
 
             if (IsSupportLanguageChange)
             {
-                KeyButtons[4].RemoveAt(2);
+                KeyButtons[4].RemoveRange(2, 2);
                 KeyButtons[4].Insert(2, new ucKeyButton(ucKeyType.BackgroundFunction, ' ', new Rectangle(150, 267, 134, 65)));
                 KeyButtons[4].Insert(3, new ucKeyButton(ucKeyType.Function, '\x0011', new Rectangle(284, 267, 68, 65)));
             }

@@ -90,8 +90,8 @@ namespace BRILERO.UI.Components
 
         public Color UnitColor
         {
-            get { return valueColor; }
-            set { valueColor = value; }
+            get { return unitColor; }
+            set { unitColor = value; }
         }
 
         private Boolean isDefaultColorKey = false;

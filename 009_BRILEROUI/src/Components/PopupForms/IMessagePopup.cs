@@ -139,8 +139,6 @@ namespace BRILERO.UI.Components.PopupForms
             {
                 btnDone.LocalizableTextKeyword = "Yes";
                 btnCancel.LocalizableTextKeyword = "No";
-                btnDone.LocalizableTextKeyword = "Ok";
-                btnCancel.LocalizableTextKeyword = "Cancel";
 
                 //240w 가로로 넓은 버튼.
                 this.btnCancel.Image = Resources.ImagesManager.Message.PopBtn_240w;
@@ -155,8 +153,6 @@ namespace BRILERO.UI.Components.PopupForms
             else if (buttons == MessageBoxButtons.RetryCancel)
             {
                 btnDone.LocalizableTextKeyword = "Retry";
-                btnCancel.LocalizableTextKeyword = "No";
-                btnDone.LocalizableTextKeyword = "Ok";
                 btnCancel.LocalizableTextKeyword = "Cancel";
                 btnDone.Width = 239;
                 btnCancel.Width = 240;

@@ -1,0 +1,7 @@
+namespace BRILERO.Windows.Forms
+{
+    /// <summary>
+    /// A character key of the full keyboard.
+    /// </summary>
+    public delegate void OnFullKeyboardClickEventHander(char key);
+}

@@ -134,7 +134,7 @@ namespace SelreFen.OS
         /// </summary>
         public static IntPtr FindWindow(string className, string windowName)
         {
-            foreach (Form form in Application.OpenForms)
+            foreach (Form form in System.Windows.Forms.Application.OpenForms)
             {
                 if (!form.IsDisposed && form.IsHandleCreated && form.Text == windowName)
                     return form.Handle;

@@ -53,7 +53,8 @@ namespace BRILERO.Windows.Forms
         public bool AutoAdjustmentFont { get; set; }
 
         /// <summary>
-        /// Wrap the text over several lines (the default); false keeps one line.
+        /// Wrap the text over several lines (the default); when the lines overflow the height the
+        /// text is drawn as one line shrunk to fit. False keeps one line.
         /// </summary>
         public bool Wrapped { get; set; } = true;
 
@@ -114,7 +115,8 @@ namespace BRILERO.Windows.Forms
                             SelreFen.OS.Native.RoundRect(g, DashStyle.Solid, 1, global::Resources.ThemesManager.Theme.LabelBoxBackColor,
                                 global::Resources.ThemesManager.Theme.LabelBoxBackColor, textRect, 8, 8);
                         Color color = Enabled ? ForeColor : global::Resources.ThemesManager.Theme.DisabledTextClr;
-                        if (Wrapped && !FormatTextAsRange && !AutoAdjustmentFont)
+                        if (Wrapped && !FormatTextAsRange && !AutoAdjustmentFont
+                            && g.MeasureString(Text, Font, Math.Max(1, textRect.Width)).Height <= textRect.Height)
                         {
                             using (StringFormat sf = new StringFormat())
                             using (SolidBrush brush = new SolidBrush(color))
@@ -127,7 +129,7 @@ namespace BRILERO.Windows.Forms
                             }
                         }
                         else
-                            GraphicsHelper.DrawString(g, Text, Font, color, textRect, alignment, AutoAdjustmentFont, FormatTextAsRange);
+                            GraphicsHelper.DrawString(g, Text, Font, color, textRect, alignment, AutoAdjustmentFont || Wrapped, FormatTextAsRange);
                     }
                     if (Border || DashBorder)
                     {

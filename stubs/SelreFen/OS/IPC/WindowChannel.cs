@@ -57,28 +57,47 @@ namespace SelreFen.OS.IPC
                     TcpClient client;
                     try { client = listener.AcceptTcpClient(); }
                     catch (Exception) { return; }
-                    using (client)
-                    using (BinaryReader reader = new BinaryReader(client.GetStream()))
-                    using (BinaryWriter writer = new BinaryWriter(client.GetStream()))
+                    try
                     {
-                        int msg = reader.ReadInt32();
-                        long wParam = reader.ReadInt64();
-                        int dwData = reader.ReadInt32();
-                        byte[] data = reader.ReadBytes(reader.ReadInt32());
-                        long result = 0;
-                        try
-                        {
-                            IntPtr r = IntPtr.Zero;
-                            window.Invoke((MethodInvoker)delegate { r = Deliver(window, msg, new IntPtr(wParam), dwData, data); });
-                            result = r.ToInt64();
-                        }
-                        catch (Exception) { }
-                        writer.Write(result);
+                        Serve(window, client);
+                    }
+                    catch (IOException)
+                    {
+                        // A probe from Find connects and closes without a message.
+                    }
+                    finally
+                    {
+                        client.Close();
                     }
                 }
             });
             thread.IsBackground = true;
             thread.Start();
+        }
+
+        /// <summary>
+        /// Reads one message from the connection, delivers it on the window's thread and writes
+        /// back its result (0 when the window is gone).
+        /// </summary>
+        private static void Serve(Control window, TcpClient client)
+        {
+            BinaryReader reader = new BinaryReader(client.GetStream());
+            int msg = reader.ReadInt32();
+            long wParam = reader.ReadInt64();
+            int dwData = reader.ReadInt32();
+            byte[] data = reader.ReadBytes(reader.ReadInt32());
+            long result = 0;
+            try
+            {
+                IntPtr r = IntPtr.Zero;
+                window.Invoke((MethodInvoker)delegate { r = Deliver(window, msg, new IntPtr(wParam), dwData, data); });
+                result = r.ToInt64();
+            }
+            catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
+            BinaryWriter writer = new BinaryWriter(client.GetStream());
+            writer.Write(result);
+            writer.Flush();
         }
 
         /// <summary>

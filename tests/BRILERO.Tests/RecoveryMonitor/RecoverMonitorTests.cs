@@ -132,7 +132,10 @@ namespace BRILERO.Tests.RecoveryMonitor
             Run();
 
             Assert.Equal("autorun\n", File.ReadAllText(Path.Combine(dir, "autorun.out")));
-            Assert.Equal("recovery\nrecovery\n", File.ReadAllText(Path.Combine(dir, "recovery.out")));
+            string recovery = Path.Combine(dir, "recovery.out");
+            for (int i = 0; i < 100 && !(File.Exists(recovery) && File.ReadAllText(recovery).Length >= 18); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal("recovery\nrecovery\n", File.ReadAllText(recovery));
             Assert.Equal("", Value("AutoRunPath"));
         }
 

@@ -11,14 +11,12 @@ namespace SelreFen.Conversion
     {
         public static byte[] GetBytes(short value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
         public static byte[] GetBytes(ushort value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
-        public static byte[] GetBytes(int value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
         public static byte[] GetBytes(uint value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
         public static byte[] GetBytes(float value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
         public static byte[] GetBytes(double value, bool isLittleEndian) { return Order(BitConverter.GetBytes(value), isLittleEndian); }
 
         public static short ToInt16(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToInt16(Take(data, index, 2, isLittleEndian), 0); }
         public static ushort ToUInt16(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToUInt16(Take(data, index, 2, isLittleEndian), 0); }
-        public static int ToInt32(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToInt32(Take(data, index, 4, isLittleEndian), 0); }
         public static uint ToUInt32(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToUInt32(Take(data, index, 4, isLittleEndian), 0); }
         public static float ToSingle(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToSingle(Take(data, index, 4, isLittleEndian), 0); }
         public static double ToDouble(byte[] data, int index, bool isLittleEndian) { return BitConverter.ToDouble(Take(data, index, 8, isLittleEndian), 0); }

@@ -8,8 +8,10 @@ namespace BRILERO.Tests.RecoveryMonitor
 {
     /// <summary>
     /// RecoverMonitor.exe run under Mono the way the device starts it, each start in its own folder and
-    /// registry; a "reboot" is the next start with no arguments.
+    /// registry; a "reboot" is the next start with no arguments. They run alone: starting processes
+    /// holds up the test process long enough to time out other tests' device replies.
     /// </summary>
+    [Collection("RecoverMonitor")]
     public class RecoverMonitorTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "rm_" + Guid.NewGuid().ToString("N"));
@@ -76,6 +78,11 @@ namespace BRILERO.Tests.RecoveryMonitor
             File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
             return path;
+        }
+
+        [CollectionDefinition("RecoverMonitor", DisableParallelization = true)]
+        public class Alone
+        {
         }
 
         [Fact]

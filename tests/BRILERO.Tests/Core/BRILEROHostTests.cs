@@ -6,8 +6,9 @@ namespace BRILERO.Tests.Core
 {
     /// <summary>
     /// BRILEROHost keeps its settings in its profile: a value set before a restart is read after it.
-    /// Each start of the instrument is an application domain of its own.
+    /// Each start of the instrument is an application domain of its own; they run alone (see RunsAlone).
     /// </summary>
+    [Collection(RunsAlone.Name)]
     public class BRILEROHostTests
     {
         /// <summary>

@@ -186,6 +186,11 @@ namespace BRILERO.Core
         public static readonly string AppUpdateZipPath = string.Format("{0}\\ZipPath", SDCard);
 
         /// <summary>
+        /// Folder an update package is extracted into (UpdateHelper extracts under the same folder).
+        /// </summary>
+        public static readonly string AppUpdatePath = "\\Temp\\Update";
+
+        /// <summary>
         /// Resolves to "\SD Card\Maintenance\RepairHistory", so it depends on Maintenance being
         /// initialized above. SD card paths start with a backslash while Root-based ones do not.
         /// Lang and Apps follow Utility.StartupPath rather than Root.

@@ -7,6 +7,7 @@ namespace BRILERO.Module.Base
         Electrical = 1,
         Pressure = 2,
         Temperature = 3,
+        TemperatureM = 3,
         Humidity = 4,
     }
 }

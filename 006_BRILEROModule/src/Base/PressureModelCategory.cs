@@ -6,10 +6,12 @@ namespace BRILERO.Module.Base
     public enum PressureModelCategory
     {
         Unkown = 0,
+        Unknown = 0,
         CDP = 1,
         DPS = 2,
         PMK = 3,
         DPG = 4,
-        DPS_EX = 5
+        DPS_EX = 5,
+        NotSupported = 6
     }
 }

@@ -7,6 +7,7 @@ namespace BRILERO.Module.Functions
         [EnumDescription("Filter_Type_FirstOrder")]
         FirstOrder = 0,
         [EnumDescription("Filter_Type_Average")]
-        Average = 1
+        Average = 1,
+        Normal = 1
     }
 }

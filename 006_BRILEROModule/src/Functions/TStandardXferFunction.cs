@@ -145,8 +145,8 @@ namespace BRILERO.Module.Functions {
                 case XferFunType.Linear: return x;
                 case XferFunType.Square: return Math.Sqrt(Math.Abs(x));
                 case XferFunType.SquareRoot: return x * x;
-                case XferFunType.Pow3SquareRoot: return Math.Pow(x, 0);
-                case XferFunType.Pow5SquareRoot: return Math.Pow(x, 0);
+                case XferFunType.Pow3SquareRoot: return Math.Pow(x, 2.0 / 3.0);
+                case XferFunType.Pow5SquareRoot: return Math.Pow(x, 0.4);
                 default: return x;
             }
         }

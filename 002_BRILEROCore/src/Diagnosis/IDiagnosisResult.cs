@@ -1,0 +1,9 @@
+namespace BRILERO.Diagnosis
+{
+    /// <summary>
+    /// The outcome of one check.
+    /// </summary>
+    public interface IDiagnosisResult
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace BRILERO.Diagnosis
+{
+    /// <summary>
+    /// A check that can be run.
+    /// </summary>
+    public interface IDiagnosisable
+    {
+        /// <summary>
+        /// Runs the check.
+        /// </summary>
+        IDiagnosisResult Execute();
+    }
+}

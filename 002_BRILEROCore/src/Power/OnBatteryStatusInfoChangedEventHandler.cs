@@ -1,0 +1,4 @@
+namespace BRILERO.Core.Power
+{
+    public delegate void OnBatteryStatusInfoChangedEventHandler(object sender, BatteryStatusInfo info);
+}

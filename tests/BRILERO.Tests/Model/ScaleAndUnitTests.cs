@@ -14,7 +14,7 @@ namespace BRILERO.Tests.Model
         public void RangeUnitChangeConvertsTheBounds()
         {
             TRange range = new TRange(5, 0, 100, TemperatureUnit.C, "");
-            Assert.True(TRange.SetUnit(range, TemperatureUnit.F));
+            Assert.True(range.SetUnit(TemperatureUnit.F));
             Assert.Equal(32, range.LRV, 9);
             Assert.Equal(212, range.URV, 9);
             Assert.Same(TemperatureUnit.F, Units.GetUnitById(range.Unit.Id));

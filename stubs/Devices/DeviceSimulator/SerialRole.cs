@@ -12,7 +12,7 @@ namespace DeviceSimulator
         private readonly object sync = new object();
         private TcpListener listener;
         private TcpClient client;
-        private Timer ticker;
+        private volatile bool running;
 
         protected SerialRole(SimulatorConfig config, string name)
         {
@@ -41,13 +41,14 @@ namespace DeviceSimulator
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            running = true;
             new Thread(Accept) { IsBackground = true }.Start();
-            ticker = new Timer(state => Tick(), null, 20, 20);
+            new Thread(Tick) { IsBackground = true }.Start();
         }
 
         public void Stop()
         {
-            ticker.Dispose();
+            running = false;
             listener.Stop();
             lock (sync)
             {
@@ -110,7 +111,11 @@ namespace DeviceSimulator
 
         private void Tick()
         {
-            lock (this) OnTick();
+            while (running)
+            {
+                lock (this) OnTick();
+                Thread.Sleep(20);
+            }
         }
 
         /// <summary>

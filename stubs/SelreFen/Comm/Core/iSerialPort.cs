@@ -237,21 +237,20 @@ namespace SelreFen.Comm.Core
         private bool Link()
         {
             if (socket != null) return true;
+            // A loopback connect is accepted or refused at once.
             Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                IAsyncResult ar = s.BeginConnect(endPoint, null, null);
-                if (ar.AsyncWaitHandle.WaitOne(200) && s.Connected)
-                {
-                    s.EndConnect(ar);
-                    s.NoDelay = true;
-                    socket = s;
-                    return true;
-                }
+                s.Connect(endPoint);
+                s.NoDelay = true;
+                socket = s;
+                return true;
             }
-            catch (SocketException) { }
-            s.Close();
-            return false;
+            catch (SocketException)
+            {
+                s.Close();
+                return false;
+            }
         }
 
         private void Unlink()

@@ -1,6 +1,7 @@
 // Stand-in for SelreFen.Protocols.Cppi.CppiCommands_V2, the base of a CPPI-V2 module's command
 // set: the dispatcher, the module address and the identity commands every module answers.
 using System.Text;
+using SelreFen.Application.Core;
 using SelreFen.Comm.Core;
 
 namespace SelreFen.Protocols.Cppi
@@ -34,6 +35,22 @@ namespace SelreFen.Protocols.Cppi
         protected static void SetBit(ref byte value, int flag)
         {
             value = (byte)(value | flag);
+        }
+
+        public bool GetFirmwareVersion(ref iVersion version)
+        {
+            string text = GetText(CMD_GET_FIRMWARE_VERSION);
+            if (text == null) return false;
+            version = new iVersion(text);
+            return true;
+        }
+
+        public bool GetHardwareVersion(ref iVersion version)
+        {
+            string text = GetText(CMD_GET_HARDWARE_VERSION);
+            if (text == null) return false;
+            version = new iVersion(text);
+            return true;
         }
 
         public bool GetSerialNumber(ref string sn)

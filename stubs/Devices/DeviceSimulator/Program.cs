@@ -19,7 +19,7 @@ namespace DeviceSimulator
             SimulatorConfig config = new SimulatorConfig(args.Length > 0 ? args[0] : Path.Combine(dir, "DeviceSimulator.config"));
             Dictionary<string, IPEndPoint> ports = ReadPorts(args.Length > 1 ? args[1] : Path.Combine(dir, "ports.config"));
 
-            List<SerialRole> roles = new List<SerialRole> { new DtmRole(config) };
+            List<SerialRole> roles = new List<SerialRole> { new DtmRole(config), new Bgm111Role(config) };
             foreach (string ext in new string[] { "ExtA", "ExtB" })
             {
                 string device = config.Get(ext + ".Device", ext == "ExtA" ? "Pressure" : "Humidity");

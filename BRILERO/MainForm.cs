@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using BRILERO.App.Base;
+using BRILERO.Windows.Forms;
+using SelreFen.OS;
+using SelreFen.OS.IPC;
+
+namespace BRILERO
+{
+    /// <summary>
+    /// The home screen: the channel panels, one tile per application, the pull-down of the
+    /// control centre, and the members remote commands call. It takes the exit notice of
+    /// App.Shuttingdown and closes.
+    /// </summary>
+    public class MainForm : ucForm
+    {
+        #region Fields
+        /// <summary>
+        /// The WM_COPYDATA text App.Shuttingdown sends before it restarts the program.
+        /// </summary>
+        public const string ExitNotify = "EXIT_BRILERO_EXE_NOTIFY";
+
+        private const string RecoverMonitorPath = "\\SD Card\\AutoRun\\RecoverMonitor.exe";
+
+        private readonly List<ApplicationBase> applications = new List<ApplicationBase>();
+        private ucLabel lblUpdateMessage;
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Set by a remote update before it starts.
+        /// </summary>
+        public bool AppResetHelper { get; set; }
+
+        private readonly SystemData systemData = new SystemData();
+        /// <summary>
+        /// State the remote commands set.
+        /// </summary>
+        public SystemData SystemData
+        {
+            get { return systemData; }
+        }
+        #endregion
+
+        #region Methods
+        public MainForm()
+        {
+            this.SuspendLayout();
+            this.Text = "BRILERO";
+            this.Name = "MainForm";
+
+            this.lblUpdateMessage = new ucLabel();
+            this.lblUpdateMessage.Name = "lblUpdateMessage";
+            this.lblUpdateMessage.Bounds = new Rectangle(40, 360, 400, 80);
+            this.lblUpdateMessage.Alignment = Alignment.MiddleCenter;
+            this.lblUpdateMessage.Border = true;
+            this.lblUpdateMessage.BackColor = Resources.ThemesManager.Theme.DiaglogBackClr;
+            this.lblUpdateMessage.Visible = false;
+            this.Controls.Add(this.lblUpdateMessage);
+
+            this.ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// Adds the application's tile to the bottom row; a tap opens it.
+        /// </summary>
+        private void AddApplication(ApplicationBase app)
+        {
+            ucButton tile = new ucButton();
+            tile.Name = app.GetType().Name;
+            tile.Image = app.AppImage;
+            tile.ActiveImage = app.AppActiveImage;
+            tile.Text = app.AppName;
+            tile.TextHeight = 30;
+            tile.Font = new Font("Lucida Sans Unicode", 11f, FontStyle.Bold);
+            tile.Bounds = new Rectangle(8 + applications.Count * 158, 662, 150, 130);
+            tile.Tapped += delegate { app.Open(); };
+            applications.Add(app);
+            this.Controls.Add(tile);
+        }
+
+        /// <summary>
+        /// Other programs find the window by its title (App.Shuttingdown sends the exit notice).
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            WindowChannel.Listen(this);
+        }
+
+        /// <summary>
+        /// The exit notice closes the home screen, which ends the program.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == (int)WM.COPYDATA)
+            {
+                COPYDATASTRUCT data = (COPYDATASTRUCT)Marshal.PtrToStructure(m.LParam, typeof(COPYDATASTRUCT));
+                byte[] bytes = new byte[data.cbData];
+                Marshal.Copy(data.lpData, bytes, 0, data.cbData);
+                if (Encoding.Default.GetString(bytes) == ExitNotify)
+                {
+                    Close();
+                    return;
+                }
+            }
+            base.WndProc(ref m);
+        }
+
+        /// <summary>
+        /// Shows an update message over the screen; null or empty hides it.
+        /// </summary>
+        public void ShowUpdateMessage(string message)
+        {
+            lblUpdateMessage.Text = message;
+            lblUpdateMessage.Visible = !string.IsNullOrEmpty(message);
+            lblUpdateMessage.BringToFront();
+            lblUpdateMessage.Refresh();
+        }
+
+        /// <summary>
+        /// The extraction progress of an operating-system package, in percent.
+        /// </summary>
+        public void UpgrageSystemshow(int progress)
+        {
+            ShowUpdateMessage(string.Format("{0} {1}%", Resources.StringsManager.GetString("Update_ExtractingMessage"), progress));
+        }
+
+        /// <summary>
+        /// Requests the operating-system update from RecoverMonitor: the image of that name in the
+        /// update folder (any image when empty) is flashed at the next start, then the given
+        /// program runs once.
+        /// </summary>
+        public void UpgrageSystem(string packageFilePath, string updateContent, bool show)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(RecoverMonitorPath,
+                string.Format("UpdateOS \"{0}\" \"{1}\"", packageFilePath.Substring(packageFilePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1), updateContent));
+            info.UseShellExecute = false;
+            Process.Start(info);
+        }
+        #endregion
+    }
+}

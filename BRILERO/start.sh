@@ -1,0 +1,19 @@
+#!/bin/sh
+# Starts the instrument on this machine: makes the device folder tree (FlashDisk/BRILERO/...),
+# starts DeviceSimulator.exe with the instrument's device values and port map, then BRILERO.exe
+# from inside the device folder. The simulator stops when BRILERO.exe ends.
+# Usage: BRILERO/start.sh [device folder]   (default: ./device; build first with dotnet build)
+set -e
+bin=$(cd "$(dirname "$0")" && pwd)/bin/Debug
+sim=$(cd "$(dirname "$0")/.." && pwd)/stubs/Devices/DeviceSimulator/bin/Debug/DeviceSimulator.exe
+device=${1:-device}
+for d in system userdata/Profiles/Config userdata/Profiles/Diagnosis userdata/Profiles/Task \
+         userdata/Profiles/QuickTest userdata/Log userdata/UpdateLog; do
+    mkdir -p "$device/FlashDisk/BRILERO/$d"
+done
+cd "$device"
+export MONO_IOMAP=all LANG=C
+mono "$sim" "$bin/DeviceSimulator.config" "$bin/ports.config" &
+simulator=$!
+trap 'kill $simulator' EXIT
+mono "$bin/BRILERO.exe"

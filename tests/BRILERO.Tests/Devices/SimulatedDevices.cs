@@ -18,10 +18,18 @@ namespace BRILERO.Tests.Devices
         /// </summary>
         public static string Plug(SerialRole role)
         {
+            lock (lines)
+                return Plug(role, "COM" + (100 + lines.Count));
+        }
+
+        /// <summary>
+        /// Starts the role on the port the instrument opens by this name.
+        /// </summary>
+        public static string Plug(SerialRole role, string portName)
+        {
             role.Start(0);
             lock (lines)
             {
-                string portName = "COM" + (100 + lines.Count);
                 lines.Add(portName + "=127.0.0.1:" + role.Port);
                 File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config"), lines);
                 return portName;

@@ -82,6 +82,14 @@ namespace SelreFen.Application.Core
 
         #region Methods
         /// <summary>
+        /// A float pressure converted between pressure units.
+        /// </summary>
+        public static float Convert(float value, PressureUnit from, PressureUnit to)
+        {
+            return (float)Convert((double)value, from, to);
+        }
+
+        /// <summary>
         /// A pressure in the unit converted to kPa (a null unit is taken as kPa).
         /// </summary>
         public static double ConverttoKPa(double value, PressureUnit unit)

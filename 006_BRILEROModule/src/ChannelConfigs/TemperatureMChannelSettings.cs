@@ -116,7 +116,8 @@ namespace BRILERO.Module.ChannelConfigs
 
         protected static bool LoadProfile(BaseChannel channel, out TemperatureMChannelSettings config)
         {
-            string fileFullPath = string.Format(@"{0}\ChannelSettings\TM\{1}.config", FilePath.Profiles_Config, channel.FunctionType.ToString());
+            // The separators are mapped to this machine's: File.Exists does not follow MONO_IOMAP.
+            string fileFullPath = string.Format(@"{0}\ChannelSettings\TM\{1}.config", FilePath.Profiles_Config, channel.FunctionType.ToString()).Replace('\\', Path.DirectorySeparatorChar);
             config = new TemperatureMChannelSettings(channel);
             try
             {
@@ -157,7 +158,7 @@ namespace BRILERO.Module.ChannelConfigs
         }
         public static bool SaveProfile(FunctionType funcType, TemperatureMChannelSettings config)
         {
-            string fileFullPath = string.Format(@"{0}\ChannelSettings\TM\{1}.config", FilePath.Profiles_Config, funcType.ToString());
+            string fileFullPath = string.Format(@"{0}\ChannelSettings\TM\{1}.config", FilePath.Profiles_Config, funcType.ToString()).Replace('\\', Path.DirectorySeparatorChar);
 
             if (!File.Exists(fileFullPath)) File.Create(fileFullPath).Close();
 

@@ -1,8 +1,9 @@
 using System;
-using System.Drawing;
+using System.IO;
 using BRILERO.Module.Base;
 using BRILERO.Module.BaseChannels;
 using BRILERO.Module.ChannelConfigs;
+using BRILERO.Module.Common;
 using BRILERO.Module.Functions;
 using SelreFen.Application.Core;
 using Xunit;
@@ -22,6 +23,15 @@ namespace BRILERO.Tests.Model
             }
         }
 
+        private class Thermometer : BaseChannel
+        {
+            public Thermometer(FunctionType function) : base(Guid.NewGuid(), "CH", function, null, null)
+            {
+                FilterSupport = TareSupport = StatisticSupport = true;
+                Range = new TRange(6, -200, 850, TemperatureUnit.C, "");
+            }
+        }
+
         private class Gauge : PressureChannel
         {
             public Gauge() : base(Guid.NewGuid(), "PA", FunctionType.PM_ExtA, null, null)
@@ -33,6 +43,22 @@ namespace BRILERO.Tests.Model
             {
                 return false;
             }
+        }
+
+        [Fact]
+        public void TemperatureSettingsAreStoredUnderTheFunctionsFirstName()
+        {
+            string folder = Path.Combine("FlashDisk", "BRILERO", "userdata", "Profiles", "Config", "ChannelSettings", "TM");
+            Directory.CreateDirectory(folder);
+            Thermometer channel = new Thermometer(FunctionType.RTD_DUAL);
+            TemperatureMChannelSettings settings = TemperatureMChannelSettings.GetElectricChSettings(channel);
+            settings.FilterConfig = new FilterConfig(FilterType.FirstOrder) { Enable = true, FirstOrderFilterFactor = 0.3 };
+            Assert.True(TemperatureMChannelSettings.SaveProfile(channel.FunctionType, settings));
+            Assert.True(File.Exists(Path.Combine(folder, "TM_RTD2.config")));
+
+            TemperatureMChannelSettings back = TemperatureMChannelSettings.GetElectricChSettings(new Thermometer(FunctionType.TM_RTD2));
+            Assert.True(back.FilterConfig == settings.FilterConfig);
+            Assert.Equal(TemperatureUnit.C.Id, back.TareConfig.UnitID);
         }
 
         [Fact]

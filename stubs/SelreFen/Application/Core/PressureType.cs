@@ -1,6 +1,7 @@
 // Stand-in for SelreFen.Application.Core.PressureType (SelreFen framework). Defined here only: 017
 // imports both BRILERO.Module.Common and SelreFen.Application.Core. The upper-case names are the ones
-// the SCPI commands use, with the same values.
+// the SCPI commands use, with the same values; declared in this order, they are the ones ToString gives under Mono (the
+// SCPI PTYPe? reply).
 namespace SelreFen.Application.Core
 {
     /// <summary>

@@ -131,7 +131,17 @@ namespace BRILERO.Module.Common {
         /// </summary>
         public TRange(TRange range) : this(range.Name, range.Digits, range.Decimals, range.LRV, range.URV, range.Unit, range.Accuracy, range.LrvLimit, range.UrvLimit, range.DigitsLimit) { }
 
+        /// <summary>
+        /// Without accuracy text, as HumidityModule builds its %RH range.
+        /// </summary>
+        public TRange(string name, int digits, int decimals, double lrv, double urv, Unit unit) : this(name, digits, decimals, lrv, urv, unit, string.Empty) { }
+
         public TRange(string name, int digits, int decimals, double lrv, double urv, Unit unit, string accuracy) : this(name, digits, decimals, lrv, urv, unit, accuracy, double.MinValue, double.MaxValue, DIGITS_LIMIT) { }
+
+        /// <summary>
+        /// With limits and the default DigitsLimit, as TC_MChannel builds its temperature range.
+        /// </summary>
+        public TRange(string name, int digits, int decimals, double lrv, double urv, Unit unit, string accuracy, double lrvLimit, double urvLimit) : this(name, digits, decimals, lrv, urv, unit, accuracy, lrvLimit, urvLimit, DIGITS_LIMIT) { }
 
         public TRange(string name, int digits, int decimals, double lrv, double urv, Unit unit, string accuracy, double lrvLimit, double urvLimit, int digitsLimit) {
             _name = name;

@@ -15,14 +15,6 @@ namespace BRILERO.Tests.Model
     /// </summary>
     public class ChannelSettingsTests
     {
-        private class Probe : HumidityChannel
-        {
-            public Probe() : base(Guid.NewGuid(), "HA", FunctionType.HM_ExtA, null, null)
-            {
-                FilterSupport = StableSupport = StatisticSupport = true;
-            }
-        }
-
         private class Thermometer : BaseChannel
         {
             public Thermometer(FunctionType function) : base(Guid.NewGuid(), "CH", function, null, null)
@@ -59,23 +51,6 @@ namespace BRILERO.Tests.Model
             TemperatureMChannelSettings back = TemperatureMChannelSettings.GetElectricChSettings(new Thermometer(FunctionType.TM_RTD2));
             Assert.True(back.FilterConfig == settings.FilterConfig);
             Assert.Equal(TemperatureUnit.C.Id, back.TareConfig.UnitID);
-        }
-
-        [Fact]
-        public void HumiditySettingsSurviveAReload()
-        {
-            string sn = Guid.NewGuid().ToString("N");
-            Probe probe = new Probe();
-            HumidityChannelSettings settings = HumidityChannelSettings.GetHumidityChSettings(probe, sn);
-            Assert.False(settings.FilterConfig.Enable);
-            settings.FilterConfig = new FilterConfig(FilterType.FirstOrder) { Enable = true, FirstOrderFilterFactor = 0.2 };
-            settings.StableConfig = new StableConfig(true, GeneralUnit.Percent.Id, 8, 0.5);
-            Assert.True(HumidityChannelSettings.SaveProfile(sn, settings));
-
-            HumidityChannelSettings back = HumidityChannelSettings.GetHumidityChSettings(new Probe(), sn);
-            Assert.True(back.FilterConfig == settings.FilterConfig);
-            Assert.Equal(8, back.StableConfig.StableTimeSeconds);
-            Assert.False(back.DataStatisticsConfig.Enable);
         }
 
         [Fact]

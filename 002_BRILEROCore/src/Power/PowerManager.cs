@@ -10,8 +10,9 @@ namespace BRILERO.Core.Power
     /// manager is enabled, the idle time is counted: after the backlight timeout the backlight goes
     /// off; on battery, after the sleep timeout the device sleeps and after the power-off timeout it
     /// powers off (sleep and power-off are recorded in Platform.log; this machine is never put to
-    /// sleep). The battery stands in for the device's 1-cell smart pack: 3000 mAh, 80 % at start,
-    /// charging at 1 mAh/s while the adapter is in (it always is here) until full.
+    /// sleep). The adapter state is the board's adapter line (Gpios); the battery stands in for the
+    /// device's 1-cell smart pack: 3000 mAh, 80 % at start, charging at 1 mAh/s on the adapter until
+    /// full and discharging without it.
     /// </summary>
     public static class PowerManager
     {
@@ -152,7 +153,9 @@ namespace BRILERO.Core.Power
         /// </summary>
         private static bool ReadBattery()
         {
+            bool acBefore = BatteryInfo.IsACOnline;
             BatteryStatusInfo b = BatteryInfo;
+            b.IsACOnline = Gpios.IsAdapterOnline;
             ushort before = b.RemainingCapacity;
             ushort statusBefore = b.Status;
             if (b.IsACOnline && b.RemainingCapacity < b.FullCapacity)
@@ -171,7 +174,7 @@ namespace BRILERO.Core.Power
             }
             b.Status = (ushort)((b.IsACOnline ? 0 : STATUS_DISCHARGING) | (b.RemainingCapacity >= b.FullCapacity ? STATUS_FULLY_CHARGED : 0));
             b.Voltage = 3300 + 900 * b.RemainingCapacity / b.FullCapacity;
-            return before != b.RemainingCapacity || statusBefore != b.Status;
+            return acBefore != b.IsACOnline || before != b.RemainingCapacity || statusBefore != b.Status;
         }
         #endregion
     }

@@ -269,14 +269,13 @@ namespace BRILERO.Module.Temperature
         }
         public bool GetSmartRTDInfo(byte chNum, out SmartReferenceSensorInfo sensorInfo)
         {
-            // This instance exists only to be passed by ref to TryParse. Callers get null on any
-            // failure.
+            // Callers get null on any failure.
             sensorInfo = new SmartReferenceSensorInfo();
 
             byte[] recordInfo = null;
             if (GetSmartRTDInfo(chNum, out recordInfo))
             {
-                if (SmartReferenceSensorInfo.TryParse(recordInfo, ref sensorInfo)) return true;
+                if (SmartReferenceSensorInfo.TryParse(recordInfo, 0, out sensorInfo)) return true;
             }
 
             sensorInfo = null;

@@ -9,7 +9,6 @@ using BRILERO.Module.Common;
 using BRILERO.Core;
 using BRILERO.Core.Module;
 using BRILERO.Core.Settings;
-using BRILERO.Core.Sensor;
 using SelreFen.Comm.Core;
 using SelreFen.Comm.Dispatcher;
 using SelreFen.Application.Core;
@@ -20,8 +19,6 @@ using SelreFen.SensorLib;
 using SelreFen.IO.Profile;
 using BRILERO.Module.ChannelConfigs;
 using BRILERO.Module.Temperature.Diagnosis;
-using BRILERO.Module.Utility;
-using BRILERO.Core.Utility;
 
 namespace BRILERO.Module.Temperature
 {

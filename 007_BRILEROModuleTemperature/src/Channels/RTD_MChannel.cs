@@ -531,8 +531,8 @@ namespace BRILERO.Module.Temperature.Channels
 
 
                 /// Fcc 部分
-                TXferFunction tf = TxferFunc;
-                // TxferFunc still runs here, so it receives NaN or infinity.
+                TXferFunction tf = TXferFunc;
+                // TXferFunc still runs here, so it receives NaN or infinity.
                 if (tf != null)
                     rawPVValue = tf.GetNominalOutput(rawPVValue);
                 TVar.SetValue(ScaledVar, rawPVValue, ScaledVar.Unit);

@@ -7,7 +7,6 @@ using SelreFen.Formulae.Temperature;
 using SelreFen.Protocols;
 
 using BRILERO.Core;
-using BRILERO.Core.Common;
 using BRILERO.Core.Settings;
 using BRILERO.Module.Base;
 using BRILERO.Module.Common;
@@ -93,7 +92,7 @@ namespace BRILERO.Module.Temperature.Channels
                 TemperatureUnit sensorTUnit = (TemperatureUnit)Units.GetUnitById(Sensor.TemperatureUnitId);
                 Range = new TRange("", 6, FunctionType == FunctionType.TIn1 ? TMChannelProfile.MTC1Decimals : TMChannelProfile.MTC2Decimals,
                                     Sensor.TMin, Sensor.TMax, sensorTUnit,
-                                     "", Sensor.TMin, Sensor.TMax);
+                                     "", Sensor.TMin, Sensor.TMax, TRange.DIGITS_LIMIT);
                 // Digits are Integerbits of the larger absolute bound plus the sensor decimals.
                 // For example, bounds -200 and 1372 give Integerbits(1372) plus DecimalsForSensor.
                 // The cast to long drops any fraction first.
@@ -169,11 +168,11 @@ namespace BRILERO.Module.Temperature.Channels
             // Argument order is channel 1 item, then channel 2 item, whichever channel is loading.
             if (FunctionType == FunctionType.TIn1)
             {
-                b = Commands.SetMeasureItem(ItemCode, tItem, true, false);
+                b = Temperature.Commands.SetMeasureItem(ItemCode, tItem, true, false);
             }
             else
             {
-                b = Commands.SetMeasureItem(tItem, ItemCode, true, false);
+                b = Temperature.Commands.SetMeasureItem(tItem, ItemCode, true, false);
             }
             return b;
         }
@@ -533,7 +532,7 @@ namespace BRILERO.Module.Temperature.Channels
                 // Over-range samples skip the filter, tare and statistics.
                 TVar.SetValue(TaredVar, x, TaredVar.Unit);
 
-                TXferFunction tx = TxferFunc;
+                TXferFunction tx = TXferFunc;
                 if (tx != null) { x = tx.GetNominalOutput(x); }
 
                 TVar.SetValue(ScaledVar, x, ScaledVar.Unit);
@@ -725,7 +724,7 @@ namespace BRILERO.Module.Temperature.Channels
                     break;
 
             }
-            return Commands.Zero(state, false);
+            return Temperature.Commands.Zero(state, false);
         }
         public override bool CancelZero()
         {
@@ -741,7 +740,7 @@ namespace BRILERO.Module.Temperature.Channels
 
             }
             // Cancelling uses the same channel state, with the cancel flag set.
-            return Commands.Zero(state, true);
+            return Temperature.Commands.Zero(state, true);
         }
 
         #endregion

@@ -107,6 +107,7 @@ namespace BRILERO.Module.Temperature.Channels
                     if (_mTC1UnitID != value.TUnit.Id) MTC1UnitID = value.TUnit.Id;
                     if (!TextConverter.IsEqual(_mTC1_FixedCJC_C, value.FixedCJCValue_Celsius)) MTC1_FixedCJC_C = value.FixedCJCValue_Celsius;
                     if (_mTC1Decimals != value.DecimalsForSensor) MTC1Decimals = value.DecimalsForSensor;                    
+                    if (_mTC1CJCRTDName != value.ExtCJCSensor.Name) MTC1CJCRTDName = value.ExtCJCSensor.Name;
                 }
             }
         }

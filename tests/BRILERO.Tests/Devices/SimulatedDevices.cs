@@ -7,22 +7,24 @@ namespace BRILERO.Tests.Devices
 {
     /// <summary>
     /// Plugs simulated devices into serial ports: each role listens on a free loopback port and
-    /// ports.config beside the tests maps a port name of its own to it.
+    /// ports.config beside the tests maps the port name to it.
     /// </summary>
     internal static class SimulatedDevices
     {
-        private static readonly List<string> lines = new List<string>();
+        private static readonly SortedDictionary<string, int> ports = new SortedDictionary<string, int>();
 
         /// <summary>
-        /// Starts the role and returns the port name it is on.
+        /// Starts the role on the named port (or one of its own) and returns the port name.
         /// </summary>
-        public static string Plug(SerialRole role)
+        public static string Plug(SerialRole role, string portName = null)
         {
             role.Start(0);
-            lock (lines)
+            lock (ports)
             {
-                string portName = "COM" + (100 + lines.Count);
-                lines.Add(portName + "=127.0.0.1:" + role.Port);
+                portName = portName ?? "COM" + (100 + ports.Count);
+                ports[portName] = role.Port;
+                List<string> lines = new List<string>();
+                foreach (KeyValuePair<string, int> p in ports) lines.Add(p.Key + "=127.0.0.1:" + p.Value);
                 File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config"), lines);
                 return portName;
             }

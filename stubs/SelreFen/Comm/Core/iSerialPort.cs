@@ -12,7 +12,8 @@ namespace SelreFen.Comm.Core
     /// <summary>
     /// A serial port. Open succeeds when the name is mapped, whether or not a device listens: like a
     /// cable with nothing on its far end, writes then go nowhere and nothing is received. The link
-    /// is (re)made on open and on each write, so a device that comes up later is reached.
+    /// is (re)made, at the address the map gives then, on open and on each write, so a device that
+    /// comes up later is reached.
     /// </summary>
     public class iSerialPort
     {
@@ -237,6 +238,7 @@ namespace SelreFen.Comm.Core
         private bool Link()
         {
             if (socket != null) return true;
+            endPoint = PortMap.Lookup(PortName) ?? endPoint;
             // A loopback connect is accepted or refused at once.
             Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try

@@ -1,0 +1,138 @@
+using System;
+using System.Threading;
+using BRILERO.Module.Base;
+using BRILERO.Module.Temperature;
+using BRILERO.Module.Temperature.Channels;
+using DeviceSimulator;
+using Xunit;
+
+namespace BRILERO.Tests.Devices
+{
+    /// <summary>
+    /// The temperature module started as the instrument starts it, against a simulated DTM module
+    /// on COM4: channel 1 a Pt100 at 25 °C, channel 2 a type K at 100 °C, terminals at 23 °C.
+    /// </summary>
+    public class TemperatureModuleTests : IClassFixture<TemperatureModuleTests.OnlineModule>
+    {
+        public class OnlineModule : IDisposable
+        {
+            public readonly SimulatorConfig Config = new SimulatorConfig(null);
+            public DtmRole Dtm;
+
+            public OnlineModule()
+            {
+                Config.Set("DTM.CH1.Sensor", "Pt100");
+                Config.Set("DTM.CH1.Value", 25);
+                Config.Set("DTM.CH2.Sensor", "K");
+                Config.Set("DTM.CH2.Value", 100);
+                Config.Set("DTM.CJC", 23);
+                Plug();
+                Assert.True(Start());
+                Assert.True(Temperature.Entity.LoadMChannel(FunctionType.TMChannel1_External));
+                Assert.True(Temperature.Entity.LoadMChannel(FunctionType.TMChannel2));
+            }
+
+            public void Plug()
+            {
+                Dtm = new DtmRole(Config);
+                SimulatedDevices.Plug(Dtm, "COM4");
+            }
+
+            /// <summary>
+            /// Runs the module's start and waits for its result.
+            /// </summary>
+            public bool Start()
+            {
+                Temperature.IsTemperatureInitializedFinish = false;
+                Temperature.Initializer();
+                for (int i = 0; i < 400 && !Temperature.IsTemperatureInitializedFinish; i++) Thread.Sleep(50);
+                return Temperature.IsTemperatureInitializedOk;
+            }
+
+            public void Dispose()
+            {
+                Dtm.Stop();
+            }
+        }
+
+        private readonly OnlineModule module;
+
+        public TemperatureModuleTests(OnlineModule module)
+        {
+            this.module = module;
+        }
+
+        private static double Settled(Func<double> reading, double expected)
+        {
+            double value = double.NaN;
+            for (int i = 0; i < 40; i++)
+            {
+                value = reading();
+                if (Math.Abs(value - expected) < 0.05) break;
+                Thread.Sleep(100);
+            }
+            return value;
+        }
+
+        [Fact]
+        public void OnlineModuleShowsBothChannelsTemperatures()
+        {
+            Temperature tm = Temperature.Entity;
+            Assert.Equal(ModuleStatus.Online, tm.ModuleStatus);
+            Assert.Equal("DTM24000001", tm.SN);
+            Assert.IsType<RTD_MChannel>(tm.CurrentMChannel1);
+            Assert.IsType<TC_MChannel>(tm.CurrentMChannel2);
+            Assert.Equal(25.0, Settled(() => tm.CurrentMChannel1.PV.Value, 25.0), 2);
+            Assert.Equal(100.0, Settled(() => tm.CurrentMChannel2.PV.Value, 100.0), 2);
+        }
+
+        [Fact]
+        public void ChannelSwitchTakesEffect()
+        {
+            Temperature tm = Temperature.Entity;
+            Assert.True(tm.LoadMChannel(FunctionType.TMChannel1));
+            Assert.IsType<TC_MChannel>(tm.CurrentMChannel1);
+            Assert.True(tm.LoadMChannel(FunctionType.TMChannel1_External));
+            Assert.IsType<RTD_MChannel>(tm.CurrentMChannel1);
+            Assert.Equal(25.0, Settled(() => tm.CurrentMChannel1.PV.Value, 25.0), 2);
+        }
+
+        [Fact]
+        public void ThermocoupleBeyondItsInputRangeIsOverRange()
+        {
+            TemperatureMChannel ch2 = Temperature.Entity.CurrentMChannel2;
+            module.Config.Set("DTM.CH2.Sensor", "mV");
+            module.Config.Set("DTM.CH2.Value", 95);
+            try
+            {
+                for (int i = 0; i < 40 && !ch2.IsOverRange; i++) Thread.Sleep(100);
+                Assert.True(ch2.IsOverRange);
+                Assert.True(double.IsNaN(ch2.PV.Value));
+            }
+            finally
+            {
+                module.Config.Set("DTM.CH2.Sensor", "K");
+                module.Config.Set("DTM.CH2.Value", 100);
+            }
+            Assert.Equal(100.0, Settled(() => ch2.PV.Value, 100.0), 2);
+            Assert.False(ch2.IsOverRange);
+        }
+
+        [Fact]
+        public void WithoutTheModuleTheStartEndsOffline()
+        {
+            module.Dtm.Stop();
+            try
+            {
+                Assert.False(module.Start());
+                Assert.Equal(ModuleStatus.Offline, Temperature.Entity.ModuleStatus);
+            }
+            finally
+            {
+                module.Plug();
+            }
+            Assert.True(module.Start());
+            Assert.Equal(ModuleStatus.Online, Temperature.Entity.ModuleStatus);
+        }
+    }
+}

@@ -235,12 +235,13 @@ namespace BRILERO.Module.ExternalModules
             {
                 while (owner.running)
                 {
+                    idle.Reset();
                     if (owner.suspended)
                     {
+                        idle.Set();
                         owner.resumed.WaitOne();
                         continue;
                     }
-                    idle.Reset();
                     try
                     {
                         IExternalChannel module = Probe();

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using BRILERO.Core.Platform.BMP;
 using BRILERO.Module.ChannelConfigs;
+using BRILERO.Module.Common;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Tests.Devices;
 using DeviceSimulator;
@@ -78,6 +80,11 @@ namespace BRILERO.Tests.External
             return PA.IsOnline && Math.Abs(PressureUnit.Convert(PA.PV.Value, PA.PV.Unit, PressureUnit.kPa) - kPa) < 0.01;
         }
 
+        private static bool AtmosphereIs(double kPa)
+        {
+            return Math.Abs(PressureUnit.Convert(BMP.Entity.PV.Value, BMP.Entity.PV.Unit, PressureUnit.kPa) - kPa) < 0.01;
+        }
+
         private static void SetPType(PressureType type)
         {
             PressureConfig config = (PressureConfig)PA.CurrentConfig;
@@ -99,9 +106,8 @@ namespace BRILERO.Tests.External
         public void GaugeReadingTurnsAbsoluteThroughTheBarometer()
         {
             Assert.True(WaitFor(() => PAReads(150)));
-            Assert.True(WaitFor(() => BMP.Entity.PV.Value > 0));
+            Assert.True(WaitFor(() => AtmosphereIs(101.325)));
             double atmosphere = PressureUnit.Convert(BMP.Entity.PV.Value, BMP.Entity.PV.Unit, PressureUnit.kPa);
-            Assert.Equal(101.325, atmosphere, 2);
             try
             {
                 SetPType(PressureType.Absolute);
@@ -112,6 +118,25 @@ namespace BRILERO.Tests.External
                 SetPType(PressureType.Gauge);
             }
             Assert.True(WaitFor(() => PAReads(150)));
+        }
+
+        [Fact]
+        public void SinglePointCalibrationOffsetsTheBarometer()
+        {
+            Assert.True(WaitFor(() => AtmosphereIs(101.325)));
+            try
+            {
+                Assert.True(BMP388.WriteSinglePointCalibrationData(CalibrationRole.User, new BMPCalibrationPointData(true, 101.5f, 101.3f, new DateTime(2026, 3, 1))));
+                Assert.True(BMP388.ReadSinglePointCalibrationData(CalibrationRole.User, out BMPCalibrationPointData stored));
+                BMP388.ReadCalibrationDate(stored, out int year, out int month, out int day);
+                Assert.Equal(new[] { 2026, 3, 1 }, new[] { year, month, day });
+                Assert.True(WaitFor(() => AtmosphereIs(101.525)));
+            }
+            finally
+            {
+                BMP388.ClearSinglePointCalibrationData();
+            }
+            Assert.True(WaitFor(() => AtmosphereIs(101.325)));
         }
 
         [Fact]

@@ -14,14 +14,15 @@ namespace BRILERO.Tests.Devices
         private static readonly List<string> lines = new List<string>();
 
         /// <summary>
-        /// Starts the role and returns the port name it is on.
+        /// Starts the role and returns the port name it is on (portName: a fixed one, replugged).
         /// </summary>
-        public static string Plug(SerialRole role)
+        public static string Plug(SerialRole role, string portName = null)
         {
             role.Start(0);
             lock (lines)
             {
-                string portName = "COM" + (100 + lines.Count);
+                portName = portName ?? "COM" + (100 + lines.Count);
+                lines.RemoveAll(line => line.StartsWith(portName + "="));
                 lines.Add(portName + "=127.0.0.1:" + role.Port);
                 File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config"), lines);
                 return portName;

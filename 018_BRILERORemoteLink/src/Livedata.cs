@@ -6,7 +6,6 @@ using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
 using BRILERO.Module.Common;
 using BRILERO.Module.BaseChannels;
-using SelreFen.Formulae.Pressure;
 using SelreFen.Application.Core;
 using BRILERO.Module.Temperature.Channels;
 

@@ -1,8 +1,6 @@
 using System;
 using ProtoBuf;
 using SelreFen.Formulae;
-using SelreFen.Formulae.Std;
-using SelreFen.Formulae.Std.Math;
 using SelreFen.Application.Core;
 using BRILERO.Module;
 using BRILERO.Module.BaseChannels;

@@ -67,7 +67,14 @@ namespace BRILERO.UI.Components
         LeftTop,
         RightMiddle,
         RightBottom,
-        RightTop
+        RightTop,
+        /// <summary>
+        /// Sides combined by the panels (Left | Top, Left | Bottom); they lie outside 0-9.
+        /// </summary>
+        Left = 0x10,
+        Right = 0x20,
+        Top = 0x40,
+        Bottom = 0x80
     }
 
     public enum RuningInfoButtonStyle

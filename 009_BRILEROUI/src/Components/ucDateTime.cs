@@ -1341,16 +1341,4 @@ namespace BRILERO.UI.Components
 
         #endregion
     }
-    /// <summary>
-    /// 日期时间选择方式
-    /// </summary>
-    public enum DateType
-    {
-        /// <summary>
-        /// The values 0, 1 and 2 follow declaration order.
-        /// </summary>
-        YearMonthDay=0,
-        HourMinuteSecond,
-        TimeSpan
-    }
 }

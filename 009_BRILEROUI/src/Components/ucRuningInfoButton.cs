@@ -535,7 +535,12 @@ namespace BRILERO.UI.Components
             { 
                 // Locked tiles are shown in grey. This runs after everything else is drawn so that
                 // all content is converted.
-                bitmap = BRILERO.Windows.Drawing.ImageConverter.ConvertToGrayWithoutDefaultKeyColor(bitmap);
+                Bitmap gray = BRILERO.Windows.Drawing.ImageConverter.ConvertToGrayWithoutDefaultKeyColor(bitmap);
+                // The frame below is drawn on the grey copy, so the old bitmap and its graphics go.
+                g.Dispose();
+                bitmap.Dispose();
+                bitmap = gray;
+                g = Graphics.FromImage(bitmap);
             }
 
             if (Selected)

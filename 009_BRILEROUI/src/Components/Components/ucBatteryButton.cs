@@ -185,7 +185,12 @@ namespace BRILERO.UI.Components.Components
 
             if (Locked)
             {
-                bitmap = BRILERO.Windows.Drawing.ImageConverter.ConvertToGrayWithoutDefaultKeyColor(bitmap);
+                Bitmap gray = BRILERO.Windows.Drawing.ImageConverter.ConvertToGrayWithoutDefaultKeyColor(bitmap);
+                // The frame below is drawn on the grey copy, so the old bitmap and its graphics go.
+                g.Dispose();
+                bitmap.Dispose();
+                bitmap = gray;
+                g = Graphics.FromImage(bitmap);
             }
 
             if (Selected)

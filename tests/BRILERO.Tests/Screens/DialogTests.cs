@@ -1,0 +1,143 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BRILERO.Tests.Controls;
+using BRILERO.UI.Base.SensorLibrary;
+using BRILERO.UI.Components;
+using BRILERO.UI.Components.Components;
+using BRILERO.UI.Components.PopupForms;
+using BRILERO.Windows.Forms;
+using SelreFen.Application.Core;
+using Xunit;
+
+namespace BRILERO.Tests.Screens
+{
+    /// <summary>
+    /// The instrument's dialogs (009, 012) opened and tapped as their callers do.
+    /// </summary>
+    public class DialogTests
+    {
+        static DialogTests()
+        {
+            global::Resources.StringsManager.SetCurrentLanguage("en-US");
+        }
+
+        /// <summary>
+        /// Centre of a key of the 352 x 352 scientific pad (4 x 4 keys of 82 px, 4 px apart).
+        /// </summary>
+        private static void Key(ucScientificNumericKeypad pad, int col, int row)
+        {
+            Touch.Tap(pad, 5 + col * 86 + 41, 5 + row * 86 + 41);
+        }
+
+        [Fact]
+        public void MessagePopupReturnsTheTappedButtonAndShowsOnePerKey()
+        {
+            Guid key = Guid.NewGuid();
+            DialogResult second = DialogResult.Abort;
+            Dialogs.WhenShown<IMessagePopup>(popup =>
+            {
+                second = GlobalPopupManager.ShowMessagePopup(key, "again", "T", MessageBoxButtons.OK, MessageBoxIcon.None);
+                ucButton yes = popup.Controls.OfType<ucButton>().Single(b => b.Left == 240);
+                Touch.Tap(yes, 10, 10);
+            });
+
+            DialogResult result = GlobalPopupManager.ShowMessagePopup(key, "Overwrite?", "Title", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
+            Assert.Equal(DialogResult.Yes, result);
+            Assert.Equal(DialogResult.None, second);
+            Assert.Empty(Application.OpenForms.OfType<IMessagePopup>());
+        }
+
+        [Fact]
+        public void NumericBoxRefusesAValueOutsideItsRangeAndTakesOneInside()
+        {
+            using (NewNumericBox box = new NewNumericBox(0, 59, 0) { Value = 10, TextSelected = true })
+            {
+                box.Show();
+                ucScientificNumericKeypad pad = box.Controls.OfType<ucScientificNumericKeypad>().Single();
+                Key(pad, 1, 1);      // 5
+                Key(pad, 2, 1);      // 6
+                Key(pad, 0, 2);      // 7
+                Key(pad, 3, 3);      // Enter
+                Assert.Equal(DialogResult.None, box.DialogResult);
+                Assert.Equal(10, box.Value);
+
+                Key(pad, 0, 1);      // 4 replaces the selected text
+                Key(pad, 3, 3);
+                Assert.Equal(DialogResult.OK, box.DialogResult);
+                Assert.Equal(4, box.Value);
+            }
+        }
+
+        [Fact]
+        public void NumericBoxRefusesMoreDecimalsThanAllowed()
+        {
+            using (NewNumericBox box = new NewNumericBox(0, 100, 1) { TextSelected = true })
+            {
+                box.Show();
+                ucScientificNumericKeypad pad = box.Controls.OfType<ucScientificNumericKeypad>().Single();
+                Key(pad, 0, 0);      // 1
+                Key(pad, 2, 3);      // .
+                Key(pad, 1, 0);      // 2
+                Key(pad, 2, 0);      // 3
+                Key(pad, 3, 3);
+                Assert.Equal(DialogResult.None, box.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void SelectionsBoxOffersTheEnabledUnitsAndATapChoosesOne()
+        {
+            var units = new System.Collections.Generic.Dictionary<Unit, bool> { { TemperatureUnit.C, true }, { TemperatureUnit.K, false }, { TemperatureUnit.F, true } };
+            using (SelectionsBoxForm box = new SelectionsBoxForm(units, TemperatureUnit.C))
+            {
+                box.Show();
+                ucRadioItem[] rows = box.Controls.OfType<ucRadioItem>().ToArray();
+                Assert.Equal(new[] { "°C", "°F" }, rows.Select(r => r.Text));
+                Assert.True(rows[0].Checked);
+
+                Touch.Tap(rows[1], 10, 10);
+
+                Assert.Same(TemperatureUnit.F, box.unit);
+                Assert.Equal(DialogResult.OK, box.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void SensorLibraryListsTheChosenKindAndReturnsATappedSensor()
+        {
+            using (SensorTypeSelectForm form = new SensorTypeSelectForm(true))
+            {
+                form.Show();
+                ucMenuItem tc = form.Controls.OfType<SensorMgrFormMenu>().Single().itemIndustryTC;
+                Touch.Tap(tc, 10, 10);
+                ucButton[] rows = form.Controls.OfType<ucButton>().Where(b => b.Alignment == Alignment.MiddleLeft).ToArray();
+                Assert.Equal(new[] { "B", "E", "J", "K", "N", "R", "S", "T" }, rows.Select(r => r.Text));
+
+                Touch.Tap(rows[3], 10, 10);
+
+                Assert.Equal(SensorsCheck.TC, form.SensorsCheck);
+                Assert.Equal("K", form.SensorName);
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+        }
+
+        [Fact]
+        public void LockedSelectedTileKeepsItsFrame()
+        {
+            var tile = new ucRuningInfoButton { Size = new Size(172, 135), Locked = true, Selected = true };
+            using (Form form = Touch.Host(tile))
+            using (Bitmap bmp = new Bitmap(tile.Width, tile.Height))
+            {
+                using (Graphics g = Graphics.FromImage(bmp))
+                    typeof(Control).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tile, new object[] { new PaintEventArgs(g, tile.ClientRectangle) });
+                Color frame = global::Resources.ThemesManager.Theme.LabelBoxSelectedBorderClr;
+                Assert.Contains(Enumerable.Range(0, 5).Select(x => bmp.GetPixel(x, tile.Height / 2).ToArgb()), c => c == frame.ToArgb());
+            }
+        }
+    }
+}

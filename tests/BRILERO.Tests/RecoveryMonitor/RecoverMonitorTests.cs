@@ -8,8 +8,9 @@ namespace BRILERO.Tests.RecoveryMonitor
 {
     /// <summary>
     /// RecoverMonitor.exe run under Mono the way the device starts it, each start in its own folder and
-    /// registry; a "reboot" is the next start with no arguments.
+    /// registry; a "reboot" is the next start with no arguments. They run alone (see RunsAlone).
     /// </summary>
+    [Collection(RunsAlone.Name)]
     public class RecoverMonitorTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "rm_" + Guid.NewGuid().ToString("N"));
@@ -132,7 +133,10 @@ namespace BRILERO.Tests.RecoveryMonitor
             Run();
 
             Assert.Equal("autorun\n", File.ReadAllText(Path.Combine(dir, "autorun.out")));
-            Assert.Equal("recovery\nrecovery\n", File.ReadAllText(Path.Combine(dir, "recovery.out")));
+            string recovery = Path.Combine(dir, "recovery.out");
+            for (int i = 0; i < 100 && !(File.Exists(recovery) && File.ReadAllText(recovery).Length >= 18); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal("recovery\nrecovery\n", File.ReadAllText(recovery));
             Assert.Equal("", Value("AutoRunPath"));
         }
 

@@ -52,23 +52,30 @@ namespace BRILERO.Tests.Screens
         }
 
         [Fact]
-        public void NumericBoxRefusesAValueOutsideItsRangeAndTakesOneInside()
+        public void DateTimeValueTapOpensTheNumericBoxWhichRefusesAMinuteOutsideItsRange()
         {
-            using (NewNumericBox box = new NewNumericBox(0, 59, 0) { Value = 10, TextSelected = true })
+            var editor = new ucDateTime { DateType = DateType.HourMinuteSecond, CurrentTime = new DateTime(2026, 1, 2, 10, 20, 30) };
+            using (Form form = Touch.Host(editor))
             {
-                box.Show();
-                ucScientificNumericKeypad pad = box.Controls.OfType<ucScientificNumericKeypad>().Single();
-                Key(pad, 1, 1);      // 5
-                Key(pad, 2, 1);      // 6
-                Key(pad, 0, 2);      // 7
-                Key(pad, 3, 3);      // Enter
-                Assert.Equal(DialogResult.None, box.DialogResult);
-                Assert.Equal(10, box.Value);
+                bool refused = false;
+                Dialogs.WhenShown<NewNumericBox>(box =>
+                {
+                    ucScientificNumericKeypad pad = box.Controls.OfType<ucScientificNumericKeypad>().Single();
+                    Key(pad, 2, 0);      // 3
+                    Key(pad, 0, 2);      // 7 -> 37
+                    Key(pad, 0, 1);      // 4 -> 374
+                    Key(pad, 3, 3);      // Enter
+                    refused = box.Visible && box.DialogResult == DialogResult.None;
+                    Key(pad, 0, 1);      // 4 replaces the refused entry
+                    Key(pad, 1, 1);      // 5
+                    Key(pad, 3, 3);
+                });
+                ucButton minute = (ucButton)typeof(ucDateTime).GetField("btnValue2", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
 
-                Key(pad, 0, 1);      // 4 replaces the selected text
-                Key(pad, 3, 3);
-                Assert.Equal(DialogResult.OK, box.DialogResult);
-                Assert.Equal(4, box.Value);
+                Touch.Tap(minute, 10, 10);
+
+                Assert.True(refused);
+                Assert.Equal(new DateTime(2026, 1, 2, 10, 45, 30), editor.CurrentTime);
             }
         }
 

@@ -51,9 +51,9 @@ namespace BRILERO.Windows.Forms
         public Color ActivedBackColor { get; set; } = global::Resources.ThemesManager.Theme.ButtonActivedBackClr;
 
         /// <summary>
-        /// The background while not pressed, instead of BackColor, when set.
+        /// No pressed background: the button keeps BackColor while pressed.
         /// </summary>
-        public Color CancelSelectedColor { get; set; } = Color.Empty;
+        public bool CancelSelectedColor { get; set; }
 
         /// <summary>
         /// The language text of LocalizableTextKeyword when the language has it, else the text set.
@@ -178,7 +178,7 @@ namespace BRILERO.Windows.Forms
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 bool pressed = Enabled && !isGrayed && (Active || Focused);
-                Color back = pressed ? ActivedBackColor : CancelSelectedColor != Color.Empty ? CancelSelectedColor : BackColor;
+                Color back = pressed && !CancelSelectedColor ? ActivedBackColor : BackColor;
                 if (TransParent || Round)
                     GraphicsHelper.DrawBackground(g, this);
                 if (!TransParent || pressed)

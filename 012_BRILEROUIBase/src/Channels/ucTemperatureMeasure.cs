@@ -164,6 +164,8 @@ namespace BRILERO.UI.Base.Channels
         public ucTemperatureMeasure(int channelNo)
         {
             InitializeComponent();
+            // The tool menu's Settings item opens the settings screen of the channel's sensor kind.
+            BTNMenu.SettingTapped += (s, e) => { if (CurrentChannel.CurrentConfig is TCConfig) TCbtnSetting_Tapped(s, e); else if (CurrentChannel.CurrentConfig is RTDConfig) RTDbtnSetting_Tapped(s, e); };
             // Layout is suspended while fonts, images and the channel are applied. Relayout then
             // positions everything for the current height.
             SuspendLayout();
@@ -480,8 +482,9 @@ namespace BRILERO.UI.Base.Channels
             UIHelper.UIThread(this, () =>
             {
                 BaseChannel bc = null;
-                // _channelNo must be 0, 1 or 5. Any other value leaves bc null, and the next line
-                // dereferences it.
+                // In data logger mode _channelNo is a list index, so the panel's own channel is
+                // read; otherwise 0, 1 and 5 pick the temperature channel.
+                if (ChannelManager.Entity.Mode == ManagerMode.DataLogger) bc = CurrentChannel; else
                 switch (_channelNo)
                 {
                     case 0: bc = entity.CurrentMChannel1; break;
@@ -538,6 +541,7 @@ namespace BRILERO.UI.Base.Channels
             UIHelper.UIThread(this, () =>
             {
                 BaseChannel bc = null;
+                if (ChannelManager.Entity.Mode == ManagerMode.DataLogger) bc = CurrentChannel; else
                 switch (_channelNo)
                 {
                     case 0: bc = entity.CurrentMChannel1; break;

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using BRILERO.App.Base;
+using BRILERO.Core.Settings;
 using BRILERO.Windows.Forms;
 using SelreFen.OS;
 using SelreFen.OS.IPC;
@@ -62,6 +63,9 @@ namespace BRILERO
             this.lblUpdateMessage.BackColor = Resources.ThemesManager.Theme.DiaglogBackClr;
             this.lblUpdateMessage.Visible = false;
             this.Controls.Add(this.lblUpdateMessage);
+
+            if (ApplicationsConfig.AgingEnabled)
+                AddApplication(new BRILERO.App.Aging.Aging());
 
             this.ResumeLayout(false);
         }

@@ -15,8 +15,7 @@ namespace BRILERO.Tests.Apps
         [Fact]
         public void ExitNoticeOfTheShutdownScreenClosesIt()
         {
-            Program.Start();
-            using (MainForm form = Program.Mainform)
+            using (MainForm form = new MainForm())
             {
                 form.Show();
                 Application.DoEvents();

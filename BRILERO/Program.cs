@@ -1,6 +1,12 @@
 using System;
 using System.Windows.Forms;
+using BRILERO.BackUp;
+using BRILERO.BGM111;
+using BRILERO.Core.Platform;
+using BRILERO.Core.Settings;
+using BRILERO.Core.Settings.Configs;
 using Resources.Themes;
+using SelreFen.Protocols.SCPI;
 
 namespace BRILERO
 {
@@ -11,6 +17,12 @@ namespace BRILERO
     public static class Program
     {
         /// <summary>
+        /// The TCP port of the SCPI listener (on the loopback address) unless the first argument
+        /// names another.
+        /// </summary>
+        public const int ScpiPort = 5025;
+
+        /// <summary>
         /// The home screen; remote commands reach the screens through it.
         /// </summary>
         public static MainForm Mainform;
@@ -18,19 +30,33 @@ namespace BRILERO
         [MTAThread]
         static void Main(string[] args)
         {
-            Start();
+            Start(args.Length > 0 ? int.Parse(args[0]) : ScpiPort);
             Application.Run(Mainform);
         }
 
         /// <summary>
         /// Everything before the message loop, in the order the parts need: controls cache the
-        /// theme and texts in statics, the channels need the modules, the screens the channels.
+        /// theme and texts in statics, the channels need the powered modules, the screens the
+        /// channels. Returns the SCPI listener's port.
         /// </summary>
-        public static void Start()
+        public static int Start(int scpiPort)
         {
             ThemeResourceManager.CurrentThemeResource = new DefaultTheme();
-            Resources.StringsManager.SetCurrentLanguage("en-US");
+            string language = BRILEROHost.CurrentLanguage;
+            Resources.StringsManager.SetCurrentLanguage(string.IsNullOrEmpty(language) ? BRILEROHost.Language.Split(',')[0] : language);
+
+            if (Gpios.Initialize())
+                Gpios.InitializeBoardCard();
+
+            int port = ScpiListener.Entity.StartTcpServer(scpiPort);
+
+            if (BLEService.Instance.Start() && BLESettings.IsOpened)
+                BLEService.Instance.StartBroadcasting();
+
+            BootloaderManager.Check();
+
             Mainform = new MainForm();
+            return port;
         }
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using SelreFen.OS;
+using SelreFen.Protocols.SCPI;
 using Xunit;
 
 namespace BRILERO.Tests.Apps
@@ -12,6 +15,28 @@ namespace BRILERO.Tests.Apps
     /// </summary>
     public class MainFormTests
     {
+        [Fact]
+        public void StartBuildsTheHomeScreenAndListensForRemoteCommands()
+        {
+            int port = Program.Start(0);
+            try
+            {
+                Assert.Equal("BRILERO", Program.Mainform.Text);
+                Assert.Equal("Thermal calculator", Resources.StringsManager.GetString("Applications_ThermalCalculator"));
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                {
+                    StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                    writer.WriteLine("*IDN?");
+                    Assert.False(string.IsNullOrEmpty(new StreamReader(client.GetStream()).ReadLine()));
+                }
+            }
+            finally
+            {
+                ScpiListener.Entity.StopTcpServer();
+                Program.Mainform.Dispose();
+            }
+        }
+
         [Fact]
         public void ExitNoticeOfTheShutdownScreenClosesIt()
         {

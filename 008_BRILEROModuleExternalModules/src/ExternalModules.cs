@@ -167,6 +167,9 @@ namespace BRILERO.Module.ExternalModules
             }
         }
 
+        /// <summary>
+        /// After sleep: the ports get power again and the search for modules goes on.
+        /// </summary>
         public void Resume()
         {
             lock (syncObject)

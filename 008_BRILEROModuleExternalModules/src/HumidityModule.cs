@@ -161,7 +161,7 @@ namespace BRILERO.Module.ExternalModules
                             cycle++;
                         break;
                     case 2:
-                        this.Range = new TRange("", 4, 2, 0, 100, HumidityUnit.RH);
+                        this.Range = new TRange("", 4, 2, 0, 100, HumidityUnit.RH, "");
                         // int.MaxValue marks the end; it is checked right after the switch, before
                         // the retry count.
                         cycle = int.MaxValue; //Finish

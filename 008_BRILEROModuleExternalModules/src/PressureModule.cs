@@ -1390,7 +1390,7 @@ namespace BRILERO.Module.ExternalModules
                     if (unit == null)
                         unit = Units.GetUnitByName(unitText) as PressureUnit;
                     if (unit != null)
-                        datas.Add(PressureUnit.Convert(pv, unit, PUnit));
+                        datas.Add((float)PressureUnit.Convert(pv, unit, PUnit));
                 }
             }
             // Always returns true. An empty list means no usable burst data arrived.

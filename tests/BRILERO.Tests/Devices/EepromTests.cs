@@ -5,8 +5,10 @@ using Xunit;
 namespace BRILERO.Tests.Devices
 {
     /// <summary>
-    /// The EEPROM writer (MP24AA16) on the board's I²C bus.
+    /// The EEPROM writer (MP24AA16) on the board's I²C bus. The tests of the board's bus run one
+    /// at a time: MP24AA16 selects the address and writes in separate calls.
     /// </summary>
+    [Collection("Board")]
     public class EepromTests
     {
         [Fact]

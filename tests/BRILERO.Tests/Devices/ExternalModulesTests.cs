@@ -12,6 +12,7 @@ namespace BRILERO.Tests.Devices
     /// The external ports with a simulated pressure module (gauge, -100…700 kPa, sensing 150 kPa)
     /// on port A and a humidity probe (45 %RH, 23 °C) on port B; the barometer senses 101.325 kPa.
     /// </summary>
+    [Collection("Board")]
     public class ExternalModulesTests : IClassFixture<ExternalModulesTests.Ports>
     {
         public class Ports : IDisposable

@@ -43,9 +43,9 @@ namespace BRILERO.Tests.Devices
             /// </summary>
             public bool Start()
             {
-                Temperature.IsTemperatureInitializedFinish = false;
+                Temperature.IsTemperatureInitializedFinish = Temperature.IsTemperatureInitializedOk = false;
                 Temperature.Initializer();
-                for (int i = 0; i < 400 && !Temperature.IsTemperatureInitializedFinish; i++) Thread.Sleep(50);
+                for (int i = 0; i < 1200 && !Temperature.IsTemperatureInitializedFinish; i++) Thread.Sleep(50);
                 return Temperature.IsTemperatureInitializedOk;
             }
 

@@ -1,15 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using BRILERO.Core.Platform.TdxAllLibraries;
 using BRILERO.Core.Platform.TdxAllLibraries.TdxCommon;
+using BRILERO.Module.Common;
+using SelreFen.Conversion;
 
 namespace BRILERO.Core.Platform.BMP
 {
     /// <summary>
     /// The BMP388 barometer on I²C (address 0x76): one forced measurement per read, compensated with
-    /// the chip's trimming coefficients by the datasheet's formulae. The serial number is kept in
-    /// the 24AA16 EEPROM (first 16 bytes).
+    /// the chip's trimming coefficients by the datasheet's formulae, then corrected by the
+    /// calibration records. The serial number and the records are kept in the 24AA16 EEPROM: the
+    /// serial number in bytes 0-15, each record in a 32-byte slot (flag, point count, reference and
+    /// measured values as big-endian floats, year (2 bytes), month, day).
     /// </summary>
     public static class BMP388
     {
@@ -17,6 +22,8 @@ namespace BRILERO.Core.Platform.BMP
         private const int SLAVE = 0x76, EEPROM = 0x50, SN_LENGTH = 16;
         private const int REG_CHIP_ID = 0x00, REG_STATUS = 0x03, REG_DATA = 0x04, REG_PWR_CTRL = 0x1B, REG_NVM_PAR = 0x31;
         private const byte CHIP_ID = 0x50;
+        private const ushort SLOT_PRODUCE = 0x20, SLOT_MULTI_USER = 0x40, SLOT_MULTI_FACTORY = 0x60, SLOT_SINGLE = 0x80;
+        private const int SLOT_LENGTH = 32, MAX_POINTS = 3;
         /// <summary>
         /// Pressure and temperature on, forced mode.
         /// </summary>
@@ -29,8 +36,10 @@ namespace BRILERO.Core.Platform.BMP
 
         #region Public
         /// <summary>
-        /// Reads the chip once. Without calibration records every stage equals the chip's pressure
-        /// (kPa); temperature in °C. False when the chip does not answer.
+        /// Reads the chip once: its pressure (kPa), corrected by the production record, then by the
+        /// user two-point record (the factory one without it), then by the single-point offset;
+        /// temperature in °C. A missing record leaves its stage unchanged. False when the chip does
+        /// not answer.
         /// </summary>
         public static bool ReadValue(out float pressureRaw, out float pressureProduce, out float pressureMulti, out float pressureOffset, out float pressure, out float temperature)
         {
@@ -42,7 +51,11 @@ namespace BRILERO.Core.Platform.BMP
 
                 double tLin = CompensateTemperature(data[3] | data[4] << 8 | data[5] << 16);
                 double pa = CompensatePressure(data[0] | data[1] << 8 | data[2] << 16, tLin);
-                pressureRaw = pressureProduce = pressureMulti = pressureOffset = pressure = (float)(pa / 1000);
+                pressureRaw = (float)(pa / 1000);
+                pressureProduce = Correct(pressureRaw, ReadSlot(SLOT_PRODUCE));
+                float[][] multi = ReadSlot(SLOT_MULTI_USER) ?? ReadSlot(SLOT_MULTI_FACTORY);
+                pressureMulti = Correct(pressureProduce, multi);
+                pressureOffset = pressure = Correct(pressureMulti, ReadSlot(SLOT_SINGLE));
                 temperature = (float)tLin;
                 return true;
             }
@@ -70,6 +83,133 @@ namespace BRILERO.Core.Platform.BMP
             {
                 return MP24AA16.Initialize() == 0 && MP24AA16.Write(0, bytes);
             }
+        }
+        #endregion
+
+        #region Calibration records
+        public static bool ReadMultiPointCalibrationData(CalibrationRole role, out BMPCalibrationPointData data)
+        {
+            return ReadPointData(role == CalibrationRole.User ? SLOT_MULTI_USER : SLOT_MULTI_FACTORY, role, out data);
+        }
+
+        public static bool ReadSinglePointCalibrationData(CalibrationRole role, out BMPCalibrationPointData data)
+        {
+            return ReadPointData(SLOT_SINGLE, role, out data);
+        }
+
+        public static bool ReadProduceCalibrationData(out BMPCalibrationProducePointData data)
+        {
+            data = new BMPCalibrationProducePointData();
+            byte[] slot;
+            lock (sync) slot = Open() ? Read(EEPROM, SLOT_PRODUCE, SLOT_LENGTH) : null;
+            if (slot == null) return false;
+            float[][] points = Points(slot);
+            if (points != null) data = new BMPCalibrationProducePointData(points[0], points[1]);
+            return true;
+        }
+
+        public static void ReadCalibrationDate(BMPCalibrationPointData data, out int year, out int month, out int day)
+        {
+            year = data.Date.Year;
+            month = data.Date.Month;
+            day = data.Date.Day;
+        }
+
+        public static bool WriteMultiPointCalibrationData(CalibrationRole role, BMPCalibrationPointData data)
+        {
+            return WriteSlot(role == CalibrationRole.User ? SLOT_MULTI_USER : SLOT_MULTI_FACTORY, data.RefValues, data.MeaValues, data.Date);
+        }
+
+        public static bool WriteSinglePointCalibrationData(CalibrationRole role, BMPCalibrationPointData data)
+        {
+            return WriteSlot(SLOT_SINGLE, data.RefValues, data.MeaValues, data.Date);
+        }
+
+        public static bool WriteProduceCalibrationData(BMPCalibrationProducePointData data)
+        {
+            return WriteSlot(SLOT_PRODUCE, data.RefValues, data.MeaValues, DateTime.Today);
+        }
+
+        public static bool ClearMultiPointCalibrationData(CalibrationRole role)
+        {
+            return WriteSlot(role == CalibrationRole.User ? SLOT_MULTI_USER : SLOT_MULTI_FACTORY, null, null, DateTime.MinValue);
+        }
+
+        public static bool ClearSinglePointCalibrationData()
+        {
+            return WriteSlot(SLOT_SINGLE, null, null, DateTime.MinValue);
+        }
+
+        private static bool ReadPointData(ushort address, CalibrationRole role, out BMPCalibrationPointData data)
+        {
+            data = new BMPCalibrationPointData();
+            byte[] slot;
+            lock (sync) slot = Open() ? Read(EEPROM, address, SLOT_LENGTH) : null;
+            if (slot == null) return false;
+            float[][] points = Points(slot);
+            int n = slot[1];
+            if (points != null)
+                data = new BMPCalibrationPointData(role == CalibrationRole.User, points[0], points[1], new DateTime(slot[2 + 8 * n] << 8 | slot[3 + 8 * n], slot[4 + 8 * n], slot[5 + 8 * n]));
+            return true;
+        }
+
+        /// <summary>
+        /// A slot's reference and measured values; null when the slot holds no valid record.
+        /// </summary>
+        private static float[][] Points(byte[] slot)
+        {
+            int n = slot[1];
+            if (slot[0] != BMPCalibrationPointData.ValidFlag || n < 1 || n > MAX_POINTS) return null;
+            float[][] points = { new float[n], new float[n] };
+            for (int i = 0; i < n; i++)
+            {
+                points[0][i] = IBitConverter.ToSingle(slot, 2 + 4 * i, false);
+                points[1][i] = IBitConverter.ToSingle(slot, 2 + 4 * (n + i), false);
+            }
+            return points;
+        }
+
+        private static float[][] ReadSlot(ushort address)
+        {
+            byte[] slot = Read(EEPROM, address, SLOT_LENGTH);
+            return slot == null ? null : Points(slot);
+        }
+
+        /// <summary>
+        /// Writes a record, or an empty slot for null values.
+        /// </summary>
+        private static bool WriteSlot(ushort address, float[] refValues, float[] meaValues, DateTime date)
+        {
+            List<byte> slot = new List<byte>();
+            if (refValues != null)
+            {
+                int n = refValues.Length;
+                if (n < 1 || n > MAX_POINTS || meaValues == null || meaValues.Length < n) return false;
+                slot.Add(BMPCalibrationPointData.ValidFlag);
+                slot.Add((byte)n);
+                foreach (float r in refValues) slot.AddRange(IBitConverter.GetBytes(r, false));
+                for (int i = 0; i < n; i++) slot.AddRange(IBitConverter.GetBytes(meaValues[i], false));
+                slot.AddRange(new byte[] { (byte)(date.Year >> 8), (byte)date.Year, (byte)date.Month, (byte)date.Day });
+            }
+            while (slot.Count < SLOT_LENGTH) slot.Add(0xFF);
+            lock (sync)
+            {
+                return MP24AA16.Initialize() == 0 && MP24AA16.Write(address, slot.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// The value corrected by a record (references against readings): one point shifts it, more
+        /// points map it along the line between the two nearest readings.
+        /// </summary>
+        private static float Correct(float value, float[][] points)
+        {
+            if (points == null) return value;
+            float[] r = points[0], m = points[1];
+            if (r.Length == 1) return value + r[0] - m[0];
+            int i = r.Length == 3 && value > m[1] ? 1 : 0;
+            if (m[i + 1] == m[i]) return value + r[i] - m[i];
+            return r[i] + (value - m[i]) * (r[i + 1] - r[i]) / (m[i + 1] - m[i]);
         }
         #endregion
 

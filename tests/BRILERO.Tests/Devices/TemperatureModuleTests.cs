@@ -12,6 +12,7 @@ namespace BRILERO.Tests.Devices
     /// The temperature module started as the instrument starts it, against a simulated DTM module
     /// on COM4: channel 1 a Pt100 at 25 °C, channel 2 a type K at 100 °C, terminals at 23 °C.
     /// </summary>
+    [Collection("Board")]
     public class TemperatureModuleTests : IClassFixture<TemperatureModuleTests.OnlineModule>
     {
         public class OnlineModule : IDisposable

@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using BRILERO.App.Base;
+using BRILERO.App.SensorLibrary;
+using BRILERO.App.ThermalCalculator;
 using BRILERO.Core.Settings;
 using BRILERO.Windows.Forms;
 using SelreFen.OS;
@@ -64,6 +66,8 @@ namespace BRILERO
             this.lblUpdateMessage.Visible = false;
             this.Controls.Add(this.lblUpdateMessage);
 
+            AddApplication(new SensorLibraryApp());
+            AddApplication(new ThermalCalculatorApp());
             if (ApplicationsConfig.AgingEnabled)
                 AddApplication(new BRILERO.App.Aging.Aging());
 

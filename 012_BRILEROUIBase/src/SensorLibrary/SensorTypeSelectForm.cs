@@ -123,6 +123,16 @@ namespace BRILERO.UI.Base.SensorLibrary
             DialogResult = DialogResult.OK;
         }
 
+        /// <summary>
+        /// Shown modally, the menu (a form of its own) is disabled with the other open forms; it
+        /// belongs to this screen.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            menu.Enabled = true;
+        }
+
         protected override void FormEscapeTapped()
         {
             DialogResult = DialogResult.Cancel;

@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using BRILERO.App.ThermalCalculator;
 using BRILERO.Tests.Controls;
+using BRILERO.Tests.Screens;
 using BRILERO.Windows.Forms;
 using SelreFen.Formulae.Temperature;
 using Xunit;
@@ -9,7 +11,8 @@ using Xunit;
 namespace BRILERO.Tests.Apps
 {
     /// <summary>
-    /// The thermal calculator's screen, typed into through its keypad.
+    /// The thermal calculator, opened from its tile on the home screen and typed into through its
+    /// keypad.
     /// </summary>
     public class ThermalCalculatorTests
     {
@@ -21,8 +24,9 @@ namespace BRILERO.Tests.Apps
         /// <summary>
         /// Taps the pad's keys: digits, '.', 'C' (clear) and '=' (Enter).
         /// </summary>
-        private static void Type(ucScientificNumericKeypad pad, string keys)
+        private static void Type(Form form, string keys)
         {
+            ucScientificNumericKeypad pad = Find<ucScientificNumericKeypad>(form, "keypad");
             foreach (char k in keys)
             {
                 int col, row;
@@ -34,67 +38,95 @@ namespace BRILERO.Tests.Apps
             }
         }
 
-        private static ThermalCalculatorForm Open(SensorType type, string name)
+        private static string Text(Form form, string name)
+        {
+            return Find<Control>(form, name).Text;
+        }
+
+        /// <summary>
+        /// Stores the sensor, taps the calculator's tile and runs the steps on the calculator,
+        /// which the Done button then closes.
+        /// </summary>
+        private static void Open(SensorType type, string name, Action<ThermalCalculatorForm> steps)
         {
             ThermalSettings.iSensorType = (int)type;
             ThermalSettings.SensorName = name;
-            ThermalCalculatorForm form = new ThermalCalculatorForm();
-            form.Show();
-            Application.DoEvents();
-            return form;
+            bool shown = false;
+            Dialogs.WhenShown<ThermalCalculatorForm>(form =>
+            {
+                shown = true;
+                try
+                {
+                    steps(form);
+                    Touch.Tap(Find<ucButton>(form, "btnDone"), 10, 10);
+                }
+                finally
+                {
+                    if (form.Visible)
+                        form.DialogResult = DialogResult.Abort;
+                }
+            });
+            using (MainForm home = new MainForm())
+            {
+                home.Show();
+                Application.DoEvents();
+                Touch.Tap(home.Controls.Find("ThermalCalculatorApp", false).Single(), 75, 60);
+            }
+            Assert.True(shown);
         }
 
         [Fact]
         public void Pt100ConvertsTemperatureToResistanceAndBack()
         {
-            using (ThermalCalculatorForm form = Open(SensorType.RTD, "PT100(385)"))
+            string resistance = null, temperature = null;
+            Open(SensorType.RTD, "PT100(385)", form =>
             {
-                var pad = Find<ucScientificNumericKeypad>(form, "keypad");
-                var temperature = Find<ucTextBox>(form, "txtTemperature");
-                var resistance = Find<ucTextBox>(form, "txtElectrical");
-
-                Type(pad, "100=");
-                Assert.Equal("138.51", resistance.Text);
-
-                // 138.51 Ω is 100.0117 °C by IEC 60751.
-                Touch.Tap(resistance, 10, 10);
-                Type(pad, "138.51=");
-                Assert.Equal("100.01", temperature.Text);
-            }
+                Type(form, "100=");
+                resistance = Text(form, "txtElectrical");
+                Touch.Tap(Find<ucTextBox>(form, "txtElectrical"), 10, 10);
+                Type(form, "138.51=");
+                temperature = Text(form, "txtTemperature");
+            });
+            Assert.Equal("138.51", resistance);
+            // 138.51 Ω is 100.0117 °C by IEC 60751.
+            Assert.Equal("100.01", temperature);
         }
 
         [Fact]
         public void EmptyFieldIsRefused()
         {
-            using (ThermalCalculatorForm form = Open(SensorType.RTD, "Pt100(385)"))
+            string temperature = null, resistance = null, message = null;
+            Open(SensorType.RTD, "Pt100(385)", form =>
             {
-                var pad = Find<ucScientificNumericKeypad>(form, "keypad");
-                Type(pad, "100=");
-                Type(pad, "C=");
-
-                Assert.Equal("", Find<ucTextBox>(form, "txtTemperature").Text);
-                Assert.Equal("138.51", Find<ucTextBox>(form, "txtElectrical").Text);
-                Assert.Equal("Enter a value first.", Find<ucLabel>(form, "lblMessage").Text);
-            }
+                Type(form, "100=");
+                Type(form, "C=");
+                temperature = Text(form, "txtTemperature");
+                resistance = Text(form, "txtElectrical");
+                message = Text(form, "lblMessage");
+            });
+            Assert.Equal("", temperature);
+            Assert.Equal("138.51", resistance);
+            Assert.Equal("Enter a value first.", message);
         }
 
         [Fact]
         public void ChosenThermocoupleIsStoredAndGivesMillivolts()
         {
-            using (ThermalCalculatorForm form = Open(SensorType.RTD, "Pt100(385)"))
+            string unit = null, millivolts = null;
+            Open(SensorType.RTD, "Pt100(385)", form =>
             {
                 Touch.Tap(Find<ucComboButton>(form, "cmbSensorType"), 180, 30);
                 Touch.Tap(Application.OpenForms.OfType<ucPopupForm>().Single().Controls.OfType<ucRadioItem>().First(), 10, 10);
-                var names = Find<ucComboButton>(form, "cmbSensorName");
-                Touch.Tap(names, 180, 30);
+                Touch.Tap(Find<ucComboButton>(form, "cmbSensorName"), 180, 30);
                 Touch.Tap(Application.OpenForms.OfType<ucPopupForm>().Single().Controls.OfType<ucRadioItem>().ElementAt(3), 10, 10);
-
-                Assert.Equal((int)SensorType.TC, ThermalSettings.iSensorType);
-                Assert.Equal("K", ThermalSettings.SensorName);
-                Assert.Equal("mV", Find<ucLabel>(form, "lblElectricalUnit").Text);
-                Type(Find<ucScientificNumericKeypad>(form, "keypad"), "100=");
-                Assert.Equal("4.096", Find<ucTextBox>(form, "txtElectrical").Text);
-            }
+                unit = Text(form, "lblElectricalUnit");
+                Type(form, "100=");
+                millivolts = Text(form, "txtElectrical");
+            });
+            Assert.Equal((int)SensorType.TC, ThermalSettings.iSensorType);
+            Assert.Equal("K", ThermalSettings.SensorName);
+            Assert.Equal("mV", unit);
+            Assert.Equal("4.096", millivolts);
         }
     }
 }

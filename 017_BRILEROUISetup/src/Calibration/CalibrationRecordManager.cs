@@ -201,7 +201,7 @@ namespace BRILERO.UI.Setup.Calibration
             {
                 if (i == 0)
                 {
-                    data2Save.AppendFormat("{0}{1}{2}{3}\r\n", _placeholder, StringsManager.GetString("Calibration_Reference"), _placeholder, StringsManager.GetString("Calibration_Pressure"));
+                    data2Save.AppendFormat("{0}{1}{2}{3}\r\n", _placeholder, StringsManager.GetString("Calibration_Reference"), _placeholder, StringsManager.GetString("Calibration_Humidity"));
                     data2Save.AppendFormat("{0}{1}{2}{3}\r\n", _placeholder, "%", _placeholder, "%");
                     data2Save.AppendFormat("{0}{1}{2}{3}\r\n", _placeholder, standards[i].Format(HM.Decimals), _placeholder, measures[i].Format(HM.Decimals));
                 }

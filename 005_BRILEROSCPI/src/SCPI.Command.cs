@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SelreFen.Protocols.SCPI;
-using SelreFen.Comm.CommEntity;
 using SelreFen.Comm;
 using SelreFen.Protocols.SCPI.Framewroks;
 using BRILERO.Module.ChannelConfigs;

@@ -246,6 +246,7 @@ namespace BRILERO.SCPI
             ScpiListener.Entity.LogError = SelreFen.IO.Log.LogHelper.WriteError;
             ScpiListener.Entity.ProcessCommandHandle = ProcessForwardModuleCommand;
             ScpiListener.Entity.BeepAction = BeepError;
+            ScpiListener.Entity.Identification = () => "BRILERO-HOST " + Core.Settings.BRILEROHost.AppVersion;
             #endregion
         }
         #endregion

@@ -21,6 +21,21 @@ namespace BRILERO.SCPI
     {
         private const string factorCalibrationCode = "3721";
 
+        /// <summary>
+        /// A line for an external module: its address (decimal), a colon, the module's command.
+        /// </summary>
+        private static readonly System.Text.RegularExpressions.Regex _ForwardModuleCommandRegex = new System.Text.RegularExpressions.Regex(@"^\d{1,3}:");
+
+        /// <summary>
+        /// A chunk of an update package: UPDate:DATA [name,]base64,crc16.
+        /// </summary>
+        private static readonly System.Text.RegularExpressions.Regex _ForwardToUpdateCommandRegex = new System.Text.RegularExpressions.Regex(@"^UPD(ATE)?:DATA\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// The device description DATA:DEVice? sends.
+        /// </summary>
+        private static readonly DeviceInfo _deviceInfo = new DeviceInfo();
+
         private static bool ProcessForwardModuleCommand(string fullCommandText, SelreFen.Comm.Core.IClient client)
         {
             if (_ForwardModuleCommandRegex.IsMatch(fullCommandText))

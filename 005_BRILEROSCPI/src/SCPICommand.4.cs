@@ -503,13 +503,13 @@ namespace BRILERO.SCPI
 
             switch (index)
             {
-                case 0:
+                case 1:
                     module = ExternalModules.Entity.ExtPA;
                     break;
-                case 1:
+                case 2:
                     module = ExternalModules.Entity.ExtPB;
                     break;
-                case 2:
+                case 3:
                     module = BMP.Entity;
                     break;
             }
@@ -633,7 +633,7 @@ namespace BRILERO.SCPI
                                         ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:E:OTYPE:{1}", address.ToString("D3"), arr[2]));
                                 }
                                 break;
-                            case "W:OUNIT:2":
+                            case "W:OUNIT" when arr.Length > 2 && arr[2] == "2":
                                 ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:E:OUNIT:1024", address.ToString("D3")));
                                 break;
                             default:
@@ -718,6 +718,9 @@ namespace BRILERO.SCPI
         #endregion
 
         #region Send a long string to Script
+        private static string test;
+        private static string valueBuffer = string.Empty;
+
         private static string testBuffer
         {
             get

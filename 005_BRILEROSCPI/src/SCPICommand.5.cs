@@ -17,7 +17,6 @@ using BRILERO.Module.Temperature;
 using BRILERO.Module.Temperature.Channels;
 using BRILERO.Module.ExternalModules;
 using SelreFen.Application.Core;
-using SelreFen.Formulae.RtdFormula;
 using SelreFen.Formulae.Temperature.RTDS;
 using SelreFen.Formulae.Temperature.TCS;
 using SelreFen.IO.Log;
@@ -557,12 +556,12 @@ namespace BRILERO.SCPI
 					double fixedCjcValue = tcCOld.FixedCJCValue_Celsius;
 					if (sensor.IsTemperatureConvertible)
                     {
-						if (commandInfo.ParamInfo.Length >= 4)
+						if (commandInfo.ParamInfo.Length > 4 && !string.IsNullOrEmpty(commandInfo.ParamInfo[4].Value))
                         {
 							// The integer is cast straight to CJCType, so the wire numbers must
 							// match the enum values.
 							cjcType = (BRILERO.Module.Common.CJCType)int.Parse(commandInfo.ParamInfo[4].Value);
-							if (cjcType == BRILERO.Module.Common.CJCType.Fixed && !string.IsNullOrEmpty(commandInfo.ParamInfo[4].Value))
+							if (cjcType == BRILERO.Module.Common.CJCType.Fixed && !string.IsNullOrEmpty(commandInfo.ParamInfo[5].Value))
                             {
 								fixedCjcValue = double.Parse(commandInfo.ParamInfo[5].Value);
 							}

@@ -15,7 +15,6 @@ using SelreFen.IO.Profile;
 using System.Security.Cryptography;
 using SelreFen.OS;
 using BRILERO.UI;
-using SelreFen.Protocols.UWP;
 using SelreFen.IO.Log;
 using Resources;
 
@@ -629,6 +628,21 @@ namespace BRILERO.SCPI
 
         }
         /// <summary>
+        /// The update package: the default one in the update folder, else (when searching) the first
+        /// package there; empty when there is none.
+        /// </summary>
+        private static string GetUpdateFilePath(bool search)
+        {
+            string path = string.Format("{0}\\{1}", FilePath.AppUpdateZipPath, UpdagePackage_Default_FileName);
+            if (File.Exists(path) || !search || !Directory.Exists(FilePath.AppUpdateZipPath))
+            {
+                return File.Exists(path) ? path : string.Empty;
+            }
+            string[] files = Directory.GetFiles(FilePath.AppUpdateZipPath, UpdatePackage_SearchPattern);
+            return files.Length > 0 ? files[0] : string.Empty;
+        }
+
+        /// <summary>
         /// 解压文件
         /// </summary>
         /// <param name="commandInfo">命令结构信息，参数为升级目录下的压缩包文件名</param>
@@ -872,7 +886,11 @@ namespace BRILERO.SCPI
             return false;
         }
         #region 应用程序操作
-        
+        /// <summary>
+        /// The program PROGram:RUN started last.
+        /// </summary>
+        private static string programName = string.Empty;
+
         //运行程序//2014-03-01
         /// <summary>
         /// 运行程序
@@ -958,6 +976,29 @@ namespace BRILERO.SCPI
                     }
                 }
             }
+            return true;
+        }
+
+        /// <summary>
+        /// 1 when the program (the one started last when none is named) runs, else 0.
+        /// </summary>
+        private static bool QueryProgramState(CommandInfo commandInfo)
+        {
+            string processName = programName;
+            if (commandInfo.ParamInfo[0].Value != string.Empty)
+            {
+                if (commandInfo.ParamInfo[0].Value.Length <= 2)
+                {
+                    AddMessageToErrorQueue(ExecutionError.Execution_error_224, commandInfo);
+                    return false;
+                }
+                processName = commandInfo.ParamInfo[0].Value.Substring(1, commandInfo.ParamInfo[0].Value.Length - 2);
+                if (!processName.StartsWith(@"\"))
+                {
+                    processName = @"\" + processName;
+                }
+            }
+            ScpiListener.Entity.WriteToOutBuffer(!string.IsNullOrEmpty(processName) && CEProcess.IsRunning(processName) ? "1" : "0");
             return true;
         }
 

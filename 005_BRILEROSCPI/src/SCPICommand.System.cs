@@ -495,6 +495,7 @@ namespace BRILERO.SCPI
 					{
 						pc = (BRILERO.Module.ChannelConfigs.PressureConfig)ch.CurrentConfig;
 						config = new BRILERO.Module.Functions.TareConfig(pc.TareConfig);
+						config.Enable = isEnable;
 						pc.TareConfig = config;
 						return ch.SetConfig(pc);
 					}
@@ -512,6 +513,7 @@ namespace BRILERO.SCPI
 					{
 						pc = (BRILERO.Module.ChannelConfigs.PressureConfig)ch.CurrentConfig;
 						config = new BRILERO.Module.Functions.TareConfig(pc.TareConfig);
+						config.Enable = isEnable;
 						pc.TareConfig = config;
 						return ch.SetConfig(pc);
 					}

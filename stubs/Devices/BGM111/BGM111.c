@@ -3,12 +3,12 @@
  * that 010's BGM111Native.cs imports. It speaks the BGAPI binary protocol over the host's
  * Output/Input/Peek callbacks: a command goes out as a 4-byte header (message type and
  * technology, 11-bit payload length, class, index) plus payload, and the call waits for the
- * response of the same class and index; events met meanwhile are queued for ble_peek_event.
+ * response of the same class and index; events met meanwhile are queued for ble_peek_event. Like
+ * BGLib, it keeps one state per process and expects its calls one at a time.
  */
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
-#include <pthread.h>
 
 typedef void (*output_fn)(uint32_t len, uint8_t *data);
 typedef int32_t (*input_fn)(uint32_t len, uint8_t *data);
@@ -28,7 +28,6 @@ struct packet {
 static output_fn out_cb;
 static input_fn in_cb;
 static peek_fn peek_cb;
-static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static struct packet queue[QUEUE_LEN];
 static int queue_head, queue_count;
 static struct packet event;
@@ -42,12 +41,10 @@ int fnBGM111(void)
 
 void ble_initialize_nonblock(output_fn output, input_fn input, peek_fn peek)
 {
-    pthread_mutex_lock(&lock);
     out_cb = output;
     in_cb = input;
     peek_cb = peek;
     queue_count = 0;
-    pthread_mutex_unlock(&lock);
 }
 
 static uint8_t msg_class(uint32_t header) { return (uint8_t)(header >> 16); }
@@ -110,19 +107,13 @@ static int command(uint8_t cls, uint8_t index, const uint8_t *payload, uint16_t 
 /* A command whose response starts with a 16-bit result; true when it is 0 (success). */
 static int command_ok(uint8_t cls, uint8_t index, const uint8_t *payload, uint16_t len)
 {
-    int ok;
-    pthread_mutex_lock(&lock);
-    ok = command(cls, index, payload, len, 1) == 0 && response.data[0] == 0 && response.data[1] == 0;
-    pthread_mutex_unlock(&lock);
-    return ok;
+    return command(cls, index, payload, len, 1) == 0 && response.data[0] == 0 && response.data[1] == 0;
 }
 
 /* system_reset (0x01 0x01): no response; the module answers with a system_boot event. */
 void ble_cmd_system_reset(uint8_t dfu)
 {
-    pthread_mutex_lock(&lock);
     command(0x01, 0x01, &dfu, 1, 0);
-    pthread_mutex_unlock(&lock);
 }
 
 /* The next event, or NULL when none is queued or waiting. A system_boot event (0x01 0x00)
@@ -131,7 +122,6 @@ void *ble_peek_event(void)
 {
     void *result = NULL;
     struct packet p;
-    pthread_mutex_lock(&lock);
     if (queue_count > 0) {
         event = queue[queue_head];
         queue_head = (queue_head + 1) % QUEUE_LEN;
@@ -151,32 +141,25 @@ void *ble_peek_event(void)
         snprintf(version, sizeof version, "%u.%u.%u.%u", d[0] | d[1] << 8, d[2] | d[3] << 8,
                  d[4] | d[5] << 8, d[6] | d[7] << 8);
     }
-    pthread_mutex_unlock(&lock);
     return result;
 }
 
 /* system_get_bt_address (0x01 0x03): the response is the 6-byte address. */
 int ble_getAddress(uint8_t *addr, uint8_t addrLen)
 {
-    int ok;
-    pthread_mutex_lock(&lock);
-    ok = command(0x01, 0x03, NULL, 0, 1) == 0;
-    if (ok)
-        memcpy(addr, response.data, addrLen < 6 ? addrLen : 6);
-    pthread_mutex_unlock(&lock);
-    return ok;
+    if (command(0x01, 0x03, NULL, 0, 1) != 0)
+        return 0;
+    memcpy(addr, response.data, addrLen < 6 ? addrLen : 6);
+    return 1;
 }
 
 /* The version of the last boot event; false before any boot. */
 int ble_getFirmwareVersion(char *versions, int length)
 {
-    int ok;
-    pthread_mutex_lock(&lock);
-    ok = version[0] != '\0' && length > 0;
-    if (ok)
-        snprintf(versions, (size_t)length, "%s", version);
-    pthread_mutex_unlock(&lock);
-    return ok;
+    if (version[0] == '\0' || length <= 0)
+        return 0;
+    snprintf(versions, (size_t)length, "%s", version);
+    return 1;
 }
 
 /* gatt_server_send_characteristic_notification (0x0a 0x05): connection, characteristic,

@@ -12,10 +12,19 @@ namespace BRILERO.Tests.Remote
 {
     /// <summary>
     /// BLEService runs the BGM111 module on COM7 through libBGM111.so; the simulated module has a
-    /// phone on its far side.
+    /// phone on its far side. BGLib's state is one per process and the program's start (another
+    /// test) starts the BLEService singleton: these tests run alone, stop it and each drive a
+    /// BLEService of their own on the port as plugged now.
     /// </summary>
+    [Collection(RunsAlone.Name)]
     public class BleLinkTests
     {
+        private static BLEService NewService()
+        {
+            BLEService.Instance.Stop();
+            return (BLEService)Activator.CreateInstance(typeof(BLEService), true);
+        }
+
         private static bool WaitFor(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
@@ -32,7 +41,7 @@ namespace BRILERO.Tests.Remote
         {
             Bgm111Role module = new Bgm111Role(new SimulatorConfig(null));
             SimulatedDevices.Plug(module, "COM7");
-            BLEService ble = BLEService.Instance;
+            BLEService ble = NewService();
             List<BLEServiceStatus> statuses = new List<BLEServiceStatus>();
             ble.OnStatusChanged = (current, previous) => { lock (statuses) statuses.Add(current); };
             ble.OnDataReceived = (connection, attribute, value) =>
@@ -58,6 +67,8 @@ namespace BRILERO.Tests.Remote
             }
             finally
             {
+                // Stop aborts the service's threads: give the last events time to be handled first.
+                Thread.Sleep(300);
                 ble.Stop();
                 module.Stop();
             }
@@ -69,7 +80,7 @@ namespace BRILERO.Tests.Remote
             Bgm111Role module = new Bgm111Role(new SimulatorConfig(null));
             SimulatedDevices.Plug(module, "COM7");
             module.Stop();
-            BLEService ble = (BLEService)Activator.CreateInstance(typeof(BLEService), true);
+            BLEService ble = NewService();
 
             Assert.True(ble.Start());
             Thread.Sleep(3000);

@@ -1,20 +1,33 @@
 using System.Reflection;
 using System.Windows.Forms;
+using Xunit;
 
 namespace BRILERO.Tests.Controls
 {
     /// <summary>
+    /// The tests that show forms share this collection and run alone, neither beside each other
+    /// (Mono's X11 driver is not safe for UI threads in parallel) nor beside other tests (they
+    /// slow timed links, like the serial ones, past their timeouts). Before them the language is set, as the
+    /// instrument's start does, because controls cache texts in static fields; and controls made on
+    /// the test threads install no WinForms synchronization context there, which would take the
+    /// await continuations of later tests on those threads and never run them.
+    /// </summary>
+    [CollectionDefinition("Screen", DisableParallelization = true)]
+    public class Screen : ICollectionFixture<Screen>
+    {
+        public Screen()
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            global::Resources.StringsManager.SetCurrentLanguage("en-US");
+        }
+    }
+
+    /// <summary>
     /// Fingers for the control tests: a press and release at a point of a control, delivered to
-    /// its mouse handlers as the window system would. Sets the language first, as the
-    /// instrument's start does, because controls cache texts in static fields.
+    /// its mouse handlers as the window system would.
     /// </summary>
     internal static class Touch
     {
-        static Touch()
-        {
-            global::Resources.StringsManager.SetCurrentLanguage("en-US");
-        }
-
         /// <summary>
         /// A form of the instrument's size, shown, holding the control.
         /// </summary>

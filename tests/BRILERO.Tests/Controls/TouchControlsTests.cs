@@ -9,6 +9,7 @@ namespace BRILERO.Tests.Controls
     /// <summary>
     /// Controls of the touch library tapped on a form.
     /// </summary>
+    [Collection("Screen")]
     public class TouchControlsTests
     {
         [Fact]

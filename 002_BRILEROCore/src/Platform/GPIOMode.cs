@@ -1,0 +1,11 @@
+namespace BRILERO.Core.Platform
+{
+    /// <summary>
+    /// The direction of a GPIO line.
+    /// </summary>
+    public enum GPIOMode
+    {
+        Input,
+        Output
+    }
+}

@@ -54,6 +54,15 @@ namespace BRILERO.Tests.Controls
         }
 
         [Fact]
+        public void HeadTextComesFromTheLanguageFileElseStaysAsSet()
+        {
+            var sw = new ucSwitchButton { HeadText = "Library", LocalizableHeadTextKeyword = "Sensor_SensorLib" };
+            Assert.Equal("Sensor library", sw.HeadText);
+            sw.LocalizableHeadTextKeyword = "NoSuchKey";
+            Assert.Equal("Library", sw.HeadText);
+        }
+
+        [Fact]
         public void EnterKeyOnASwitchTapsIt()
         {
             var sw = new ucSwitchButton();

@@ -1,15 +1,62 @@
 using System;
+using System.Windows.Forms;
+using BRILERO.BackUp;
+using BRILERO.BGM111;
+using BRILERO.Core.Platform;
+using BRILERO.Core.Settings;
+using BRILERO.Core.Settings.Configs;
+using Resources.Themes;
+using SelreFen.Protocols.SCPI;
 
 namespace BRILERO
 {
     /// <summary>
-    /// The instrument's start. The main form and the start order come with the instrument's start issue.
+    /// The instrument's start: theme and language before any control type loads, the hardware and
+    /// modules, the remote interfaces, then the home screen's message loop.
     /// </summary>
-    static class Program
+    public static class Program
     {
-        [STAThread]
+        /// <summary>
+        /// The TCP port of the SCPI listener (on the loopback address) unless the first argument
+        /// names another.
+        /// </summary>
+        public const int ScpiPort = 5025;
+
+        /// <summary>
+        /// The home screen; remote commands reach the screens through it.
+        /// </summary>
+        public static MainForm Mainform;
+
+        [MTAThread]
         static void Main(string[] args)
         {
+            Start(args.Length > 0 ? int.Parse(args[0]) : ScpiPort);
+            Application.Run(Mainform);
+        }
+
+        /// <summary>
+        /// Everything before the message loop, in the order the parts need: controls cache the
+        /// theme and texts in statics, the channels need the powered modules, the screens the
+        /// channels. Returns the SCPI listener's port.
+        /// </summary>
+        public static int Start(int scpiPort)
+        {
+            ThemeResourceManager.CurrentThemeResource = new DefaultTheme();
+            string language = BRILEROHost.CurrentLanguage;
+            Resources.StringsManager.SetCurrentLanguage(string.IsNullOrEmpty(language) ? BRILEROHost.Language.Split(',')[0] : language);
+
+            if (Gpios.Initialize())
+                Gpios.InitializeBoardCard();
+
+            int port = ScpiListener.Entity.StartTcpServer(scpiPort);
+
+            if (BLEService.Instance.Start() && BLESettings.IsOpened)
+                BLEService.Instance.StartBroadcasting();
+
+            BootloaderManager.Check();
+
+            Mainform = new MainForm();
+            return port;
         }
     }
 }

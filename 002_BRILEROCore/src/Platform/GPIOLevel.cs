@@ -1,12 +1,12 @@
 namespace BRILERO.Core.Platform
 {
     /// <summary>
-    /// The level a GPIO line is driven to; Unknown leaves the line as it is.
+    /// Level of a GPIO pin (Unknown: leave it as it is).
     /// </summary>
     public enum GPIOLevel
     {
-        Low,
-        High,
-        Unknown
+        Low = 0,
+        High = 1,
+        Unknown = 2
     }
 }

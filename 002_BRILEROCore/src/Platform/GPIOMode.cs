@@ -1,11 +1,11 @@
 namespace BRILERO.Core.Platform
 {
     /// <summary>
-    /// The direction of a GPIO line.
+    /// Direction of a GPIO pin.
     /// </summary>
     public enum GPIOMode
     {
-        Input,
-        Output
+        Input = 0,
+        Output = 1
     }
 }

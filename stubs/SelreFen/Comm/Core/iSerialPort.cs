@@ -12,7 +12,8 @@ namespace SelreFen.Comm.Core
     /// <summary>
     /// A serial port. Open succeeds when the name is mapped, whether or not a device listens: like a
     /// cable with nothing on its far end, writes then go nowhere and nothing is received. The link
-    /// is (re)made on open and on each write, so a device that comes up later is reached.
+    /// is (re)made, at the address the map gives then, on open and on each write, so a device that
+    /// comes up later is reached.
     /// </summary>
     public class iSerialPort
     {
@@ -237,21 +238,21 @@ namespace SelreFen.Comm.Core
         private bool Link()
         {
             if (socket != null) return true;
+            endPoint = PortMap.Lookup(PortName) ?? endPoint;
+            // A loopback connect is accepted or refused at once.
             Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                IAsyncResult ar = s.BeginConnect(endPoint, null, null);
-                if (ar.AsyncWaitHandle.WaitOne(200) && s.Connected)
-                {
-                    s.EndConnect(ar);
-                    s.NoDelay = true;
-                    socket = s;
-                    return true;
-                }
+                s.Connect(endPoint);
+                s.NoDelay = true;
+                socket = s;
+                return true;
             }
-            catch (SocketException) { }
-            s.Close();
-            return false;
+            catch (SocketException)
+            {
+                s.Close();
+                return false;
+            }
         }
 
         private void Unlink()

@@ -47,6 +47,15 @@ namespace BRILERO.Tests.Controls
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// A hardware key released on a form.
+        /// </summary>
+        public static void Key(Form form, Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form, new object[] { new KeyEventArgs(key) });
+        }
+
         private static void Send(Control control, string handler, int x, int y)
         {
             typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using BRILERO.Windows;
 using BRILERO.Windows.Forms;
 using Xunit;
 
@@ -31,6 +32,28 @@ namespace BRILERO.Tests.Controls
                 Assert.Equal(2, combo.SelectedIndex);
                 Assert.Equal(1, changes);
                 Assert.True(popup.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void EscapeInTheComboOptionsFirstDropsTheSelectionThenHidesThem()
+        {
+            var combo = new ucComboButton { OptionsTexts = new[] { "kPa", "bar" } };
+            using (Form form = Touch.Host(combo))
+            {
+                Touch.Tap(combo, 180, 30);
+                ucPopupForm popup = Application.OpenForms.OfType<ucPopupForm>().Single();
+                popup.Selection = popup.Controls.OfType<ucRadioItem>().First();
+                Utils.TouchEnabled = false;
+
+                Touch.Key(popup, Keys.Escape);
+                Assert.Null(popup.Selection);
+                Assert.True(popup.Visible);
+
+                Touch.Key(popup, Keys.Escape);
+                Assert.False(popup.Visible);
+                Assert.True(Utils.TouchEnabled);
+                popup.Close();
             }
         }
 

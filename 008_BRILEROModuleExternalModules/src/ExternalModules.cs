@@ -146,10 +146,13 @@ namespace BRILERO.Module.ExternalModules
                 thread.Start();
             }
 
+            /// <summary>
+            /// Waits for the thread to end, so a module it was connecting is taken offline too.
+            /// </summary>
             public void Stop()
             {
                 exit = true;
-                if (thread != null) thread.Join(3000);
+                if (thread != null) thread.Join();
                 thread = null;
                 GoOffline();
             }

@@ -48,7 +48,13 @@ namespace DeviceSimulator
 
         public void Stop()
         {
+            // A thread blocked in accept keeps a closed listener listening; shutdown wakes it.
             running = false;
+            try
+            {
+                listener.Server.Shutdown(SocketShutdown.Both);
+            }
+            catch (SocketException) { }
             listener.Stop();
             lock (sync)
             {
@@ -64,6 +70,11 @@ namespace DeviceSimulator
                 while (true)
                 {
                     TcpClient c = listener.AcceptTcpClient();
+                    if (!running)
+                    {
+                        c.Close();
+                        return;
+                    }
                     c.NoDelay = true;
                     lock (sync)
                     {
@@ -75,6 +86,7 @@ namespace DeviceSimulator
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
         }
 
         private void Receive(TcpClient c)
@@ -84,7 +96,7 @@ namespace DeviceSimulator
             {
                 NetworkStream stream = c.GetStream();
                 int n;
-                while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                while ((n = stream.Read(buffer, 0, buffer.Length)) > 0 && running)
                 {
                     byte[] data = new byte[n];
                     Array.Copy(buffer, data, n);

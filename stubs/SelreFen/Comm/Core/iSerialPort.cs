@@ -244,6 +244,8 @@ namespace SelreFen.Comm.Core
             try
             {
                 s.Connect(endPoint);
+                // With nothing listening, a loopback connect can meet itself; that is no device.
+                if (s.LocalEndPoint.Equals(s.RemoteEndPoint)) throw new SocketException((int)SocketError.ConnectionRefused);
                 s.NoDelay = true;
                 socket = s;
                 return true;

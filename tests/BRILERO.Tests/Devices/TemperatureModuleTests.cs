@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using BRILERO.Module.Base;
+using BRILERO.Module.Common;
 using BRILERO.Module.Temperature;
 using BRILERO.Module.Temperature.Channels;
 using DeviceSimulator;
@@ -126,6 +127,7 @@ namespace BRILERO.Tests.Devices
             try
             {
                 Assert.False(module.Start());
+                for (int i = 0; i < 50 && Temperature.Entity.ModuleStatus != ModuleStatus.Offline; i++) Thread.Sleep(100);
                 Assert.Equal(ModuleStatus.Offline, Temperature.Entity.ModuleStatus);
             }
             finally
@@ -134,6 +136,27 @@ namespace BRILERO.Tests.Devices
             }
             Assert.True(module.Start());
             Assert.Equal(ModuleStatus.Online, Temperature.Entity.ModuleStatus);
+        }
+
+        [Fact]
+        public void CalibrationDataRoundTripsThroughTheModule()
+        {
+            TMCommands commands = Temperature.Commands;
+            CalibrationData data = new CalibrationData(2, 0, 2, new float[] { 100f, 300f }, new float[] { 100.02f, 299.97f }, new DateTime(2026, 12, 14));
+            Assert.True(commands.SetCalibrationData(CalibrationRole.User, data));
+            try
+            {
+                Assert.True(commands.GetCalibrationData(CalibrationRole.User, 2, out CalibrationData read));
+                Assert.Equal(0x46, read.DataType);
+                Assert.Equal(data.ActualsPoints, read.ActualsPoints);
+                Assert.Equal(data.CalibrationDate, read.CalibrationDate);
+                Assert.False(commands.GetCalibrationData(CalibrationRole.Factory, 2, out read));
+            }
+            finally
+            {
+                Assert.True(commands.RestoreCalibrationData(CalibrationRole.User, 2));
+            }
+            Assert.False(commands.GetCalibrationData(CalibrationRole.User, 2, out _));
         }
     }
 }

@@ -1,9 +1,7 @@
 namespace BRILERO.Module.ExternalModules
 {
     /// <summary>
-    /// One barometer reading through its calibration stages: the chip's pressure (raw), after the
-    /// production, multi-point and single-point (offset) corrections, the result (all kPa), and the
-    /// chip's temperature (°C).
+    /// One reading of the barometer: pressures in kPa at each correction stage, temperature in °C.
     /// </summary>
     public class BMPLiveData
     {
@@ -21,11 +19,31 @@ namespace BRILERO.Module.ExternalModules
             Temperature = temperature;
         }
 
+        /// <summary>
+        /// The chip's compensated reading.
+        /// </summary>
         public float PressureRaw { get; private set; }
+
+        /// <summary>
+        /// The reading after the production calibration.
+        /// </summary>
         public float PressureProduce { get; private set; }
+
+        /// <summary>
+        /// The reading after the multi-point calibration.
+        /// </summary>
         public float PressureMulti { get; private set; }
+
+        /// <summary>
+        /// The single-point calibration's offset.
+        /// </summary>
         public float PressureOffset { get; private set; }
+
+        /// <summary>
+        /// The atmosphere: the multi-point reading plus the offset.
+        /// </summary>
         public float Pressure { get; private set; }
+
         public float Temperature { get; private set; }
     }
 }

@@ -12,51 +12,28 @@ using SelreFen.Protocols.Universal;
 namespace BRILERO.Module.ExternalModules
 {
     /// <summary>
-    /// The two external ports. Each takes a pressure module or a humidity probe: the port is probed
-    /// for a pressure module first, then for a probe; the one that answers is initialised,
-    /// connected and polled until MaxFailerCount reads in a row fail, when it goes Offline and the
-    /// port is probed again.
+    /// The two external ports. Each port has a pressure module and a humidity probe object, of
+    /// which at most one is online: its worker powers the port, probes for a pressure module and
+    /// then for a humidity probe, initialises and connects what answers, and polls it until it
+    /// fails MaxFailerCount times in a row; then the module goes offline and probing starts again.
     /// </summary>
     public class ExternalModules
     {
-        #region Defines
-        public const string PortA = "COM2";
-        public const string PortB = "COM3";
-        private const byte PressureAddress = 1;
-        private const byte HumidityAddress = 99;
+        #region constants
+        /// <summary>
+        /// The serial ports of external port A and B.
+        /// </summary>
+        public const string PortAName = "COM2", PortBName = "COM3";
+
+        /// <summary>
+        /// Pause between probes of an empty port, in ms.
+        /// </summary>
         private const int ProbeInterval = 1000;
         #endregion
 
+        #region Entity
         private static readonly object syncObject = new object();
         private static volatile ExternalModules entity = null;
-
-        private readonly ExternalPort portA;
-        private readonly ExternalPort portB;
-
-        private ExternalModules()
-        {
-            ExtPA = NewPressureModule(PortA, FunctionType.PM_ExtA, "Ext A", out ExtHA, FunctionType.HM_ExtA);
-            ExtPB = NewPressureModule(PortB, FunctionType.PM_ExtB, "Ext B", out ExtHB, FunctionType.HM_ExtB);
-            portA = new ExternalPort(ExtPA, ExtHA);
-            portB = new ExternalPort(ExtPB, ExtHB);
-        }
-
-        /// <summary>
-        /// A pressure module and a humidity probe on the same serial port.
-        /// </summary>
-        private static PressureModule NewPressureModule(string port, FunctionType pmType, string name, out HumidityModule hm, FunctionType hmType)
-        {
-            iSerialCommClient client = new iSerialCommClient(port, PressureModule.RunningBaudRate, Parity.None, 8, StopBits.One);
-            PressureModule pm = new PressureModule(Id(pmType), name, pmType, null, null, new AsyncAsciiDispatcher(client), PressureAddress, false);
-            pm.GetAtmosphere = () => (float)Unit.Convert(BMP.Entity.PV.Value, BMP.Entity.PV.Unit, PressureUnit.kPa);
-            hm = new HumidityModule(Id(hmType), name, hmType, null, null, new iUniversalDispatcher(client), HumidityAddress, false);
-            return pm;
-        }
-
-        private static Guid Id(FunctionType type)
-        {
-            return new Guid(0, 100, 1, 0, 0, 0, 0, 0, 0, 0, (byte)type);
-        }
 
         public static ExternalModules Entity
         {
@@ -66,19 +43,57 @@ namespace BRILERO.Module.ExternalModules
                 {
                     lock (syncObject)
                     {
-                        if (entity == null) entity = new ExternalModules();
+                        if (entity == null)
+                            entity = new ExternalModules();
                     }
                 }
                 return entity;
             }
         }
+        #endregion
 
-        #region Modules
-        public readonly PressureModule ExtPA;
-        public readonly PressureModule ExtPB;
-        public readonly HumidityModule ExtHA;
-        public readonly HumidityModule ExtHB;
+        #region fields
+        private readonly Port portA;
+        private readonly Port portB;
+        private volatile bool running = false;
+        private volatile bool suspended = false;
+        private readonly ManualResetEvent resumed = new ManualResetEvent(true);
+        #endregion
 
+        #region ctor
+        private ExternalModules()
+        {
+            portA = new Port(PortAName, FunctionType.PM_ExtA, FunctionType.HM_ExtA, "ExtA");
+            portB = new Port(PortBName, FunctionType.PM_ExtB, FunctionType.HM_ExtB, "ExtB");
+            foreach (PressureModule pm in new PressureModule[] { ExtPA, ExtPB })
+                pm.GetAtmosphere = Atmosphere;
+        }
+        #endregion
+
+        #region properties
+        public PressureModule ExtPA
+        {
+            get { return portA.Pressure; }
+        }
+
+        public PressureModule ExtPB
+        {
+            get { return portB.Pressure; }
+        }
+
+        public HumidityModule ExtHA
+        {
+            get { return portA.Humidity; }
+        }
+
+        public HumidityModule ExtHB
+        {
+            get { return portB.Humidity; }
+        }
+
+        /// <summary>
+        /// A module is online on port A.
+        /// </summary>
         public bool ExtAOnline
         {
             get { return ExtPA.IsOnline || ExtHA.IsOnline; }
@@ -90,124 +105,196 @@ namespace BRILERO.Module.ExternalModules
         }
         #endregion
 
-        #region Running
+        #region methods
         /// <summary>
-        /// Powers the ports and starts probing and polling them.
+        /// The barometer's reading in kPa: the atmosphere for gauge/absolute conversion.
+        /// </summary>
+        private static float Atmosphere()
+        {
+            return (float)PressureUnit.Convert(BMP.Entity.PV.Value, BMP.Entity.PV.Unit, PressureUnit.kPa);
+        }
+
+        /// <summary>
+        /// Starts the barometer and both port workers (once).
         /// </summary>
         public void Start()
         {
-            Gpios.SetExtABEnable(true);
-            portA.Start();
-            portB.Start();
+            lock (syncObject)
+            {
+                if (running)
+                    return;
+                if (!BMP.Entity.IsOnline)
+                    BMP.Entity.Initialize();
+                BMP.Entity.Start();
+                running = true;
+                suspended = false;
+                resumed.Set();
+                PressureModule.PowerOn();
+                portA.Start(this);
+                portB.Start(this);
+            }
         }
 
         /// <summary>
-        /// Stops both ports; their modules go Offline.
+        /// Ends both workers; their modules go offline and the ports lose power.
         /// </summary>
         public void Stop()
         {
-            portA.Stop();
-            portB.Stop();
+            lock (syncObject)
+            {
+                running = false;
+                resumed.Set();
+                portA.Join();
+                portB.Join();
+                PressureModule.PowerOff();
+            }
         }
 
+        /// <summary>
+        /// Before sleep: the modules go offline and the ports lose power until Resume.
+        /// </summary>
         public void Suspend()
         {
-            portA.Suspended = portB.Suspended = true;
+            lock (syncObject)
+            {
+                if (!running)
+                    return;
+                resumed.Reset();
+                suspended = true;
+                portA.WaitIdle();
+                portB.WaitIdle();
+                PressureModule.PowerOff();
+            }
         }
 
+        /// <summary>
+        /// After sleep: the ports get power again and the search for modules goes on.
+        /// </summary>
         public void Resume()
         {
-            portA.Suspended = portB.Suspended = false;
+            lock (syncObject)
+            {
+                if (!running)
+                    return;
+                PressureModule.PowerOn();
+                suspended = false;
+                resumed.Set();
+            }
+        }
+
+        private bool Working
+        {
+            get { return running && !suspended; }
         }
         #endregion
 
+        #region Port
         /// <summary>
-        /// One port's probing and polling thread.
+        /// One external port: its serial client, the two module objects on it and its worker.
         /// </summary>
-        private class ExternalPort
+        private class Port
         {
-            private readonly IExternalChannel[] candidates;
-            private Thread thread;
-            private volatile bool exit;
-            private IExternalChannel current;
+            private Thread worker;
+            private readonly ManualResetEvent idle = new ManualResetEvent(true);
 
-            public ExternalPort(PressureModule pm, HumidityModule hm)
+            public Port(string portName, FunctionType pressure, FunctionType humidity, string name)
             {
-                candidates = new IExternalChannel[] { pm, hm };
+                iSerialCommClient client = new iSerialCommClient(portName, PressureModule.BaudRates[0], Parity.None, 8, StopBits.One);
+                Pressure = new PressureModule(Id(pressure), name, pressure, null, null, new AsyncAsciiDispatcher(client), 1, false);
+                Humidity = new HumidityModule(Id(humidity), name, humidity, null, null, new iUniversalDispatcher(client), 99, false);
             }
 
-            public volatile bool Suspended;
+            public PressureModule Pressure { get; private set; }
 
-            public void Start()
-            {
-                if (thread != null) return;
-                exit = false;
-                thread = new Thread(Run) { IsBackground = true };
-                thread.Start();
-            }
+            public HumidityModule Humidity { get; private set; }
 
             /// <summary>
-            /// Waits for the thread to end, so a module it was connecting is taken offline too.
+            /// Channel ids end with the function type, as the barometer's does.
             /// </summary>
-            public void Stop()
+            private static Guid Id(FunctionType type)
             {
-                exit = true;
-                if (thread != null) thread.Join();
-                thread = null;
-                GoOffline();
+                return new Guid(0, 100, 1, 0, 0, 0, 0, 0, 0, 0, (byte)type);
             }
 
-            private void Run()
+            public void Start(ExternalModules owner)
             {
-                int failures = 0;
-                while (!exit)
+                worker = new Thread(() => Run(owner)) { IsBackground = true, Name = Pressure.Name };
+                worker.Start();
+            }
+
+            public void Join()
+            {
+                if (worker != null)
+                    worker.Join();
+                worker = null;
+            }
+
+            public void WaitIdle()
+            {
+                idle.WaitOne();
+            }
+
+            private void Run(ExternalModules owner)
+            {
+                while (owner.running)
                 {
-                    if (Suspended)
+                    idle.Reset();
+                    if (owner.suspended)
                     {
-                        Thread.Sleep(100);
+                        idle.Set();
+                        owner.resumed.WaitOne();
                         continue;
                     }
-                    if (current == null)
+                    try
                     {
-                        current = Connect();
-                        failures = 0;
-                        Thread.Sleep(current == null ? ProbeInterval : 0);
-                        continue;
+                        IExternalChannel module = Probe();
+                        if (module == null)
+                        {
+                            idle.Set();
+                            Thread.Sleep(ProbeInterval);
+                            continue;
+                        }
+                        module.SetModuleStatus(ModuleStatus.Connected);
+                        if (module.DoInitialize() && module.DoConnect())
+                        {
+                            module.SetModuleStatus(ModuleStatus.Online);
+                            Poll(owner, module);
+                            module.DoOfflineWork();
+                        }
+                        module.SetModuleStatus(ModuleStatus.Offline);
                     }
-                    if (current.DoOnlineWork()) failures = 0;
-                    else if (++failures >= current.MaxFailerCount) GoOffline();
-                    if (current != null) Thread.Sleep(current.RunningPollingInterval);
+                    finally
+                    {
+                        idle.Set();
+                    }
                 }
             }
 
             /// <summary>
-            /// The module that answers on the port, initialised, connected and Online; null when
-            /// none does.
+            /// The module that answers on the port: a pressure module first, then a humidity probe.
             /// </summary>
-            private IExternalChannel Connect()
+            private IExternalChannel Probe()
             {
-                foreach (IExternalChannel module in candidates)
-                {
-                    if (!module.DoHandShake()) continue;
-                    if (module.DoInitialize() && module.DoConnect())
-                    {
-                        module.SetModuleStatus(ModuleStatus.Online);
-                        return module;
-                    }
-                    module.SetModuleStatus(ModuleStatus.Offline);
-                    return null;
-                }
+                if (Pressure.DoHandShake())
+                    return Pressure;
+                if (Humidity.DoHandShake())
+                    return Humidity;
                 return null;
             }
 
-            private void GoOffline()
+            private static void Poll(ExternalModules owner, IExternalChannel module)
             {
-                IExternalChannel module = current;
-                current = null;
-                if (module == null) return;
-                module.DoOfflineWork();
-                module.SetModuleStatus(ModuleStatus.Offline);
+                int failures = 0;
+                while (owner.Working)
+                {
+                    if (module.DoOnlineWork())
+                        failures = 0;
+                    else if (++failures >= module.MaxFailerCount)
+                        break;
+                    Thread.Sleep(module.RunningPollingInterval);
+                }
             }
         }
+        #endregion
     }
 }

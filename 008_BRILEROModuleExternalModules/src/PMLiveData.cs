@@ -3,7 +3,7 @@ using SelreFen.Application.Core;
 namespace BRILERO.Module.ExternalModules
 {
     /// <summary>
-    /// One pressure module reading, in the module's unit.
+    /// One reading of an external pressure module, kept in kPa.
     /// </summary>
     public class PMLiveData
     {
@@ -12,21 +12,17 @@ namespace BRILERO.Module.ExternalModules
         {
         }
 
-        public PMLiveData(float pressure, PressureUnit unit)
+        /// <summary>
+        /// value in unit; a reading without a known unit is taken as kPa.
+        /// </summary>
+        public PMLiveData(float value, PressureUnit unit)
         {
-            Pressure = pressure;
-            Unit = unit;
+            PressurekPa = unit == null ? value : (float)PressureUnit.ConverttoKPa(value, unit);
         }
-
-        public float Pressure { get; private set; }
-        public PressureUnit Unit { get; private set; }
 
         /// <summary>
-        /// The reading in kPa; NaN when the unit is not known.
+        /// The reading in kPa, of the pressure type the module measures.
         /// </summary>
-        public float PressurekPa
-        {
-            get { return Unit == null ? float.NaN : (float)PressureUnit.ConverttoKPa(Pressure, Unit); }
-        }
+        public float PressurekPa { get; private set; }
     }
 }

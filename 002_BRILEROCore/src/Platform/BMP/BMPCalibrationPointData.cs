@@ -3,44 +3,55 @@ using System;
 namespace BRILERO.Core.Platform.BMP
 {
     /// <summary>
-    /// A user or factory calibration of the barometer: one point (offset) or two (line), each a
-    /// reference pressure and the barometer's reading at it (kPa), with its date. Flag is
-    /// ValidFlag for a record that holds data.
+    /// A user or factory calibration of the barometer: one (single-point) or two (multi-point)
+    /// pairs of reference and measured pressure in kPa, with its date.
     /// </summary>
     public class BMPCalibrationPointData
     {
+        /// <summary>
+        /// Flag of a stored, valid record.
+        /// </summary>
         public const byte ValidFlag = 60;
 
+        /// <summary>
+        /// An empty (invalid) record.
+        /// </summary>
         public BMPCalibrationPointData()
         {
-            RefValues = new float[0];
-            MeaValues = new float[0];
-            Date = DateTime.MinValue;
+            RefValues = new float[2];
+            MeaValues = new float[2];
         }
 
-        public BMPCalibrationPointData(bool isUser, float ref0, float mea0, float ref1, float mea1, DateTime date)
-            : this(isUser, new float[] { ref0, ref1 }, new float[] { mea0, mea1 }, date)
+        public BMPCalibrationPointData(bool user, float ref1, float mea1, float ref2, float mea2, DateTime date)
+            : this(user, new float[] { ref1, ref2 }, new float[] { mea1, mea2 }, date)
         {
         }
 
-        public BMPCalibrationPointData(bool isUser, float ref0, float mea0, DateTime date)
-            : this(isUser, new float[] { ref0 }, new float[] { mea0 }, date)
+        public BMPCalibrationPointData(bool user, float ref1, float mea1, DateTime date)
+            : this(user, new float[] { ref1 }, new float[] { mea1 }, date)
         {
         }
 
-        internal BMPCalibrationPointData(bool isUser, float[] refValues, float[] meaValues, DateTime date)
+        internal BMPCalibrationPointData(bool user, float[] refValues, float[] meaValues, DateTime date)
         {
-            IsUser = isUser;
+            IsUser = user;
             Flag = ValidFlag;
             RefValues = refValues;
             MeaValues = meaValues;
             Date = date;
         }
 
-        public bool IsUser { get; private set; }
+        /// <summary>
+        /// 60 when the record holds a calibration.
+        /// </summary>
         public byte Flag { get; internal set; }
+
+        public bool IsUser { get; private set; }
+
         public float[] RefValues { get; private set; }
+
         public float[] MeaValues { get; private set; }
+
         public DateTime Date { get; private set; }
     }
 }

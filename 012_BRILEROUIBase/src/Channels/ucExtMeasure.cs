@@ -7,7 +7,6 @@ using SelreFen.OS;
 using SelreFen.Conversion;
 using SelreFen.Application.Core;
 using BRILERO.Core;
-using BRILERO.Core.Extensions;
 using BRILERO.Module;
 using BRILERO.Module.Base;
 using BRILERO.Module.BaseChannels;

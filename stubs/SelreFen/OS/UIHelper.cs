@@ -23,6 +23,41 @@ namespace SelreFen.OS
         }
 
         /// <summary>
+        /// As UIThread; for a disposed control (or one disposed while the code waits for its
+        /// thread) fallback runs instead: the screens unhook their events there.
+        /// </summary>
+        public static void UIThread(Control control, UIThreadDelegate code, UIThreadDelegate fallback)
+        {
+            try
+            {
+                if (control.IsDisposed || control.Disposing)
+                {
+                    fallback();
+                    return;
+                }
+                if (!control.InvokeRequired)
+                {
+                    code();
+                    return;
+                }
+                IAsyncResult done = control.BeginInvoke(code);
+                while (!done.AsyncWaitHandle.WaitOne(100))
+                {
+                    if (control.IsDisposed)
+                    {
+                        fallback();
+                        return;
+                    }
+                }
+                control.EndInvoke(done);
+            }
+            catch (ObjectDisposedException)
+            {
+                fallback();
+            }
+        }
+
+        /// <summary>
         /// As UIThread, but a missing, disposed or handle-less control runs nothing.
         /// </summary>
         public static void UIThreadSafe(Control control, UIThreadDelegate code)

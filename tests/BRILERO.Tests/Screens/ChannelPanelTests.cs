@@ -1,0 +1,181 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BRILERO.Module.BaseChannels;
+using BRILERO.Module.ChannelConfigs;
+using BRILERO.Module.ExternalModules;
+using BRILERO.Tests.Controls;
+using BRILERO.Tests.Devices;
+using BRILERO.Tests.External;
+using BRILERO.UI.Base;
+using BRILERO.UI.Base.Channels;
+using BRILERO.UI.Base.SettingForms;
+using BRILERO.UI.Components;
+using BRILERO.UI.Components.Components;
+using BRILERO.Windows.Forms;
+using SelreFen.Application.Core;
+using SelreFen.Formulae.Temperature.TCS;
+using Xunit;
+
+namespace BRILERO.Tests.Screens
+{
+    /// <summary>
+    /// The thermometer's channel panels on a form, fed by the simulated temperature module and
+    /// external modules, and tapped through their own controls.
+    /// </summary>
+    public class ChannelPanelTests : IClassFixture<TemperatureModuleTests.OnlineModule>, IClassFixture<ExternalPortsFixture>
+    {
+        static ChannelPanelTests()
+        {
+            global::Resources.StringsManager.SetCurrentLanguage("en-US");
+        }
+
+        public ChannelPanelTests(TemperatureModuleTests.OnlineModule module, ExternalPortsFixture ports)
+        {
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+        }
+
+        private static T Part<T>(Control panel, string name)
+        {
+            return (T)panel.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+        }
+
+        /// <summary>
+        /// Pumps the form's messages until the condition holds (a minute at most).
+        /// </summary>
+        private static bool WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.Elapsed.TotalSeconds > 60)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        private static bool Reads(ucLabel value, double expected)
+        {
+            double v;
+            return double.TryParse(value.Text, out v) && Math.Abs(v - expected) < 0.05;
+        }
+
+        [Fact]
+        public void PanelsShowLiveValuesOfTheModules()
+        {
+            var ch1 = new ucTemperatureMeasure(1);
+            var extA = new ucExtMeasure(2) { Top = 340 };
+            using (Form form = Touch.Host(ch1))
+            {
+                form.Controls.Add(extA);
+                Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(ch1, "lblValue"), 100)));
+                Assert.True(WaitFor(() => ExternalModules.Entity.ExtPA.IsOnline && Reads(Part<ucNumericLabel>(extA, "lblValue"), 150)));
+            }
+        }
+
+        [Fact]
+        public void UnitTapOffersTheChannelsUnitsAndTheChoiceChangesIt()
+        {
+            var panel = new ucTemperatureMeasure(1);
+            BaseChannel channel = panel.CurrentChannel;
+            using (Form form = Touch.Host(panel))
+            {
+                Dialogs.WhenShown<SelectionsBoxForm>(box => Touch.Tap(box.Controls.OfType<ucRadioItem>().Single(r => r.Text == "°F"), 10, 10));
+                try
+                {
+                    Touch.Tap(Part<ucLabel>(panel, "lblUnit"), 10, 10);
+                    Assert.Same(TemperatureUnit.F, channel.Unit);
+                    Assert.Equal("°F", Part<ucLabel>(panel, "lblUnit").Text);
+                    Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(panel, "lblValue"), 212)));
+                }
+                finally
+                {
+                    channel.SetUnit(TemperatureUnit.C);
+                }
+            }
+        }
+
+        [Fact]
+        public void ToolMenuSwitchesFilterAndTare()
+        {
+            var panel = new ucExtMeasure(2);
+            using (Form form = Touch.Host(panel))
+            {
+                BaseChannel channel = panel.CurrentChannel;
+                Assert.True(WaitFor(() => channel.IsOnline && Reads(Part<ucNumericLabel>(panel, "lblValue"), 150)));
+                ucMeasureBtnMenu menu = Part<ucMeasureBtnMenu>(panel, "BTNMenu");
+                Touch.Tap(Part<ucButton>(panel, "btnMenu"), 10, 10);
+                Assert.True(menu.Visible);
+                ucMenuItem filter = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Filter"));
+                ucMenuItem tare = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Tare"));
+                try
+                {
+                    Touch.Tap(filter, 10, 10);
+                    Touch.Tap(tare, 10, 10);
+                    Assert.True(channel.Filter.IsRunning);
+                    Assert.True(channel.TareFunc.IsRunning);
+                    Assert.Equal("Tare: On", tare.Text);
+                    Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(panel, "lblValue"), 0)));
+
+                    Thread.Sleep(400);   // a second tap sooner would be a double tap
+                    Touch.Tap(tare, 10, 10);
+                    Assert.False(channel.TareFunc.IsRunning);
+                    Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(panel, "lblValue"), 150)));
+                }
+                finally
+                {
+                    channel.ChannelSettings.FilterConfig = new BRILERO.Module.Functions.FilterConfig(channel.ChannelSettings.FilterConfig) { Enable = false };
+                    channel.ChannelSettings.TareConfig = new BRILERO.Module.Functions.TareConfig(false, 0, channel.Unit.Id);
+                }
+            }
+        }
+
+        [Fact]
+        public void SettingsFromTheToolMenuChangeTheChannelsSensor()
+        {
+            var panel = new ucTemperatureMeasure(1);
+            BaseChannel channel = panel.CurrentChannel;
+            TCConfig old = (TCConfig)channel.CurrentConfig;
+            using (Form form = Touch.Host(panel))
+            {
+                Dialogs.WhenShown<TCSettingForm>(settings =>
+                {
+                    ucComboButton sensor = settings.Controls.OfType<ucComboButton>().Single(c => c.HeadText == "Sensor");
+                    Touch.Tap(sensor, 200, 30);
+                    ucPopupForm options = Application.OpenForms.OfType<ucPopupForm>().Single(p => p.Visible && p != Part<ucMeasureBtnMenu>(panel, "BTNMenu"));
+                    Touch.Tap(options.Controls.OfType<ucRadioItem>().ElementAt(2), 10, 10);
+                    Touch.Tap(settings.Controls.OfType<ucButton>().Single(b => b.LocalizableTextKeyword == "Ok"), 10, 10);
+                });
+                try
+                {
+                    Touch.Tap(Part<ucButton>(panel, "btnMenu"), 10, 10);
+                    ucMeasureBtnMenu menu = Part<ucMeasureBtnMenu>(panel, "BTNMenu");
+                    Touch.Tap(menu.Controls.OfType<ucMenuItem>().Single(i => i.Text == "Settings"), 10, 10);
+
+                    Assert.Same(TC.J, ((TCConfig)panel.CurrentChannel.CurrentConfig).Sensor);
+                }
+                finally
+                {
+                    panel.CurrentChannel.SetConfig(old);
+                }
+            }
+        }
+
+        [Fact]
+        public void ControlCentreTilesShowTheChannelsLiveValues()
+        {
+            using (ucControlCenter centre = new ucControlCenter(false))
+            {
+                centre.Show();
+                ucRuningInfoButton tm2 = Part<ucRuningInfoButton>(centre, "_TM2");
+                Assert.True(WaitFor(() => { double v; return double.TryParse(tm2.ValueText, out v) && Math.Abs(v - 100) < 0.05; }));
+                Assert.Equal("°C", tm2.UnitText);
+            }
+        }
+    }
+}

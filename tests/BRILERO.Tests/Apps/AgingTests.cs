@@ -1,4 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using BRILERO.BGM111;
 using BRILERO.Core;
@@ -7,6 +11,8 @@ using BRILERO.Core.Power;
 using BRILERO.Core.Settings;
 using BRILERO.Core.Settings.Configs;
 using BRILERO.Tests.Controls;
+using BRILERO.Tests.Devices;
+using DeviceSimulator;
 using Xunit;
 
 namespace BRILERO.Tests.Apps
@@ -16,9 +22,22 @@ namespace BRILERO.Tests.Apps
     /// </summary>
     public class AgingTests
     {
-        [Fact]
-        public void TileIsOfferedOnlyWhenEnabledAndTurnsBacklightBluetoothAndPowerSavingOff()
+        private static bool WaitFor(Func<bool> condition)
         {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > 10000) return false;
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        [Fact]
+        public void TileIsOfferedOnlyWhenEnabledAndTurnsBacklightAdvertisingAndPowerSavingOff()
+        {
+            Bgm111Role module = new Bgm111Role(new SimulatorConfig(null));
+            SimulatedDevices.Plug(module, "COM7");
             try
             {
                 ApplicationsConfig.AgingEnabled = false;
@@ -27,7 +46,10 @@ namespace BRILERO.Tests.Apps
 
                 ApplicationsConfig.AgingEnabled = true;
                 BLESettings.IsOpened = true;
+                Assert.True(BLEService.Instance.Start());
+                Assert.True(WaitFor(() => BLEService.Instance.Status == BLEServiceStatus.Initialized));
                 BLEService.Instance.StartBroadcasting();
+                Assert.True(WaitFor(() => module.Advertising));
                 using (MainForm form = new MainForm())
                 {
                     form.Show();
@@ -36,12 +58,16 @@ namespace BRILERO.Tests.Apps
 
                     Assert.Equal(0u, BackLight.Percent);
                     Assert.False(BLESettings.IsOpened);
-                    Assert.False(BLEService.Instance.Enabled);
+                    Assert.True(WaitFor(() => !module.Advertising && BLEService.Instance.Status == BLEServiceStatus.Booted));
                     Assert.True(Sound.AgingExecuting);
                 }
             }
             finally
             {
+                BLEService.Instance.Stop();
+                module.Stop();
+                // The service is process-wide: later tests get a new one, as at a start.
+                typeof(BLEService).GetField("_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
                 ApplicationsConfig.AgingEnabled = false;
                 Sound.AgingExecuting = false;
                 BackLight.SetBackLightPercent(100);

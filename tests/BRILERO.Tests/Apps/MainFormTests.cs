@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
+using BRILERO.BGM111;
 using SelreFen.OS;
 using SelreFen.Protocols.SCPI;
 using Xunit;
@@ -33,6 +34,7 @@ namespace BRILERO.Tests.Apps
             finally
             {
                 ScpiListener.Entity.StopTcpServer();
+                BLEService.Instance.Stop();
                 Program.Mainform.Dispose();
             }
         }

@@ -9,6 +9,7 @@ using BRILERO.App.Base;
 using BRILERO.App.SensorLibrary;
 using BRILERO.App.ThermalCalculator;
 using BRILERO.Core.Settings;
+using BRILERO.UI.Setup.Service.Update;
 using BRILERO.Windows.Forms;
 using SelreFen.OS;
 using SelreFen.OS.IPC;
@@ -137,6 +138,14 @@ namespace BRILERO
         public void UpgrageSystemshow(int progress)
         {
             ShowUpdateMessage(string.Format("{0} {1}%", Resources.StringsManager.GetString("Update_ExtractingMessage"), progress));
+        }
+
+        /// <summary>
+        /// Runs an update package (the program's or a language pack) through UpdateHelper.
+        /// </summary>
+        public bool UpgrageSystem(string packageFilePath, bool needConfirm, bool showResult)
+        {
+            return UpdateHelper.Update(packageFilePath, needConfirm, showResult);
         }
 
         /// <summary>

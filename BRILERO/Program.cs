@@ -5,6 +5,9 @@ using BRILERO.BGM111;
 using BRILERO.Core.Platform;
 using BRILERO.Core.Settings;
 using BRILERO.Core.Settings.Configs;
+using BRILERO.Module.ExternalModules;
+using BRILERO.Module.Temperature;
+using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
 
@@ -48,6 +51,9 @@ namespace BRILERO
             if (Gpios.Initialize())
                 Gpios.InitializeBoardCard();
 
+            Temperature.Initializer();
+            ExternalModules.Entity.Start();
+
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
 
             if (BLEService.Instance.Start() && BLESettings.IsOpened)
@@ -56,6 +62,7 @@ namespace BRILERO
             BootloaderManager.Check();
 
             Mainform = new MainForm();
+            UpdateHelper.ShowUpdateMessage = Mainform.ShowUpdateMessage;
             return port;
         }
     }

@@ -1,12 +1,8 @@
 using System;
-using System.IO;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using BRILERO.BGM111;
 using SelreFen.OS;
-using SelreFen.Protocols.SCPI;
 using Xunit;
 
 namespace BRILERO.Tests.Apps
@@ -16,29 +12,6 @@ namespace BRILERO.Tests.Apps
     /// </summary>
     public class MainFormTests
     {
-        [Fact]
-        public void StartBuildsTheHomeScreenAndListensForRemoteCommands()
-        {
-            int port = Program.Start(0);
-            try
-            {
-                Assert.Equal("BRILERO", Program.Mainform.Text);
-                Assert.Equal("Thermal calculator", Resources.StringsManager.GetString("Applications_ThermalCalculator"));
-                using (TcpClient client = new TcpClient("127.0.0.1", port))
-                {
-                    StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
-                    writer.WriteLine("*IDN?");
-                    Assert.False(string.IsNullOrEmpty(new StreamReader(client.GetStream()).ReadLine()));
-                }
-            }
-            finally
-            {
-                ScpiListener.Entity.StopTcpServer();
-                BLEService.Instance.Stop();
-                Program.Mainform.Dispose();
-            }
-        }
-
         [Fact]
         public void ExitNoticeOfTheShutdownScreenClosesIt()
         {

@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using SelreFen.OS;
+using Xunit;
+
+namespace BRILERO.Tests.Apps
+{
+    /// <summary>
+    /// BRILERO.exe started as a program of its own, from a device folder, as BRILERO/start.sh does.
+    /// </summary>
+    [Collection(RunsAlone.Name)]
+    public class StartTests
+    {
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private static T WaitFor<T>(Func<T> attempt) where T : class
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 30000)
+            {
+                try
+                {
+                    T result = attempt();
+                    if (result != null) return result;
+                }
+                catch (SocketException) { }
+                catch (IOException) { }
+                Thread.Sleep(200);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void StartedProgramAnswersRemoteCommandsAndEndsOnTheExitNotice()
+        {
+            string device = Path.Combine(Path.GetTempPath(), "BRILERO.Tests.device." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles", "Config"));
+            int port = FreePort();
+            ProcessStartInfo info = new ProcessStartInfo("mono",
+                "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BRILERO.exe") + "\" " + port);
+            info.WorkingDirectory = device;
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["LANG"] = "C";
+            using (Process program = Process.Start(info))
+            {
+                try
+                {
+                    string identity = WaitFor(() =>
+                    {
+                        using (TcpClient client = new TcpClient("127.0.0.1", port))
+                        {
+                            StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                            writer.WriteLine("*IDN?");
+                            return new StreamReader(client.GetStream()).ReadLine();
+                        }
+                    });
+                    Assert.False(string.IsNullOrEmpty(identity));
+
+                    // As App.Shuttingdown finds the window and sends its notice.
+                    object window = WaitFor(() =>
+                    {
+                        IntPtr found = Native.FindWindow("#NETCF_AGL_BASE_", "BRILERO");
+                        return found == IntPtr.Zero ? null : (object)found;
+                    });
+                    Assert.NotNull(window);
+                    byte[] bytes = Encoding.Default.GetBytes("EXIT_BRILERO_EXE_NOTIFY");
+                    IntPtr ptr = Marshal.AllocHGlobal(bytes.Length);
+                    Marshal.Copy(bytes, 0, ptr, bytes.Length);
+                    COPYDATASTRUCT data = new COPYDATASTRUCT { cbData = bytes.Length, lpData = ptr };
+                    Native.SendMessage((IntPtr)window, WM.COPYDATA, IntPtr.Zero, ref data);
+                    Marshal.FreeHGlobal(ptr);
+
+                    Assert.True(program.WaitForExit(15000));
+                }
+                finally
+                {
+                    if (!program.HasExited)
+                        program.Kill();
+                    Directory.Delete(device, true);
+                }
+            }
+        }
+    }
+}

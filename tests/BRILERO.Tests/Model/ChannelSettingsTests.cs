@@ -1,8 +1,9 @@
 using System;
-using System.Drawing;
+using System.IO;
 using BRILERO.Module.Base;
 using BRILERO.Module.BaseChannels;
 using BRILERO.Module.ChannelConfigs;
+using BRILERO.Module.Common;
 using BRILERO.Module.Functions;
 using SelreFen.Application.Core;
 using Xunit;
@@ -14,11 +15,12 @@ namespace BRILERO.Tests.Model
     /// </summary>
     public class ChannelSettingsTests
     {
-        private class Probe : HumidityChannel
+        private class Thermometer : BaseChannel
         {
-            public Probe() : base(Guid.NewGuid(), "HA", FunctionType.HM_ExtA, null, null)
+            public Thermometer(FunctionType function) : base(Guid.NewGuid(), "CH", function, null, null)
             {
-                FilterSupport = StableSupport = StatisticSupport = true;
+                FilterSupport = TareSupport = StatisticSupport = true;
+                Range = new TRange(6, -200, 850, TemperatureUnit.C, "");
             }
         }
 
@@ -36,20 +38,19 @@ namespace BRILERO.Tests.Model
         }
 
         [Fact]
-        public void HumiditySettingsSurviveAReload()
+        public void TemperatureSettingsAreStoredUnderTheFunctionsFirstName()
         {
-            string sn = Guid.NewGuid().ToString("N");
-            Probe probe = new Probe();
-            HumidityChannelSettings settings = HumidityChannelSettings.GetHumidityChSettings(probe, sn);
-            Assert.False(settings.FilterConfig.Enable);
-            settings.FilterConfig = new FilterConfig(FilterType.FirstOrder) { Enable = true, FirstOrderFilterFactor = 0.2 };
-            settings.StableConfig = new StableConfig(true, GeneralUnit.Percent.Id, 8, 0.5);
-            Assert.True(HumidityChannelSettings.SaveProfile(sn, settings));
+            string folder = Path.Combine("FlashDisk", "BRILERO", "userdata", "Profiles", "Config", "ChannelSettings", "TM");
+            Directory.CreateDirectory(folder);
+            Thermometer channel = new Thermometer(FunctionType.RTD_DUAL);
+            TemperatureMChannelSettings settings = TemperatureMChannelSettings.GetElectricChSettings(channel);
+            settings.FilterConfig = new FilterConfig(FilterType.FirstOrder) { Enable = true, FirstOrderFilterFactor = 0.3 };
+            Assert.True(TemperatureMChannelSettings.SaveProfile(channel.FunctionType, settings));
+            Assert.True(File.Exists(Path.Combine(folder, "TM_RTD2.config")));
 
-            HumidityChannelSettings back = HumidityChannelSettings.GetHumidityChSettings(new Probe(), sn);
+            TemperatureMChannelSettings back = TemperatureMChannelSettings.GetElectricChSettings(new Thermometer(FunctionType.TM_RTD2));
             Assert.True(back.FilterConfig == settings.FilterConfig);
-            Assert.Equal(8, back.StableConfig.StableTimeSeconds);
-            Assert.False(back.DataStatisticsConfig.Enable);
+            Assert.Equal(TemperatureUnit.C.Id, back.TareConfig.UnitID);
         }
 
         [Fact]

@@ -574,7 +574,8 @@ namespace BRILERO.SCPI
 						TUnit = (sensor.IsTemperatureConvertible ? (unit as TemperatureUnit) : tcCOld.TUnit),
 						DecimalsForSensor = decimals,
 						CjcType = cjcType,
-						FixedCJCValue_Celsius = fixedCjcValue
+						FixedCJCValue_Celsius = fixedCjcValue,
+						ExtCJCSensor = tcCOld.ExtCJCSensor
 					};
 					// The load result is returned as is, and a false result queues no error here.
 					bool res = Temperature.Entity.LoadMChannel(currentMChannel.FunctionType, false, tcC);

@@ -537,7 +537,8 @@ namespace BRILERO.SCPI
         #region Trace
         private static bool QueryTraceCatalog(CommandInfo commandInfo)
         {
-            string path = string.Format("{0}\\Log", FilePath.UserData);
+            // The separators are mapped to this machine's: a relative path does not follow MONO_IOMAP.
+            string path = string.Format("{0}\\Log", FilePath.UserData).Replace('\\', Path.DirectorySeparatorChar);
             FileInfo[] files = SearchFiles("*.txt", path);
             StringBuilder strBuil = new StringBuilder();
             if (files != null)
@@ -568,6 +569,7 @@ namespace BRILERO.SCPI
             {
                 path = string.Format("{0}\\Log\\log{1}.txt", FilePath.UserData, commandInfo.NumericSuffix[0] - 1);
             }
+            path = path.Replace('\\', Path.DirectorySeparatorChar);
 
             if (System.IO.File.Exists(path))
             {

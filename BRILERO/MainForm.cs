@@ -9,6 +9,7 @@ using BRILERO.App.Base;
 using BRILERO.App.SensorLibrary;
 using BRILERO.App.ThermalCalculator;
 using BRILERO.Core.Settings;
+using BRILERO.UI.Base;
 using BRILERO.UI.Setup.Service.Update;
 using BRILERO.Windows.Forms;
 using SelreFen.OS;
@@ -159,6 +160,22 @@ namespace BRILERO
                 string.Format("UpdateOS \"{0}\" \"{1}\"", packageFilePath.Substring(packageFilePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1), updateContent));
             info.UseShellExecute = false;
             Process.Start(info);
+        }
+
+        /// <summary>
+        /// Calibrator mode (MODE:CALIbrator 1): the channel manager keeps the channel being calibrated.
+        /// </summary>
+        public void OpenCalibrator()
+        {
+            ChannelManager.Entity.Mode = ManagerMode.ChannelCalibration;
+        }
+
+        /// <summary>
+        /// Leaves calibrator mode for the thermometer's channels.
+        /// </summary>
+        public void CloseCalibratorForm()
+        {
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
         }
         #endregion
     }

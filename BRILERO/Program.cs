@@ -7,6 +7,7 @@ using BRILERO.Core.Settings;
 using BRILERO.Core.Settings.Configs;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
+using BRILERO.SCPI;
 using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
@@ -54,6 +55,7 @@ namespace BRILERO
             Temperature.Initializer();
             ExternalModules.Entity.Start();
 
+            SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
 
             if (BLEService.Instance.Start() && BLESettings.IsOpened)

@@ -32,11 +32,15 @@ namespace BRILERO.Tests.Scpi
         }
 
         [Fact]
-        public void DeviceInfoSnapshotDecodes()
+        public void DeviceInfoAndLiveDataSnapshotsDecode()
         {
             DeviceInfo info = new ProtobufSerializer().Deserialize<DeviceInfo>(Convert.FromBase64String(Send("DATA:DEV?")));
             Assert.Equal(BRILEROHost.SerialNumber, info.SN);
             Assert.Equal(BRILEROHost.AppVersion.ToString(), info.MainVersion);
+            string[] live = Send("DATA:LIV?").Split(',');
+            Livedata data = new ProtobufSerializer().Deserialize<Livedata>(Convert.FromBase64String(live[1]));
+            Assert.Equal(live[0], data.Version);
+            Assert.Equal(BRILEROHost.SerialNumber, data.DeviceID);
         }
 
         [Fact]

@@ -151,6 +151,10 @@ namespace BRILERO.Tests.Scpi
         public void BluetoothName()
         {
             string name = BLESettings.Name;
+            bool opened = BLESettings.IsOpened, enabled = BRILEROHost.BTEnable;
+            // The name is set while Bluetooth is supported and closed.
+            BLESettings.IsOpened = false;
+            BRILEROHost.BTEnable = true;
             try
             {
                 Send("SYST:BLUE:NAM BRILERO-7");
@@ -163,6 +167,8 @@ namespace BRILERO.Tests.Scpi
             finally
             {
                 BLESettings.Name = name;
+                BLESettings.IsOpened = opened;
+                BRILEROHost.BTEnable = enabled;
             }
         }
     }

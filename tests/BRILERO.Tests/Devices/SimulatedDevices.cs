@@ -25,7 +25,11 @@ namespace BRILERO.Tests.Devices
                 ports[portName] = role.Port;
                 List<string> lines = new List<string>();
                 foreach (KeyValuePair<string, int> p in ports) lines.Add(p.Key + "=127.0.0.1:" + p.Value);
-                File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config"), lines);
+                // Replaced in one step: ports are opened while other tests plug theirs.
+                string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config");
+                File.WriteAllLines(path + ".new", lines);
+                if (File.Exists(path)) File.Replace(path + ".new", path, null);
+                else File.Move(path + ".new", path);
                 return portName;
             }
         }

@@ -9,6 +9,10 @@ using BRILERO.App.Base;
 using BRILERO.App.SensorLibrary;
 using BRILERO.App.ThermalCalculator;
 using BRILERO.Core.Settings;
+using BRILERO.Module.BaseChannels;
+using BRILERO.UI.Base;
+using BRILERO.UI.Base.Channels;
+using BRILERO.Windows;
 using BRILERO.UI.Setup.Service.Update;
 using BRILERO.Windows.Forms;
 using SelreFen.OS;
@@ -31,8 +35,18 @@ namespace BRILERO
 
         private const string RecoverMonitorPath = "\\SD Card\\AutoRun\\RecoverMonitor.exe";
 
+        /// <summary>
+        /// Height of the channel area below the status bar; the panels share it.
+        /// </summary>
+        private const int ChannelAreaHeight = 680;
+
         private readonly List<ApplicationBase> applications = new List<ApplicationBase>();
         private ucLabel lblUpdateMessage;
+        private readonly ucTemperatureMeasure[] temperaturePanels = new ucTemperatureMeasure[2];
+        private readonly ucExtMeasure[] extPanels = new ucExtMeasure[2];
+        private readonly Timer channelTimer = new Timer();
+        private int shownSlots = -1;
+        private int pullDownStart = -1;
         #endregion
 
         #region Properties
@@ -67,6 +81,18 @@ namespace BRILERO
             this.lblUpdateMessage.Visible = false;
             this.Controls.Add(this.lblUpdateMessage);
 
+            for (int i = 0; i < 2; i++)
+            {
+                temperaturePanels[i] = new ucTemperatureMeasure(i);
+                extPanels[i] = new ucExtMeasure(i + 2);
+                this.Controls.Add(temperaturePanels[i]);
+                this.Controls.Add(extPanels[i]);
+            }
+            LayoutChannels();
+            channelTimer.Interval = 1000;
+            channelTimer.Tick += delegate { LayoutChannels(); };
+            channelTimer.Start();
+
             AddApplication(new SensorLibraryApp());
             AddApplication(new ThermalCalculatorApp());
             if (ApplicationsConfig.AgingEnabled)
@@ -87,10 +113,92 @@ namespace BRILERO
             tile.Text = app.AppName;
             tile.TextHeight = 30;
             tile.Font = new Font("Lucida Sans Unicode", 11f, FontStyle.Bold);
-            tile.Bounds = new Rectangle(8 + applications.Count * 158, 662, 150, 130);
+            tile.Bounds = new Rectangle(8 + applications.Count * 158, StatusBarHeight + ChannelAreaHeight + 2, 150, 86);
             tile.Tapped += delegate { app.Open(); };
             applications.Add(app);
             this.Controls.Add(tile);
+        }
+
+        /// <summary>
+        /// In the thermometer mode the panels of the occupied slots (both internal channels, an
+        /// external port while a module is plugged in) share the channel area in the layout for
+        /// their number; otherwise none shows. Relaid only when the occupied slots change.
+        /// </summary>
+        private void LayoutChannels()
+        {
+            List<BaseChannel> channels = ChannelManager.Entity.CurrentChannels;
+            int slots = 0, count = 0;
+            if (ChannelManager.Entity.Mode == ManagerMode.Thermometer)
+                for (int i = 0; i < channels.Count; i++)
+                    if (i < 2 || channels[i] != null)
+                    {
+                        slots |= 1 << i;
+                        count++;
+                    }
+            if (slots == shownSlots)
+                return;
+            shownSlots = slots;
+            ChannelLayoutStyle style = count == 4 ? ChannelLayoutStyle.FourChannels : count == 3 ? ChannelLayoutStyle.ThreeChannels : ChannelLayoutStyle.TwoChannels;
+            int top = StatusBarHeight;
+            for (int i = 0; i < 4; i++)
+            {
+                Control panel = i < 2 ? (Control)temperaturePanels[i] : extPanels[i - 2];
+                bool shown = (slots & (1 << i)) != 0;
+                panel.Visible = shown;
+                if (!shown)
+                    continue;
+                if (i < 2)
+                    temperaturePanels[i].LayoutStyle = style;
+                else
+                    extPanels[i - 2].LayoutStyle = style;
+                panel.Location = new Point(0, top);
+                top += ChannelAreaHeight / count;
+            }
+        }
+
+        /// <summary>
+        /// The calibrator: the measuring channels of the thermometer mode on the home screen.
+        /// </summary>
+        public void OpenCalibrator()
+        {
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+            LayoutChannels();
+        }
+
+        /// <summary>
+        /// Leaves the calibrator for the home mode; the channel panels hide.
+        /// </summary>
+        public void CloseCalibratorForm()
+        {
+            ChannelManager.Entity.Mode = ManagerMode.Home;
+            LayoutChannels();
+        }
+
+        /// <summary>
+        /// A drag down from the status bar opens the control centre, in its locked form while the
+        /// screen is locked.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            pullDownStart = e.Y < StatusBarHeight ? e.Y : -1;
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            bool pulled = pullDownStart >= 0 && e.Y - pullDownStart > StatusBarHeight;
+            pullDownStart = -1;
+            if (pulled)
+                using (ucControlCenter center = new ucControlCenter(ScreenLocker.Entity.Locked))
+                    center.ShowDialog(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                channelTimer.Dispose();
+            base.Dispose(disposing);
         }
 
         /// <summary>

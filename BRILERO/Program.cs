@@ -7,6 +7,8 @@ using BRILERO.Core.Settings;
 using BRILERO.Core.Settings.Configs;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
+using BRILERO.SCPI;
+using BRILERO.UI.Base;
 using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
@@ -53,7 +55,9 @@ namespace BRILERO
 
             Temperature.Initializer();
             ExternalModules.Entity.Start();
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
 
+            SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
 
             if (BLEService.Instance.Start() && BLESettings.IsOpened)

@@ -41,7 +41,7 @@ namespace BRILERO.Tests.Apps
             try
             {
                 ApplicationsConfig.AgingEnabled = false;
-                using (MainForm form = new MainForm())
+                using (MainForm form = Home.Show())
                     Assert.Empty(form.Controls.Find("Aging", false));
 
                 ApplicationsConfig.AgingEnabled = true;
@@ -50,10 +50,8 @@ namespace BRILERO.Tests.Apps
                 Assert.True(WaitFor(() => BLEService.Instance.Status == BLEServiceStatus.Initialized));
                 BLEService.Instance.StartBroadcasting();
                 Assert.True(WaitFor(() => module.Advertising));
-                using (MainForm form = new MainForm())
+                using (MainForm form = Home.Show())
                 {
-                    form.Show();
-                    Application.DoEvents();
                     Touch.Tap(form.Controls.Find("Aging", false).Single(), 75, 60);
 
                     Assert.Equal(0u, BackLight.Percent);

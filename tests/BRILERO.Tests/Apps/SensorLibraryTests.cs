@@ -48,10 +48,8 @@ namespace BRILERO.Tests.Apps
                     form.DialogResult = DialogResult.Cancel;
                 }
             });
-            using (MainForm home = new MainForm())
+            using (MainForm home = Home.Show())
             {
-                home.Show();
-                Application.DoEvents();
                 Touch.Tap(home.Controls.Find("SensorLibraryApp", false).Single(), 75, 60);
             }
             Assert.Equal(new[] { "Pt100(385)", "Pt1000(385)" }, rtds);

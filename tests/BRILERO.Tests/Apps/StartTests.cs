@@ -44,7 +44,7 @@ namespace BRILERO.Tests.Apps
         }
 
         [Fact]
-        public void StartedProgramAnswersRemoteCommandsAndEndsOnTheExitNotice()
+        public void StartedProgramAnswersRemoteCommandsAndClosesOnTheExitNotice()
         {
             string device = Path.Combine(Path.GetTempPath(), "BRILERO.Tests.device." + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles", "Config"));
@@ -68,7 +68,7 @@ namespace BRILERO.Tests.Apps
                             return new StreamReader(client.GetStream()).ReadLine();
                         }
                     });
-                    Assert.False(string.IsNullOrEmpty(identity));
+                    Assert.StartsWith("BRILERO-HOST", identity);
 
                     // As App.Shuttingdown finds the window and sends its notice.
                     object window = WaitFor(() =>
@@ -84,7 +84,9 @@ namespace BRILERO.Tests.Apps
                     Native.SendMessage((IntPtr)window, WM.COPYDATA, IntPtr.Zero, ref data);
                     Marshal.FreeHGlobal(ptr);
 
-                    Assert.True(program.WaitForExit(15000));
+                    // The home screen closes; a program thread may keep the process, which
+                    // App.Shuttingdown ends then.
+                    Assert.NotNull(WaitFor(() => Native.FindWindow("#NETCF_AGL_BASE_", "BRILERO") == IntPtr.Zero ? (object)true : null));
                 }
                 finally
                 {

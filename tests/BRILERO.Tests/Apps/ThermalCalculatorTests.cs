@@ -66,10 +66,8 @@ namespace BRILERO.Tests.Apps
                         form.DialogResult = DialogResult.Abort;
                 }
             });
-            using (MainForm home = new MainForm())
+            using (MainForm home = Home.Show())
             {
-                home.Show();
-                Application.DoEvents();
                 Touch.Tap(home.Controls.Find("ThermalCalculatorApp", false).Single(), 75, 60);
             }
             Assert.True(shown);

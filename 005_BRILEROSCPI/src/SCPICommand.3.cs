@@ -21,6 +21,21 @@ namespace BRILERO.SCPI
     {
         private const string factorCalibrationCode = "3721";
 
+        /// <summary>
+        /// A line for an external module: its address (decimal), a colon, the module's command.
+        /// </summary>
+        private static readonly System.Text.RegularExpressions.Regex _ForwardModuleCommandRegex = new System.Text.RegularExpressions.Regex(@"^\d{1,3}:");
+
+        /// <summary>
+        /// A chunk of an update package: UPDate:DATA [name,]base64,crc16.
+        /// </summary>
+        private static readonly System.Text.RegularExpressions.Regex _ForwardToUpdateCommandRegex = new System.Text.RegularExpressions.Regex(@"^UPD(ATE)?:DATA\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// The device description DATA:DEVice? sends.
+        /// </summary>
+        private static readonly DeviceInfo _deviceInfo = new DeviceInfo();
+
         private static bool ProcessForwardModuleCommand(string fullCommandText, SelreFen.Comm.Core.IClient client)
         {
             if (_ForwardModuleCommandRegex.IsMatch(fullCommandText))
@@ -476,6 +491,7 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], refValue[1], meaValue[1], (DateTime)dateTime);
                         BMP388.WriteMultiPointCalibrationData(calibrationRole, pointData);
+                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, true, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;
@@ -484,6 +500,7 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], (DateTime)dateTime);
                         BMP388.WriteSinglePointCalibrationData(calibrationRole, pointData);
+                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, false, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;

@@ -24,7 +24,7 @@ namespace BRILERO.Tests.Setup
     [Collection(RunsAlone.Name)]
     public class UpdateHelperTests : IDisposable
     {
-        private readonly string package = "/SD Card/ZipPath/" + Guid.NewGuid().ToString("N") + UpdateHelper.AppExtension;
+        private string package = "/SD Card/ZipPath/" + Guid.NewGuid().ToString("N") + UpdateHelper.AppExtension;
         private readonly List<string> popups = new List<string>();
 
         public UpdateHelperTests()
@@ -77,12 +77,12 @@ namespace BRILERO.Tests.Setup
         /// <summary>
         /// A service pack as the maker builds one: the updater in a zip with the password.
         /// </summary>
-        private void BuildPackage()
+        private void BuildPackage(string updaterName = "App.Updater.exe")
         {
             using (ZipFile zip = new ZipFile())
             {
                 zip.Password = "<zip-password>";
-                zip.AddFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App.Updater.exe"), "");
+                zip.AddEntry(updaterName, File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App.Updater.exe")));
                 zip.Save(package);
             }
         }
@@ -100,6 +100,19 @@ namespace BRILERO.Tests.Setup
                 : string.Empty;
             Assert.Equal(string.Format("LocalAppFilePath={0}\\BRILERO.exe;ApplicationVersion={1};IndependentUpdate=True;{2}ShowResult=True;NeedComfirm=False",
                 Utils.StartupPath, BRILERO.Core.Settings.BRILEROHost.AppVersion, dtm), Record("App.Updater.args"));
+        }
+
+        [Fact]
+        public void LanguagePackStartsTheLanguageUpdaterItCarries()
+        {
+            package = Path.ChangeExtension(package, UpdateHelper.LanguagePackExtension);
+            BuildPackage("app.languageupdater/app.languageupdater.exe");
+
+            Assert.True(UpdateHelper.Update(package, true, true));
+
+            Assert.Equal(string.Format("LocalAppFilePath={0}\\BRILERO.exe;UserDataPath={1};ThemeOption={2}",
+                Utils.StartupPath, BRILERO.Core.FilePath.UserData, global::Resources.Themes.ThemeResourceManager.CurrentThemeName),
+                Record("app.languageupdater.args"));
         }
 
         [Fact]

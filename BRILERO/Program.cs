@@ -8,6 +8,7 @@ using BRILERO.Core.Settings.Configs;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
 using BRILERO.SCPI;
+using BRILERO.UI.Base;
 using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
@@ -54,6 +55,7 @@ namespace BRILERO
 
             Temperature.Initializer();
             ExternalModules.Entity.Start();
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
 
             SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);

@@ -26,6 +26,8 @@ namespace BRILERO.Tests.Scpi
 
         public ScpiFixture()
         {
+            // As the start: texts in the instrument's language, then the commands.
+            Resources.StringsManager.SetCurrentLanguage("en-US");
             if (!registered)
             {
                 SCPICommand.InitialApplicationCommands();

@@ -122,16 +122,18 @@ namespace BRILERO.Tests.Scpi
         }
 
         [Fact]
-        public void CalibratorModeOfTheChannelManager()
+        public void CalibratorOpensTheThermometerAndClosesToHome()
         {
             MainForm home = Program.Mainform;
             ManagerMode mode = ChannelManager.Entity.Mode;
+            // As the start: the home screen's panels take the thermometer's channels.
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
             Program.Mainform = new MainForm();
             try
             {
-                Send("MODE:CALI 1");
-                Assert.Equal(ManagerMode.ChannelCalibration, ChannelManager.Entity.Mode);
                 Send("MODE:CALI 0");
+                Assert.Equal(ManagerMode.Home, ChannelManager.Entity.Mode);
+                Send("MODE:CALI 1");
                 Assert.Equal(ManagerMode.Thermometer, ChannelManager.Entity.Mode);
                 Assert.Equal("0,\"No error\"", Error());
             }

@@ -23,33 +23,21 @@ namespace SelreFen.OS
         }
 
         /// <summary>
-        /// As UIThread; for a disposed control (or one disposed while the code waits for its
-        /// thread) fallback runs instead: the screens unhook their events there.
+        /// The code on the control's thread: at once when already there, else queued without
+        /// waiting (a module thread raising a channel event goes on while the UI thread waits for
+        /// that module). For a disposed control fallback runs instead: the screens unhook their
+        /// events there.
         /// </summary>
         public static void UIThread(Control control, UIThreadDelegate code, UIThreadDelegate fallback)
         {
             try
             {
                 if (control.IsDisposed || control.Disposing)
-                {
                     fallback();
-                    return;
-                }
-                if (!control.InvokeRequired)
-                {
+                else if (control.InvokeRequired)
+                    control.BeginInvoke(code);
+                else
                     code();
-                    return;
-                }
-                IAsyncResult done = control.BeginInvoke(code);
-                while (!done.AsyncWaitHandle.WaitOne(100))
-                {
-                    if (control.IsDisposed)
-                    {
-                        fallback();
-                        return;
-                    }
-                }
-                control.EndInvoke(done);
             }
             catch (ObjectDisposedException)
             {

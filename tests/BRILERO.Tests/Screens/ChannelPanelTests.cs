@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using BRILERO.Module.BaseChannels;
 using BRILERO.Module.ChannelConfigs;
 using BRILERO.Module.ExternalModules;
+using BRILERO.Module.Temperature;
+using BRILERO.Module.Temperature.Channels;
 using BRILERO.Tests.Controls;
 using BRILERO.Tests.Devices;
 using BRILERO.Tests.External;
@@ -162,6 +164,33 @@ namespace BRILERO.Tests.Screens
                 finally
                 {
                     panel.CurrentChannel.SetConfig(old);
+                }
+            }
+        }
+
+        [Fact]
+        public void ItemTapOffersTheSlotsFunctionsAndLoadsTheChosenOne()
+        {
+            var panel = new ucTemperatureMeasure(1);
+            BaseChannel old = panel.CurrentChannel;
+            using (Form form = Touch.Host(panel))
+            {
+                try
+                {
+                    Touch.Tap(Part<ucLabel>(panel, "lblItem"), 10, 10);
+                    ucMeasureItemsMenu menu = Part<ucMeasureItemsMenu>(panel, "_itemMenu");
+                    Assert.True(menu.Visible);
+                    ucMenuItem rtd = menu.Controls.OfType<ucMenuItem>().First(i => i.Tag is RTD_MChannel);
+
+                    Touch.Tap(rtd, 10, 10);
+
+                    Assert.False(menu.Visible);
+                    Assert.Same(rtd.Tag, Temperature.Entity.CurrentMChannel2);
+                    Assert.True(WaitFor(() => panel.CurrentChannel == rtd.Tag));
+                }
+                finally
+                {
+                    ChannelManager.Entity.LoadChannel(old.FunctionType, null);
                 }
             }
         }

@@ -5,6 +5,11 @@ using BRILERO.BGM111;
 using BRILERO.Core.Platform;
 using BRILERO.Core.Settings;
 using BRILERO.Core.Settings.Configs;
+using BRILERO.Module.ExternalModules;
+using BRILERO.Module.Temperature;
+using BRILERO.SCPI;
+using BRILERO.UI.Base;
+using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
 
@@ -48,6 +53,11 @@ namespace BRILERO
             if (Gpios.Initialize())
                 Gpios.InitializeBoardCard();
 
+            Temperature.Initializer();
+            ExternalModules.Entity.Start();
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+
+            SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
 
             if (BLEService.Instance.Start() && BLESettings.IsOpened)
@@ -56,6 +66,7 @@ namespace BRILERO
             BootloaderManager.Check();
 
             Mainform = new MainForm();
+            UpdateHelper.ShowUpdateMessage = Mainform.ShowUpdateMessage;
             return port;
         }
     }

@@ -12,7 +12,11 @@ namespace App.Updater
     {
         public static int Main(string[] args)
         {
+            // Started by a device path (\Temp\Update\...\App.Updater.exe), Mono reports the
+            // location after the working folder: the device path is the part from its first '\'.
             string exe = Assembly.GetEntryAssembly().Location;
+            if (exe.IndexOf('\\') >= 0)
+                exe = exe.Substring(exe.IndexOf('\\')).Replace('\\', '/');
             File.AppendAllText(Path.ChangeExtension(exe, ".args"), string.Join(" ", args) + Environment.NewLine);
             return 0;
         }

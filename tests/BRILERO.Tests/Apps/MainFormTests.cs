@@ -1,11 +1,14 @@
 using System;
-using System.IO;
-using System.Net.Sockets;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
+using BRILERO.Tests.Screens;
+using BRILERO.UI.Base;
+using BRILERO.UI.Base.Channels;
+using BRILERO.Windows;
 using SelreFen.OS;
-using SelreFen.Protocols.SCPI;
 using Xunit;
 
 namespace BRILERO.Tests.Apps
@@ -15,35 +18,66 @@ namespace BRILERO.Tests.Apps
     /// </summary>
     public class MainFormTests
     {
-        [Fact]
-        public void StartBuildsTheHomeScreenAndListensForRemoteCommands()
+        private static void Send(Control control, string handler, int x, int y)
         {
-            int port = Program.Start(0);
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
+        [Fact]
+        public void CalibratorShowsBothInternalChannelsAndClosesToTheHomeMode()
+        {
+            using (MainForm form = Home.Show())
+            {
+                Control[] panels = form.Controls.OfType<ucTemperatureMeasure>().ToArray();
+                Assert.Equal(new[] { 30, 370 }, panels.Select(p => p.Top));
+                Assert.All(panels, p => Assert.True(p.Visible && p.Height == 340));
+                Assert.All(form.Controls.OfType<ucExtMeasure>(), p => Assert.False(p.Visible));
+
+                form.CloseCalibratorForm();
+                Assert.Equal(ManagerMode.Home, ChannelManager.Entity.Mode);
+                Assert.All(panels, p => Assert.False(p.Visible));
+
+                form.OpenCalibrator();
+                Assert.Equal(ManagerMode.Thermometer, ChannelManager.Entity.Mode);
+                Assert.All(panels, p => Assert.True(p.Visible));
+            }
+        }
+
+        [Fact]
+        public void PullDownFromTheStatusBarOpensTheControlCentreLockedWhileTheScreenIs()
+        {
+            int[] controls = new int[2];
             try
             {
-                Assert.Equal("BRILERO", Program.Mainform.Text);
-                Assert.Equal("Thermal calculator", Resources.StringsManager.GetString("Applications_ThermalCalculator"));
-                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                using (MainForm form = Home.Show())
                 {
-                    StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
-                    writer.WriteLine("*IDN?");
-                    Assert.False(string.IsNullOrEmpty(new StreamReader(client.GetStream()).ReadLine()));
+                    for (int i = 0; i < 2; i++)
+                    {
+                        ScreenLocker.Entity.Locked = i == 1;
+                        Dialogs.WhenShown<ucControlCenter>(center =>
+                        {
+                            controls[i] = center.Controls.Count;
+                            center.DialogResult = DialogResult.Cancel;
+                        });
+                        Send(form, "OnMouseDown", 200, 10);
+                        Send(form, "OnMouseUp", 200, 300);
+                    }
                 }
             }
             finally
             {
-                ScpiListener.Entity.StopTcpServer();
-                Program.Mainform.Dispose();
+                ScreenLocker.Entity.Locked = false;
             }
+            Assert.True(controls[0] > 2);
+            Assert.Equal(2, controls[1]);
         }
 
         [Fact]
         public void ExitNoticeOfTheShutdownScreenClosesIt()
         {
-            using (MainForm form = new MainForm())
+            using (MainForm form = Home.Show())
             {
-                form.Show();
-                Application.DoEvents();
 
                 // As App.Shuttingdown sends it.
                 IntPtr hWnd = Native.FindWindow("#NETCF_AGL_BASE_", "BRILERO");

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using BRILERO.Windows;
 using BRILERO.Windows.Forms;
 using Xunit;
 
@@ -9,6 +10,7 @@ namespace BRILERO.Tests.Controls
     /// <summary>
     /// Controls of the touch library tapped on a form.
     /// </summary>
+    [Collection("Screen")]
     public class TouchControlsTests
     {
         [Fact]
@@ -34,6 +36,28 @@ namespace BRILERO.Tests.Controls
         }
 
         [Fact]
+        public void EscapeInTheComboOptionsFirstDropsTheSelectionThenHidesThem()
+        {
+            var combo = new ucComboButton { OptionsTexts = new[] { "kPa", "bar" } };
+            using (Form form = Touch.Host(combo))
+            {
+                Touch.Tap(combo, 180, 30);
+                ucPopupForm popup = Application.OpenForms.OfType<ucPopupForm>().Single();
+                popup.Selection = popup.Controls.OfType<ucRadioItem>().First();
+                Utils.TouchEnabled = false;
+
+                Touch.Key(popup, Keys.Escape);
+                Assert.Null(popup.Selection);
+                Assert.True(popup.Visible);
+
+                Touch.Key(popup, Keys.Escape);
+                Assert.False(popup.Visible);
+                Assert.True(Utils.TouchEnabled);
+                popup.Close();
+            }
+        }
+
+        [Fact]
         public void SwitchTapTogglesUnlessLocked()
         {
             var sw = new ucSwitchButton { HeadText = "Beep" };
@@ -50,6 +74,15 @@ namespace BRILERO.Tests.Controls
                 Assert.True(sw.SwitchOn);
                 Assert.Equal(1, changes);
             }
+        }
+
+        [Fact]
+        public void HeadTextComesFromTheLanguageFileElseStaysAsSet()
+        {
+            var sw = new ucSwitchButton { HeadText = "Library", LocalizableHeadTextKeyword = "Sensor_SensorLib" };
+            Assert.Equal("Sensor library", sw.HeadText);
+            sw.LocalizableHeadTextKeyword = "NoSuchKey";
+            Assert.Equal("Library", sw.HeadText);
         }
 
         [Fact]

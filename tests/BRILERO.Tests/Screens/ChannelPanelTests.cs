@@ -28,7 +28,7 @@ namespace BRILERO.Tests.Screens
     /// The thermometer's channel panels on a form, fed by the simulated temperature module and
     /// external modules, and tapped through their own controls.
     /// </summary>
-    public class ChannelPanelTests : IClassFixture<TemperatureModuleTests.OnlineModule>, IClassFixture<ExternalPortsFixture>
+    public class ChannelPanelTests : IClassFixture<TemperatureModuleTests.OnlineModule>, IClassFixture<ExternalPortsFixture>, IDisposable
     {
         static ChannelPanelTests()
         {
@@ -38,6 +38,14 @@ namespace BRILERO.Tests.Screens
         public ChannelPanelTests(TemperatureModuleTests.OnlineModule module, ExternalPortsFixture ports)
         {
             ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+        }
+
+        /// <summary>
+        /// Back to the home screen's mode, which the other tests start from.
+        /// </summary>
+        public void Dispose()
+        {
+            ChannelManager.Entity.Mode = ManagerMode.Home;
         }
 
         private static T Part<T>(Control panel, string name)

@@ -491,7 +491,6 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], refValue[1], meaValue[1], (DateTime)dateTime);
                         BMP388.WriteMultiPointCalibrationData(calibrationRole, pointData);
-                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, true, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;
@@ -500,7 +499,6 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], (DateTime)dateTime);
                         BMP388.WriteSinglePointCalibrationData(calibrationRole, pointData);
-                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, false, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;

@@ -157,12 +157,13 @@ namespace BRILERO
         }
 
         /// <summary>
-        /// The calibrator: the measuring channels of the thermometer mode on the home screen.
+        /// The calibrator: the measuring channels of the thermometer mode on the home screen. Remote
+        /// commands call it from their own thread.
         /// </summary>
         public void OpenCalibrator()
         {
             ChannelManager.Entity.Mode = ManagerMode.Thermometer;
-            LayoutChannels();
+            UIHelper.UIThread(this, LayoutChannels);
         }
 
         /// <summary>
@@ -171,7 +172,7 @@ namespace BRILERO
         public void CloseCalibratorForm()
         {
             ChannelManager.Entity.Mode = ManagerMode.Home;
-            LayoutChannels();
+            UIHelper.UIThread(this, LayoutChannels);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace BRILERO
         /// <summary>
         /// Everything before the message loop, in the order the parts need: controls cache the
         /// theme and texts in statics, the channels need the powered modules, the screens the
-        /// channels. Returns the SCPI listener's port.
+        /// channels, the remote commands the home screen. Returns the SCPI listener's port.
         /// </summary>
         public static int Start(int scpiPort)
         {
@@ -56,6 +56,7 @@ namespace BRILERO
             Temperature.Initializer();
             ExternalModules.Entity.Start();
             ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+            Mainform = new MainForm();
 
             SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
@@ -65,7 +66,6 @@ namespace BRILERO
 
             BootloaderManager.Check();
 
-            Mainform = new MainForm();
             UpdateHelper.ShowUpdateMessage = Mainform.ShowUpdateMessage;
             return port;
         }

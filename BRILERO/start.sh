@@ -1,7 +1,8 @@
 #!/bin/sh
 # Starts the instrument on this machine: makes the device folder tree (FlashDisk/BRILERO/...),
 # starts DeviceSimulator.exe with the instrument's device values and port map, then BRILERO.exe
-# from inside the device folder. The simulator stops when BRILERO.exe ends.
+# from inside the device folder. The simulator stops when BRILERO.exe ends; stopping the script
+# stops both.
 # Usage: BRILERO/start.sh [device folder]   (default: ./device; build first with dotnet build)
 set -e
 bin=$(cd "$(dirname "$0")" && pwd)/bin/Debug
@@ -15,5 +16,8 @@ cd "$device"
 export MONO_IOMAP=all LANG=C
 mono "$sim" "$bin/DeviceSimulator.config" "$bin/ports.config" &
 simulator=$!
-trap 'kill $simulator' EXIT
-mono "$bin/BRILERO.exe"
+mono "$bin/BRILERO.exe" &
+program=$!
+trap 'kill $simulator $program 2>/dev/null' EXIT
+trap 'exit 1' INT TERM
+wait $program

@@ -33,9 +33,18 @@ namespace BRILERO.Tests.Apps
             return true;
         }
 
+        /// <summary>
+        /// The service is process-wide: the next use gets a new one, as at a start.
+        /// </summary>
+        private static void NewBleService()
+        {
+            typeof(BLEService).GetField("_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         [Fact]
         public void TileIsOfferedOnlyWhenEnabledAndTurnsBacklightAdvertisingAndPowerSavingOff()
         {
+            NewBleService();
             Bgm111Role module = new Bgm111Role(new SimulatorConfig(null));
             SimulatedDevices.Plug(module, "COM7");
             try
@@ -64,8 +73,7 @@ namespace BRILERO.Tests.Apps
             {
                 BLEService.Instance.Stop();
                 module.Stop();
-                // The service is process-wide: later tests get a new one, as at a start.
-                typeof(BLEService).GetField("_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                NewBleService();
                 ApplicationsConfig.AgingEnabled = false;
                 Sound.AgingExecuting = false;
                 BackLight.SetBackLightPercent(100);

@@ -77,6 +77,18 @@ namespace BRILERO.Tests.Apps
                         return found == IntPtr.Zero ? null : (object)found;
                     });
                     Assert.NotNull(window);
+                    // The calibrator's remote switch, once the home screen is up.
+                    Assert.Equal("0,\"No error\"", WaitFor(() =>
+                    {
+                        using (TcpClient client = new TcpClient("127.0.0.1", port))
+                        {
+                            StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                            writer.WriteLine("MODE:CALIbrator 0");
+                            writer.WriteLine("MODE:CALIbrator 1");
+                            writer.WriteLine("SYSTem:ERRor?");
+                            return new StreamReader(client.GetStream()).ReadLine();
+                        }
+                    }));
                     byte[] bytes = Encoding.Default.GetBytes("EXIT_BRILERO_EXE_NOTIFY");
                     IntPtr ptr = Marshal.AllocHGlobal(bytes.Length);
                     Marshal.Copy(bytes, 0, ptr, bytes.Length);

@@ -30,7 +30,8 @@ namespace BRILERO.Tests.Setup
         public UpdateHelperTests()
         {
             Directory.CreateDirectory("/SD Card/ZipPath");
-            Program.Start(0);
+            BRILERO.UI.Base.ChannelManager.Entity.Mode = BRILERO.UI.Base.ManagerMode.Thermometer;
+            Program.Mainform = new MainForm();
             UpdateHelper.ShowUpdateMessage = Program.Mainform.ShowUpdateMessage;
         }
 

@@ -4,33 +4,41 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using BRILERO.Module.Temperature;
+using BRILERO.Tests.Scpi;
 using BRILERO.Tests.Screens;
+using BRILERO.UI.Base;
 using BRILERO.UI.Components.PopupForms;
 using BRILERO.UI.Setup.Service.Update;
 using BRILERO.Windows;
 using Ionic.Zip;
-using SelreFen.Protocols.SCPI;
 using Xunit;
 
 namespace BRILERO.Tests.Setup
 {
     /// <summary>
-    /// Service packs in the memory card's update folder installed the way a remote update starts
-    /// them: the package is extracted with its password to \Temp\Update and the updater it carries
-    /// (the App.Updater stand-in, which records its arguments beside itself) is started. They start
-    /// processes, so they run alone.
+    /// Service packs in the memory card's update folder installed the way a remote update (SCPI,
+    /// through the home screen) starts them: the package is extracted with its password to
+    /// \Temp\Update and the updater it carries (the App.Updater stand-in, which records its
+    /// arguments beside itself) is started, told the versions of the online temperature module (the
+    /// fixture's simulated DTM). They start processes, so they run alone.
     /// </summary>
     [Collection(RunsAlone.Name)]
-    public class UpdateHelperTests : IDisposable
+    public class UpdateHelperTests : IDisposable, IClassFixture<ScpiFixture>
     {
         private string package = "/SD Card/ZipPath/" + Guid.NewGuid().ToString("N") + UpdateHelper.AppExtension;
         private readonly List<string> popups = new List<string>();
+        private readonly MainForm home = Program.Mainform;
+
+        static UpdateHelperTests()
+        {
+            global::Resources.StringsManager.SetCurrentLanguage("en-US");
+        }
 
         public UpdateHelperTests()
         {
             Directory.CreateDirectory("/SD Card/ZipPath");
-            BRILERO.UI.Base.ChannelManager.Entity.Mode = BRILERO.UI.Base.ManagerMode.Thermometer;
+            // As the start makes the home screen.
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
             Program.Mainform = new MainForm();
             UpdateHelper.ShowUpdateMessage = Program.Mainform.ShowUpdateMessage;
         }
@@ -38,8 +46,8 @@ namespace BRILERO.Tests.Setup
         public void Dispose()
         {
             File.Delete(package);
-            ScpiListener.Entity.StopTcpServer();
             Program.Mainform.Dispose();
+            Program.Mainform = home;
         }
 
         /// <summary>
@@ -93,14 +101,12 @@ namespace BRILERO.Tests.Setup
         {
             BuildPackage();
 
-            Assert.True(UpdateHelper.Update(package, false, true));
-            // The temperature module's versions go along while it is online (an earlier test's
-            // simulated module leaves it so).
-            string dtm = Temperature.Entity.IsOnline
-                ? string.Format("DTMModuleResetType=1;DTMModuleFWVersion={0};DTMModuleHWVersion={1};", Temperature.Entity.SWVersion, Temperature.Entity.HWVersion)
-                : string.Empty;
-            Assert.Equal(string.Format("LocalAppFilePath={0}\\BRILERO.exe;ApplicationVersion={1};IndependentUpdate=True;{2}ShowResult=True;NeedComfirm=False",
-                Utils.StartupPath, BRILERO.Core.Settings.BRILEROHost.AppVersion, dtm), Record("App.Updater.args"));
+            ScpiFixture.Send("UPD:STAR");
+
+            Assert.Equal("LocalAppFilePath=" + Utils.StartupPath + "\\BRILERO.exe;ApplicationVersion=" + BRILERO.Core.Settings.BRILEROHost.AppVersion +
+                ";IndependentUpdate=True;DTMModuleResetType=1;DTMModuleFWVersion=V1.2.0;DTMModuleHWVersion=V1.0.0;ShowResult=True;NeedComfirm=False",
+                Record("App.Updater.args"));
+            Assert.Equal("0,\"No error\"", ScpiFixture.Error());
         }
 
         [Fact]
@@ -109,7 +115,7 @@ namespace BRILERO.Tests.Setup
             package = Path.ChangeExtension(package, UpdateHelper.LanguagePackExtension);
             BuildPackage("app.languageupdater/app.languageupdater.exe");
 
-            Assert.True(UpdateHelper.Update(package, true, true));
+            Assert.True(Program.Mainform.UpgrageSystem(package, true, true));
 
             Assert.Equal(string.Format("LocalAppFilePath={0}\\BRILERO.exe;UserDataPath={1};ThemeOption={2}",
                 Utils.StartupPath, BRILERO.Core.FilePath.UserData, global::Resources.Themes.ThemeResourceManager.CurrentThemeName),
@@ -124,7 +130,7 @@ namespace BRILERO.Tests.Setup
             byte[] bytes = File.ReadAllBytes(package);
             File.WriteAllBytes(package, new ArraySegment<byte>(bytes, 0, bytes.Length / 2).ToArray());
             ClosePopup();
-            Assert.False(UpdateHelper.Update(package, true, true));
+            Assert.False(Program.Mainform.UpgrageSystem(package, true, true));
             Assert.Equal(new[] { Text("Update_ServicePackUnavailableMessage") }, popups);
 
             // The three-argument form reports a missing package by its result alone; the popup

@@ -122,7 +122,8 @@ namespace BRILERO
         /// <summary>
         /// In the thermometer mode the panels of the occupied slots (both internal channels, an
         /// external port while a module is plugged in) share the channel area in the layout for
-        /// their number; otherwise none shows. Relaid only when the occupied slots change.
+        /// their number; in the channel calibration mode the first channel fills it; otherwise none
+        /// shows. Relaid only when the shown slots change.
         /// </summary>
         private void LayoutChannels()
         {
@@ -135,10 +136,16 @@ namespace BRILERO
                         slots |= 1 << i;
                         count++;
                     }
+            if (ChannelManager.Entity.Mode == ManagerMode.ChannelCalibration)
+            {
+                slots = 1;
+                count = 1;
+            }
             if (slots == shownSlots)
                 return;
             shownSlots = slots;
-            ChannelLayoutStyle style = count == 4 ? ChannelLayoutStyle.FourChannels : count == 3 ? ChannelLayoutStyle.ThreeChannels : ChannelLayoutStyle.TwoChannels;
+            ChannelLayoutStyle style = count == 4 ? ChannelLayoutStyle.FourChannels : count == 3 ? ChannelLayoutStyle.ThreeChannels
+                : count == 2 ? ChannelLayoutStyle.TwoChannels : ChannelLayoutStyle.OneChannel;
             int top = StatusBarHeight;
             for (int i = 0; i < 4; i++)
             {
@@ -157,21 +164,21 @@ namespace BRILERO
         }
 
         /// <summary>
-        /// The calibrator: the measuring channels of the thermometer mode on the home screen. Remote
-        /// commands call it from their own thread.
+        /// The calibrator: the channel manager's calibration mode, its channel alone on the home
+        /// screen. Remote commands call it from their own thread.
         /// </summary>
         public void OpenCalibrator()
         {
-            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
+            ChannelManager.Entity.Mode = ManagerMode.ChannelCalibration;
             UIHelper.UIThread(this, LayoutChannels);
         }
 
         /// <summary>
-        /// Leaves the calibrator for the home mode; the channel panels hide.
+        /// Leaves the calibrator for the thermometer mode and its channel panels.
         /// </summary>
         public void CloseCalibratorForm()
         {
-            ChannelManager.Entity.Mode = ManagerMode.Home;
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
             UIHelper.UIThread(this, LayoutChannels);
         }
 

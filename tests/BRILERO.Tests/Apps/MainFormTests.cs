@@ -25,7 +25,7 @@ namespace BRILERO.Tests.Apps
         }
 
         [Fact]
-        public void CalibratorShowsBothInternalChannelsAndClosesToTheHomeMode()
+        public void ThermometerShowsBothInternalChannelsAndTheCalibratorItsChannelAlone()
         {
             using (MainForm form = Home.Show())
             {
@@ -34,13 +34,14 @@ namespace BRILERO.Tests.Apps
                 Assert.All(panels, p => Assert.True(p.Visible && p.Height == 340));
                 Assert.All(form.Controls.OfType<ucExtMeasure>(), p => Assert.False(p.Visible));
 
-                form.CloseCalibratorForm();
-                Assert.Equal(ManagerMode.Home, ChannelManager.Entity.Mode);
-                Assert.All(panels, p => Assert.False(p.Visible));
-
                 form.OpenCalibrator();
+                Assert.Equal(ManagerMode.ChannelCalibration, ChannelManager.Entity.Mode);
+                Assert.True(panels[0].Visible && panels[0].Height == 680);
+                Assert.False(panels[1].Visible);
+
+                form.CloseCalibratorForm();
                 Assert.Equal(ManagerMode.Thermometer, ChannelManager.Entity.Mode);
-                Assert.All(panels, p => Assert.True(p.Visible));
+                Assert.All(panels, p => Assert.True(p.Visible && p.Height == 340));
             }
         }
 

@@ -81,6 +81,7 @@ namespace BRILERO
             this.lblUpdateMessage.Visible = false;
             this.Controls.Add(this.lblUpdateMessage);
 
+            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
             for (int i = 0; i < 2; i++)
             {
                 temperaturePanels[i] = new ucTemperatureMeasure(i);

@@ -8,7 +8,6 @@ using BRILERO.Core.Settings.Configs;
 using BRILERO.Module.ExternalModules;
 using BRILERO.Module.Temperature;
 using BRILERO.SCPI;
-using BRILERO.UI.Base;
 using BRILERO.UI.Setup.Service.Update;
 using Resources.Themes;
 using SelreFen.Protocols.SCPI;
@@ -55,7 +54,6 @@ namespace BRILERO
 
             Temperature.Initializer();
             ExternalModules.Entity.Start();
-            ChannelManager.Entity.Mode = ManagerMode.Thermometer;
             Mainform = new MainForm();
 
             SCPICommand.InitialApplicationCommands();

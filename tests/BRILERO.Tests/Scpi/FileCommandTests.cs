@@ -128,7 +128,7 @@ namespace BRILERO.Tests.Scpi
             }
             Assert.Equal("RUNNING", Send("TRAC:STAT?"));
             Assert.Contains("log.txt;", Send("TRAC:CAT?"));
-            Assert.Contains("TRAC:STAR", Send("TRAC1?"));
+            Assert.Contains("TRAC:CAT?", Send("TRAC1?"));
             Send("TRAC9?");
             Assert.StartsWith("-257,", Error());
         }

@@ -122,7 +122,7 @@ namespace BRILERO.Tests.Scpi
         }
 
         [Fact]
-        public void CalibratorOpensTheThermometerAndClosesToHome()
+        public void CalibratorOpensTheCalibrationModeAndClosesToTheThermometer()
         {
             MainForm home = Program.Mainform;
             ManagerMode mode = ChannelManager.Entity.Mode;
@@ -131,9 +131,9 @@ namespace BRILERO.Tests.Scpi
             Program.Mainform = new MainForm();
             try
             {
-                Send("MODE:CALI 0");
-                Assert.Equal(ManagerMode.Home, ChannelManager.Entity.Mode);
                 Send("MODE:CALI 1");
+                Assert.Equal(ManagerMode.ChannelCalibration, ChannelManager.Entity.Mode);
+                Send("MODE:CALI 0");
                 Assert.Equal(ManagerMode.Thermometer, ChannelManager.Entity.Mode);
                 Assert.Equal("0,\"No error\"", Error());
             }

@@ -1,5 +1,6 @@
 // The instrument's images. The art is missing: each image is a blank placeholder of the size
-// its callers draw it at, filled with the default colour key, so it draws as nothing.
+// its callers draw it at, in the default colour key made transparent, so it draws as nothing
+// with or without the key.
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -31,6 +32,7 @@ namespace Resources
                     Bitmap bitmap = new Bitmap(width, height);
                     using (Graphics g = Graphics.FromImage(bitmap))
                         g.Clear(PlaceholderColor);
+                    bitmap.MakeTransparent(PlaceholderColor);
                     cache[name] = image = bitmap;
                 }
                 return image;

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Windows.Forms;
 using BRILERO.BackUp;
 using BRILERO.BGM111;
@@ -59,6 +60,8 @@ namespace BRILERO
             SCPICommand.InitialApplicationCommands();
             int port = ScpiListener.Entity.StartTcpServer(scpiPort);
 
+            BLEService.Instance.OnDataReceived = (connection, attribute, value) => AnswerOverBle(value.data);
+            BLEService.Instance.OnBLELiveDataReceived = (connection, attribute, bytes) => AnswerOverBle(bytes);
             if (BLEService.Instance.Start() && BLESettings.IsOpened)
                 BLEService.Instance.StartBroadcasting();
 
@@ -66,6 +69,17 @@ namespace BRILERO
 
             UpdateHelper.ShowUpdateMessage = Mainform.ShowUpdateMessage;
             return port;
+        }
+
+        /// <summary>
+        /// A command from the Bluetooth link (the phone's, or the live-data tick's) goes through the
+        /// SCPI listener; its reply goes back over the link.
+        /// </summary>
+        private static void AnswerOverBle(byte[] command)
+        {
+            string reply = ScpiListener.Entity.Execute(Encoding.UTF8.GetString(command).Trim());
+            if (!string.IsNullOrEmpty(reply))
+                BLEService.Instance.SendData(Encoding.UTF8.GetBytes(reply + "\n"));
         }
     }
 }

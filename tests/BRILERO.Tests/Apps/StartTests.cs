@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using BRILERO.Tests.Devices;
+using DeviceSimulator;
 using SelreFen.OS;
 using Xunit;
 
@@ -48,6 +50,10 @@ namespace BRILERO.Tests.Apps
         {
             string device = Path.Combine(Path.GetTempPath(), "BRILERO.Tests.device." + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles", "Config"));
+            // Bluetooth on: the simulated module's phone connects once the program advertises.
+            File.WriteAllText(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles", "Config", "BLESettings.Config"), "[General]\nIsOpened=True\n");
+            Bgm111Role module = new Bgm111Role(new SimulatorConfig(null));
+            SimulatedDevices.Plug(module, "COM7");
             int port = FreePort();
             ProcessStartInfo info = new ProcessStartInfo("mono",
                 "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BRILERO.exe") + "\" " + port);
@@ -69,6 +75,14 @@ namespace BRILERO.Tests.Apps
                         }
                     });
                     Assert.StartsWith("BRILERO-HOST", identity);
+
+                    // A command the phone writes is answered through the SCPI commands.
+                    Assert.NotNull(WaitFor(() =>
+                    {
+                        module.PhoneWrite("*IDN?\n");
+                        Thread.Sleep(500);
+                        return (module.PhoneReceived ?? "").Contains("BRILERO-HOST") ? (object)true : null;
+                    }));
 
                     // As App.Shuttingdown finds the window and sends its notice.
                     object window = WaitFor(() =>
@@ -104,6 +118,7 @@ namespace BRILERO.Tests.Apps
                 {
                     if (!program.HasExited)
                         program.Kill();
+                    module.Stop();
                     Directory.Delete(device, true);
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using BRILERO.Core.Settings;
 using System.Threading;
 using BRILERO.Module.Base;
 using BRILERO.Module.Common;
@@ -86,6 +87,29 @@ namespace BRILERO.Tests.Devices
             Assert.IsType<TC_MChannel>(tm.CurrentMChannel2);
             Assert.Equal(25.0, Settled(() => tm.CurrentMChannel1.PV.Value, 25.0), 2);
             Assert.Equal(100.0, Settled(() => tm.CurrentMChannel2.PV.Value, 100.0), 2);
+        }
+
+        [Fact]
+        public void DifferentialChannelShowsTheDifferenceWhileEnabled()
+        {
+            Temperature tm = Temperature.Entity;
+            bool enabled = TemperatureDifferentialModuleConfig.Enable;
+            TemperatureDifferentialModuleConfig.Enable = true;
+            try
+            {
+                double expected = TemperatureDifferentialModuleConfig.IsCH1TOCH2 ? 25.0 - 100.0 : 100.0 - 25.0;
+                double value = double.NaN;
+                for (int i = 0; i < 100 && !(Math.Abs(value - expected) < 0.05); i++)
+                {
+                    Thread.Sleep(100);
+                    value = tm.CurrentTMDiffChannel.PV.Value;
+                }
+                Assert.Equal(expected, value, 1);
+            }
+            finally
+            {
+                TemperatureDifferentialModuleConfig.Enable = enabled;
+            }
         }
 
         [Fact]

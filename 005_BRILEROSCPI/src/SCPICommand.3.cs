@@ -491,6 +491,7 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], refValue[1], meaValue[1], (DateTime)dateTime);
                         BMP388.WriteMultiPointCalibrationData(calibrationRole, pointData);
+                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, true, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;
@@ -499,6 +500,7 @@ namespace BRILERO.SCPI
                     {
                         pointData = new BMPCalibrationPointData(calibrationRole == CalibrationRole.User, refValue[0], meaValue[0], (DateTime)dateTime);
                         BMP388.WriteSinglePointCalibrationData(calibrationRole, pointData);
+                        BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveBMPCaliRecord(calibrationRole, false, pointData, (DateTime)dateTime);
                         return true;
                     }
                     break;

@@ -132,6 +132,8 @@ namespace BRILERO.Tests.Scpi
             {
                 Send("CAL:BAR:DATA 123456,0,\"100,110\",\"99.5,110.25\",2026,12,1");
                 Assert.Equal("100,99.5,110,110.25,2026,12,1", Send("CAL:BAR:DATA? 123456,0"));
+                // The calibration is kept in the history on the memory card.
+                Assert.NotEmpty(System.IO.Directory.GetFiles("/SD Card/Maintenance/CalibrationHistory/BMP", "*2026-12-01 00_00_00.*cal"));
             }
             finally
             {

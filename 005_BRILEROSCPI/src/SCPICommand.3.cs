@@ -315,7 +315,13 @@ namespace BRILERO.SCPI
                 }
 
                 if (success)
+                {
+                    // 8 and 9 are the CJC items of channel 1 and 2 (codes 6 and 7).
+                    bool isCjc = calibrationItem == 8 || calibrationItem == 9;
+                    CalibrationItemInfo itemInfo = Temperature.GetCalItemInfo(Temperature.GetFunctionType(isCjc ? calibrationItem - 2 : calibrationItem), isCjc);
+                    BRILERO.UI.Setup.Calibration.CalibrationRecordManager.SaveTempetureCaliRecord(calibrationRole, itemInfo, calibrationData);
                     return true;
+                }
             }
             return false;
         }

@@ -120,6 +120,8 @@ namespace BRILERO.Tests.Scpi
         {
             Send("CAL:DTM:DATA 123456,2,2,\"0,100\",\"0.1,100.2\",2026,12,1");
             Assert.Equal("2,\"0,100\",\"0.1,100.2\",2026,12,1", Send("CAL:DTM:DATA? 123456,2"));
+            // The calibration is kept in the history on the memory card, named by the item's range.
+            Assert.NotEmpty(System.IO.Directory.GetFiles("/SD Card/Maintenance/CalibrationHistory/DTM", "*CH1-RTD(1~400*2026-12-01 *.ucal"));
             Assert.Equal("0,\"No error\"", Error());
             Send("CAL:DTM:DATA? 123456,3");
             Assert.StartsWith("-224,", Error());

@@ -28,6 +28,7 @@ namespace BRILERO.Tests.Scpi
         {
             // As the start: texts in the instrument's language, then the commands.
             Resources.StringsManager.SetCurrentLanguage("en-US");
+            System.IO.Directory.CreateDirectory("/SD Card"); // the memory card is in
             if (!registered)
             {
                 SCPICommand.InitialApplicationCommands();

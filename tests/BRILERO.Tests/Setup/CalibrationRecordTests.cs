@@ -27,6 +27,7 @@ namespace BRILERO.Tests.Setup
         static CalibrationRecordTests()
         {
             global::Resources.StringsManager.SetCurrentLanguage("en-US");
+            Directory.CreateDirectory("/SD Card"); // the memory card is in
         }
 
         /// <summary>

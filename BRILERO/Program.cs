@@ -47,8 +47,9 @@ namespace BRILERO
         public static int Start(int scpiPort)
         {
             ThemeResourceManager.CurrentThemeResource = new DefaultTheme();
-            string language = BRILEROHost.CurrentLanguage;
-            Resources.StringsManager.SetCurrentLanguage(string.IsNullOrEmpty(language) ? BRILEROHost.Language.Split(',')[0] : language);
+            if (string.IsNullOrEmpty(BRILEROHost.CurrentLanguage))
+                BRILEROHost.CurrentLanguage = BRILEROHost.Language.Split(',')[0];
+            Resources.StringsManager.SetCurrentLanguage(BRILEROHost.CurrentLanguage);
 
             if (Gpios.Initialize())
                 Gpios.InitializeBoardCard();

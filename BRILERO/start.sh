@@ -1,8 +1,8 @@
 #!/bin/sh
 # Starts the instrument on this machine: makes the device folder tree (FlashDisk/BRILERO/...),
 # starts DeviceSimulator.exe with the instrument's device values and port map, then BRILERO.exe
-# from inside the device folder. The simulator stops when BRILERO.exe ends; stopping the script
-# stops both.
+# from inside the device folder, whose FlashDisk is also /FlashDisk (a link), as the device has one
+# root. The simulator stops when BRILERO.exe ends; stopping the script stops both.
 # Usage: BRILERO/start.sh [device folder]   (default: ./device; build first with dotnet build)
 set -e
 bin=$(cd "$(dirname "$0")" && pwd)/bin/Debug
@@ -13,6 +13,7 @@ for d in system userdata/Profiles/Config userdata/Profiles/Diagnosis userdata/Pr
     mkdir -p "$device/FlashDisk/BRILERO/$d"
 done
 cd "$device"
+[ "$PWD" = / ] || ln -sfnT "$PWD/FlashDisk" /FlashDisk
 export MONO_IOMAP=all LANG=C
 mono "$sim" "$bin/DeviceSimulator.config" "$bin/ports.config" &
 simulator=$!

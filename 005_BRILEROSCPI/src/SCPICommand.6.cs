@@ -644,7 +644,7 @@ namespace BRILERO.SCPI
                 }
                 else if (fi is FileInfo)
                 {
-                    Match m = Regex.Match(fi.Name, searchPattern, RegexOptions.IgnoreCase);
+                    Match m = Regex.Match(fi.Name, searchPattern + "$", RegexOptions.IgnoreCase);
                     if (m.Success)
                     {
                         ret.Add((FileInfo)fi);

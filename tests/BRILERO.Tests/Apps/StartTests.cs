@@ -91,16 +91,20 @@ namespace BRILERO.Tests.Apps
                         return found == IntPtr.Zero ? null : (object)found;
                     });
                     Assert.NotNull(window);
-                    // The calibrator's remote switch, once the home screen is up.
-                    Assert.Equal("0,\"No error\"", WaitFor(() =>
+                    // The calibrator's remote switch, once the home screen is up; the language the
+                    // first start chose is the stored one.
+                    Assert.Equal("en-US;0,\"No error\"", WaitFor(() =>
                     {
                         using (TcpClient client = new TcpClient("127.0.0.1", port))
                         {
                             StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                            client.ReceiveTimeout = 10000;
                             writer.WriteLine("MODE:CALIbrator 0");
                             writer.WriteLine("MODE:CALIbrator 1");
+                            writer.WriteLine("SYSTem:LANGuage?");
                             writer.WriteLine("SYSTem:ERRor?");
-                            return new StreamReader(client.GetStream()).ReadLine();
+                            StreamReader reader = new StreamReader(client.GetStream());
+                            return reader.ReadLine() + ";" + reader.ReadLine();
                         }
                     }));
                     byte[] bytes = Encoding.Default.GetBytes("EXIT_BRILERO_EXE_NOTIFY");
@@ -119,6 +123,43 @@ namespace BRILERO.Tests.Apps
                     if (!program.HasExited)
                         program.Kill();
                     module.Stop();
+                    Directory.Delete(device, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void StartScriptGivesTheFlashDiskOneRoot()
+        {
+            // BRILERO/start.sh of the repository, with the instrument's own ports.
+            string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../BRILERO/start.sh"));
+            string device = Path.Combine(Path.GetTempPath(), "BRILERO.Tests.device." + Guid.NewGuid().ToString("N"));
+            string mark = Path.GetFileName(device) + ".txt";
+            Directory.CreateDirectory(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles"));
+            File.WriteAllText(Path.Combine(device, "FlashDisk", "BRILERO", "userdata", "Profiles", mark), "x");
+            using (Process start = Process.Start(new ProcessStartInfo("sh", "\"" + script + "\" \"" + device + "\"") { UseShellExecute = false }))
+            {
+                try
+                {
+                    // The absolute form a PC tool sends is the device folder's flash disk.
+                    string catalogue = WaitFor(() =>
+                    {
+                        using (TcpClient client = new TcpClient("127.0.0.1", Program.ScpiPort))
+                        {
+                            client.ReceiveTimeout = 10000;
+                            StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+                            writer.WriteLine("MMEM:CAT? \"\\FlashDisk\\BRILERO\\userdata\\Profiles\"");
+                            return new StreamReader(client.GetStream()).ReadLine();
+                        }
+                    });
+                    Assert.Contains("\"" + mark + "\",\"FILE\",1", catalogue);
+                }
+                finally
+                {
+                    // As a user stops the script: it stops the program and the simulator.
+                    Process.Start("kill", "-TERM " + start.Id).WaitForExit();
+                    start.WaitForExit(30000);
+                    File.Delete("/FlashDisk");
                     Directory.Delete(device, true);
                 }
             }

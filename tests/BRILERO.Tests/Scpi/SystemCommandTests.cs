@@ -39,6 +39,11 @@ namespace BRILERO.Tests.Scpi
                     Assert.Equal("-113,\"Undefined header;MEAS:NOTHING?\"", reader.ReadLine());
                     writer.WriteLine("SYSTem:ERRor:NEXT?");
                     Assert.Equal("0,\"No error\"", reader.ReadLine());
+                    // A query with an empty answer (no snapshot from there on) answers an empty line.
+                    writer.WriteLine("DAT:INF? SNAP,100000,1");
+                    writer.WriteLine("*OPC?");
+                    Assert.Equal("", reader.ReadLine());
+                    Assert.Equal("1", reader.ReadLine());
                 }
             }
             finally
@@ -61,6 +66,8 @@ namespace BRILERO.Tests.Scpi
                 Send("DIAG:TAG " + tag);
             }
             Assert.Equal("BRILERO-HOST " + BRILEROHost.AppVersion, Send("DIAG:VERS?"));
+            // Every assembly beside the program, not its .config files or native libraries.
+            Assert.Contains("\n\"BRILERO.exe\",", Send("DIAG:VERS? ALL"));
             Assert.Equal("V1.2.0", Send("SYST:VERS? \"DTM:FIRMware\""));
             Assert.Equal("0,\"No error\"", Error());
             Send("DIAG:VERS? \"no-such.dll\"");

@@ -119,15 +119,18 @@ namespace BRILERO.Tests.Screens
                 BaseChannel channel = panel.CurrentChannel;
                 Assert.True(WaitFor(() => channel.IsOnline && Reads(Part<ucNumericLabel>(panel, "lblValue"), 150)));
                 ucMeasureBtnMenu menu = Part<ucMeasureBtnMenu>(panel, "BTNMenu");
-                Touch.Tap(Part<ucButton>(panel, "btnMenu"), 10, 10);
-                Assert.True(menu.Visible);
-                ucMenuItem filter = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Filter"));
-                ucMenuItem tare = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Tare"));
                 try
                 {
+                    // Switched on elsewhere (as MEAS:FILT:ENAB does): the menu opens with it on.
+                    channel.ChannelSettings.FilterConfig = new BRILERO.Module.Functions.FilterConfig(channel.ChannelSettings.FilterConfig) { Enable = true };
+                    Touch.Tap(Part<ucButton>(panel, "btnMenu"), 10, 10);
+                    Assert.True(menu.Visible);
+                    ucMenuItem filter = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Filter"));
+                    ucMenuItem tare = menu.Controls.OfType<ucMenuItem>().Single(i => i.Text.StartsWith("Tare"));
+                    Assert.Equal("Filter: On", filter.Text);
                     Touch.Tap(filter, 10, 10);
                     Touch.Tap(tare, 10, 10);
-                    Assert.True(channel.Filter.IsRunning);
+                    Assert.False(channel.Filter.IsRunning);
                     Assert.True(channel.TareFunc.IsRunning);
                     Assert.Equal("Tare: On", tare.Text);
                     Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(panel, "lblValue"), 0)));

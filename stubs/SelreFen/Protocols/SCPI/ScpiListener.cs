@@ -228,13 +228,15 @@ namespace SelreFen.Protocols.SCPI
         }
 
         /// <summary>
-        /// Runs one command line for a client; gives the reply bytes, or null when there are none
-        /// (the pre-dispatch hook answers the client itself).
+        /// Runs one command line for a client; gives the reply bytes (empty for a query that
+        /// succeeded with an empty text), or null when there are none (the pre-dispatch hook
+        /// answers the client itself).
         /// </summary>
         internal byte[] Process(string line, IClient client)
         {
             line = line.Trim();
             if (line.Length == 0) return null;
+            bool answered = false;
             lock (syncObject)
             {
                 outBuffer.SetLength(0);
@@ -252,7 +254,7 @@ namespace SelreFen.Protocols.SCPI
                     }
                     else
                     {
-                        Dispatch(line);
+                        answered = Dispatch(line);
                     }
                 }
                 catch (Exception e)
@@ -261,11 +263,14 @@ namespace SelreFen.Protocols.SCPI
                     AddItemToErrorQueue(string.Format("{0},\"Execution error;{1}\"", (int)ExecutionError.Execution_Error, line), ErrorType.Execution_Error);
                 }
                 byte[] reply = TakeOutBuffer();
-                return reply.Length == 0 ? null : reply;
+                return reply.Length == 0 && !answered ? null : reply;
             }
         }
 
-        private void Dispatch(string line)
+        /// <summary>
+        /// Runs the line's handler; true when it is a query whose handler succeeded.
+        /// </summary>
+        private bool Dispatch(string line)
         {
             int space = line.IndexOfAny(new[] { ' ', '\t' });
             string header = space < 0 ? line : line.Substring(0, space);
@@ -287,12 +292,13 @@ namespace SelreFen.Protocols.SCPI
                 commandInfo.ParamInfo = Array.ConvertAll(values, v => new ParamInfo(v));
                 commandInfo.ErrorMessage = CommandError.NoError;
                 int queuedBefore = queuedErrors;
-                if (!command.Handler(commandInfo) && queuedErrors == queuedBefore)
+                bool done = command.Handler(commandInfo);
+                if (!done && queuedErrors == queuedBefore)
                 {
                     // A handler that fails without queueing its own error still leaves one to read.
                     AddItemToErrorQueue(string.Format("{0},\"Execution error;{1}\"", (int)ExecutionError.Execution_Error, line), ErrorType.Execution_Error);
                 }
-                return;
+                return done && header.EndsWith("?");
             }
             if (headerMatch == null)
             {
@@ -310,6 +316,7 @@ namespace SelreFen.Protocols.SCPI
             {
                 AddCommandError(CommandError.Type_mismatch, line);
             }
+            return false;
         }
 
         /// <summary>

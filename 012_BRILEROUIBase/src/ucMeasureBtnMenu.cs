@@ -113,13 +113,15 @@ namespace BRILERO.UI.Base
 
         /// <summary>
         /// Opens the menu beside the anchor: towards the left/right and above/below as the
-        /// direction says (Bottom alone: below, right edges aligned), kept on the screen.
+        /// direction says (Bottom alone: below, right edges aligned), kept on the screen, with
+        /// the switches as they are now (a remote command may have changed them).
         /// Nothing opens while the menu is disabled.
         /// </summary>
         public void Show(Control anchor, MenuPopupDirection direction)
         {
             if (!Enabled)
                 return;
+            InitializeMenu();
             if (NeedMenuLocationChange || !Visible)
             {
                 PlaceBeside(this, anchor, direction);

@@ -1,5 +1,9 @@
+using BRILERO.SCPI;
+using Bots.Terminal.App.Models;
 using Bots.TestBench.Device.Base.Comm;
 using Bots.TestBench.Device.Upgrade;
+using SelreFen.Comm.Core;
+using SelreFen.Protocols.SCPI;
 using System;
 using System.IO;
 using System.Linq;
@@ -11,11 +15,19 @@ using Xunit;
 namespace Bots.Terminal.App.Tests
 {
     /// <summary>
-    /// AppManager as the main window drives it: settings load, scan, and the shipped settings files beside the program.
+    /// AppManager as the main window drives it: settings load, scan, upgrade, and the shipped settings files beside the
+    /// program. The upgrades go to the instrument's own SCPI command table, listening on a loopback port.
     /// </summary>
     public class AppManagerTests
     {
         private static readonly string Root = Path.GetDirectoryName(typeof(AppManager).Assembly.Location);
+        private static readonly Lazy<int> InstrumentPort = new Lazy<int>(() =>
+        {
+            Directory.CreateDirectory("/SD Card"); // the memory card is in
+            SCPICommand.InitialApplicationCommands();
+            return ScpiListener.Entity.StartTcpServer(0);
+        });
+        private const string UpdateFile = "/SD Card/ZipPath/BRILERO.ddtupdate";
 
         public AppManagerTests()
         {
@@ -29,6 +41,62 @@ namespace Bots.Terminal.App.Tests
         {
             typeof(AppManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             return AppManager.Instance;
+        }
+
+        /// <summary>
+        /// Scans as the Scan button does, until the scan is over.
+        /// </summary>
+        private static void Scan(AppManager manager)
+        {
+            ManualResetEventSlim scanned = new ManualResetEventSlim();
+            manager.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "Mgs" && manager.Mgs == "StatusMessage_Scanned")
+                {
+                    scanned.Set();
+                }
+            };
+            manager.StartScanModule();
+            Assert.True(scanned.Wait(30000));
+        }
+
+        /// <summary>
+        /// The instrument as the scan lists it, on its Ethernet connection.
+        /// </summary>
+        private static UpgradeModule ScanInstrument()
+        {
+            AppManager manager = NewManager();
+            manager.Init();
+            ((EthernetConfig)manager.CommunicationSettings[1].CommConfigs[0]).Port = InstrumentPort.Value;
+            Scan(manager);
+            return manager.UpgradeModules.Single(m => m.UpgradeDevice.CommConfig is EthernetConfig);
+        }
+
+        /// <summary>
+        /// Starts the module's upgrade as the Upgrade button does, and waits for its end.
+        /// </summary>
+        private static void Upgrade(UpgradeModule module)
+        {
+            ManualResetEventSlim ended = new ManualResetEventSlim();
+            module.UpgradeDevice.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "IsUpgrading" && !module.UpgradeDevice.IsUpgrading)
+                {
+                    ended.Set();
+                }
+            };
+            AppManager.Instance.StartUpgrade(null, module);
+            Assert.True(ended.Wait(30000));
+        }
+
+        /// <summary>
+        /// A package of three and a bit chunks.
+        /// </summary>
+        private static byte[] Package()
+        {
+            byte[] package = new byte[3 * 4096 + 100];
+            new Random(23).NextBytes(package);
+            return package;
         }
 
         [Fact]
@@ -57,16 +125,7 @@ namespace Bots.Terminal.App.Tests
                     AppManager manager = NewManager();
                     manager.Init();
                     ((EthernetConfig)manager.CommunicationSettings[1].CommConfigs[0]).Port = instrument.Port;
-                    ManualResetEventSlim scanned = new ManualResetEventSlim();
-                    manager.PropertyChanged += (s, e) =>
-                    {
-                        if (e.PropertyName == "Mgs" && manager.Mgs == "StatusMessage_Scanned")
-                        {
-                            scanned.Set();
-                        }
-                    };
-                    manager.StartScanModule();
-                    Assert.True(scanned.Wait(30000));
+                    Scan(manager);
 
                     // COM2 (4800 baud) has nothing on it; the instrument on Ethernet is taken for DPSEX, then its
                     // BRILERO-HOST identity gets the CONST602 setting; COM1's version names its module.
@@ -85,6 +144,78 @@ namespace Bots.Terminal.App.Tests
                 {
                     File.Delete(portMap);
                 }
+            }
+        }
+
+        [Fact]
+        public void PackageChosenInTheSettingsReachesTheInstrumentWholeAndIsStarted()
+        {
+            string chosen = Path.Combine(Path.GetTempPath(), "BRILERO_V9." + Guid.NewGuid().ToString("N") + ".zip");
+            File.WriteAllBytes(chosen, Package());
+            try
+            {
+                UpgradeModule module = ScanInstrument();
+                UpgradeDevice host = module.UpgradeDevice;
+                // As the details window applies its Settings dialog: an edited copy of the setting with the chosen file.
+                UpgradeSetting edited = (UpgradeSetting)host.UpgradeSetting.Clone();
+                edited.UpgradeFiles[0].LocalFilePath = chosen;
+                edited.UpgradeFiles[0].FileName = Path.GetFileName(chosen);
+                edited.UpgradeFiles[0].IsManualSelected = true;
+                host.UpgradeSetting = edited;
+                host.RefreshUpdateVersion();
+                Assert.Equal(Path.GetFileNameWithoutExtension(chosen), host.UpdateVersion);
+                ScpiListener.Entity.Execute("*CLS");
+
+                Upgrade(module);
+
+                Assert.Equal("Upgrade started on the device", host.UpgradeInfo.ProgressBarValueStr);
+                Assert.Equal(Package(), File.ReadAllBytes(UpdateFile));
+                // UPDate:STARt ran: with no home screen in this process the instrument queues that it could not start.
+                string error = null;
+                Assert.True(SpinWait.SpinUntil(() => (error = ScpiListener.Entity.Execute("SYST:ERR?")) != "0,\"No error\"", 10000));
+                Assert.StartsWith("-256,", error);
+                Assert.Contains("UPD:STAR", error);
+            }
+            finally
+            {
+                File.Delete(chosen);
+                File.Delete(UpdateFile);
+            }
+        }
+
+        [Fact]
+        public void RefusedChunkEndsTheUpgradeAsFailed()
+        {
+            string folder = Path.Combine(Root, "FirmwareProgram", "CONST602");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, "BRILERO_V9.zip"), Package());
+            Func<string, IClient, bool> hook = null;
+            try
+            {
+                UpgradeModule module = ScanInstrument();
+                Assert.Equal("BRILERO_V9", module.UpgradeDevice.UpdateVersion);
+                hook = ScpiListener.Entity.ProcessCommandHandle;
+                // The second chunk is damaged on the way: the instrument's CRC check refuses it.
+                int chunks = 0;
+                ScpiListener.Entity.ProcessCommandHandle = (line, client) =>
+                    hook(line.StartsWith("UPD:DATA") && ++chunks == 2 ? line.Substring(0, line.LastIndexOf(',')) + ",1" : line, client);
+                ScpiListener.Entity.Execute("*CLS");
+
+                Upgrade(module);
+
+                Assert.Equal("Upgrade failed: chunk at byte 4096 refused", module.UpgradeDevice.UpgradeInfo.ProgressBarValueStr);
+                Assert.Equal(2, chunks);
+                Assert.StartsWith("-230,", ScpiListener.Entity.Execute("SYST:ERR?"));
+                Assert.Equal("0,\"No error\"", ScpiListener.Entity.Execute("SYST:ERR?"));
+            }
+            finally
+            {
+                if (hook != null)
+                {
+                    ScpiListener.Entity.ProcessCommandHandle = hook;
+                }
+                Directory.Delete(folder, true);
+                File.Delete(UpdateFile);
             }
         }
 

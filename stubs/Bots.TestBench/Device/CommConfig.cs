@@ -1,5 +1,5 @@
-// Stand-in for Bots.TestBench.Device.Base.Comm.CommConfig: a device's address, and the scan probe that asks
-// whatever answers there for its identity ("*IDN?") over TCP.
+// Stand-in for Bots.TestBench.Device.Base.Comm.CommConfig: a device's address, the TCP link to it, and the scan
+// probe that asks whatever answers there for its identity ("*IDN?").
 using System;
 using System.IO;
 using System.Net.Sockets;
@@ -35,20 +35,20 @@ namespace Bots.TestBench.Device.Base.Comm
         public abstract bool IsMatch(CommConfig config);
 
         /// <summary>
-        /// Asks the device for its identity; the version string, or empty when nothing answers.
+        /// Opens a link to the device at this address; null when nothing answers.
         /// </summary>
-        public abstract string GetScanResult();
+        public abstract TcpClient Connect();
 
         /// <summary>
-        /// Sends "*IDN?" to host:port and returns the reply line, or empty when nothing answers in time (5 s to connect, 2 s to answer).
+        /// Sends "*IDN?" to the device and returns the reply line, or empty when nothing answers in time (2 s to answer).
         /// </summary>
-        protected static string Query(string host, int port)
+        public string GetScanResult()
         {
             try
             {
-                using (TcpClient client = new TcpClient())
+                using (TcpClient client = Connect())
                 {
-                    if (!client.ConnectAsync(host, port).Wait(5000))
+                    if (client == null)
                     {
                         return string.Empty;
                     }
@@ -67,10 +67,30 @@ namespace Bots.TestBench.Device.Base.Comm
         }
 
         /// <summary>
-        /// Probes the loopback address that ports.config beside the program maps name to ("COM1=127.0.0.1:50001");
-        /// empty when the name is not mapped.
+        /// Connects to host:port; null when nothing answers in 5 s.
         /// </summary>
-        protected static string QueryMapped(string name)
+        protected static TcpClient Connect(string host, int port)
+        {
+            TcpClient client = new TcpClient();
+            try
+            {
+                if (client.ConnectAsync(host, port).Wait(5000))
+                {
+                    return client;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            client.Close();
+            return null;
+        }
+
+        /// <summary>
+        /// Connects to the loopback address that ports.config beside the program maps name to ("COM1=127.0.0.1:50001");
+        /// null when the name is not mapped.
+        /// </summary>
+        protected static TcpClient ConnectMapped(string name)
         {
             string map = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ports.config");
             if (File.Exists(map))
@@ -81,11 +101,11 @@ namespace Bots.TestBench.Device.Base.Comm
                     if (pair.Length == 2 && string.Equals(pair[0].Trim(), name, StringComparison.OrdinalIgnoreCase))
                     {
                         string[] address = pair[1].Trim().Split(':');
-                        return Query(address[0], int.Parse(address[1]));
+                        return Connect(address[0], int.Parse(address[1]));
                     }
                 }
             }
-            return string.Empty;
+            return null;
         }
     }
 }

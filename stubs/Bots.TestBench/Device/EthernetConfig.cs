@@ -1,5 +1,6 @@
 // Stand-in for Bots.TestBench.Device.Base.Comm.EthernetConfig.
 using System;
+using System.Net.Sockets;
 
 namespace Bots.TestBench.Device.Base.Comm
 {
@@ -36,11 +37,11 @@ namespace Bots.TestBench.Device.Base.Comm
         }
 
         /// <summary>
-        /// Identity of the device at this address.
+        /// Link to the device at this address.
         /// </summary>
-        public override string GetScanResult()
+        public override TcpClient Connect()
         {
-            return Query(IP, Port);
+            return Connect(IP, Port);
         }
     }
 }

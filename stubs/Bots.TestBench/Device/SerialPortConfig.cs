@@ -1,6 +1,7 @@
 // Stand-in for Bots.TestBench.Device.Base.Comm.SerialPortConfig; the port is reached through the loopback
 // port map (ports.config), as the project's serial stand-ins are.
 using System;
+using System.Net.Sockets;
 
 namespace Bots.TestBench.Device.Base.Comm
 {
@@ -38,11 +39,11 @@ namespace Bots.TestBench.Device.Base.Comm
         }
 
         /// <summary>
-        /// Identity of the device on this port.
+        /// Link to the device on this port (through ports.config).
         /// </summary>
-        public override string GetScanResult()
+        public override TcpClient Connect()
         {
-            return QueryMapped(SPName);
+            return ConnectMapped(SPName);
         }
     }
 }

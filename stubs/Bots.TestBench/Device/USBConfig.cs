@@ -1,6 +1,7 @@
 // Stand-in for Bots.TestBench.Device.Base.Comm.USBConfig; the device is reached through the loopback port map
 // (ports.config) under its key.
 using System;
+using System.Net.Sockets;
 
 namespace Bots.TestBench.Device.Base.Comm
 {
@@ -38,11 +39,11 @@ namespace Bots.TestBench.Device.Base.Comm
         }
 
         /// <summary>
-        /// Identity of the device with these ids.
+        /// Link to the device with these ids (through ports.config).
         /// </summary>
-        public override string GetScanResult()
+        public override TcpClient Connect()
         {
-            return QueryMapped(ToCommConfigKey());
+            return ConnectMapped(ToCommConfigKey());
         }
     }
 }

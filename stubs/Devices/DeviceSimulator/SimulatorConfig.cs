@@ -1,5 +1,6 @@
 // DeviceSimulator: the simulated physical values, "Key=Value" lines of DeviceSimulator.config,
-// read again whenever the file changes so a value can be changed while the simulator runs.
+// read again whenever the file changes so a value can be changed (or a line taken out) while the
+// simulator runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,7 @@ namespace DeviceSimulator
                 if (path != null && File.Exists(path) && File.GetLastWriteTimeUtc(path) != loaded)
                 {
                     loaded = File.GetLastWriteTimeUtc(path);
+                    values.Clear(); // a line taken out of the file no longer holds its value
                     foreach (string line in File.ReadAllLines(path))
                     {
                         int eq = line.IndexOf('=');

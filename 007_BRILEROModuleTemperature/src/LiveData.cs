@@ -104,10 +104,11 @@ namespace BRILERO.Module.Temperature
                         }
 
                         // The fault block is only read in measurement layout and begins right
-                        // after the second channel.
+                        // after the second channel; the module checks read its readings as Diagnosis.
                         if (isDiagnosis == true)
                         {
                             liveData.Exception = new LivedataException(bytes, startIndex);
+                            liveData.Diagnosis = new LivedataDiagnosis(bytes, startIndex);
                         }
                     }
                     else

@@ -89,9 +89,9 @@ namespace BRILERO.Module.Temperature
             int diagnosis_length = 8;
             int four_byte_count = 4;
             _diagnosisBytes = new byte[diagnosis_length];
-            // Requires more than 8 fault bytes plus 16 float bytes past startIndex; with
-            // startIndex 1, the array must be at least 26 bytes long.
-            if (bytes != null && bytes.Length > startIndex + diagnosis_length + four_byte_count * 4)
+            // Requires 8 fault bytes plus 16 float bytes from startIndex; with startIndex 1, the
+            // array must be at least 25 bytes long.
+            if (bytes != null && bytes.Length >= startIndex + diagnosis_length + four_byte_count * 4)
             {
                 for (int i = 0, k = startIndex; i >= 0 && i < diagnosis_length; i++, k++)
                 {

@@ -1,13 +1,25 @@
 // DeviceSimulator: the DTM temperature module (CPPI-V2, address 1) with two input channels. Each
 // channel's reading comes from the sensor DeviceSimulator.config puts on it:
 //   DTM.CH1.Sensor = Pt100 | Pt1000 | K | Ohm | mV | None, DTM.CH1.Value = °C (Ohm: Ω, mV: mV);
-//   DTM.CJC = °C at the terminals (the cold junction); DTM.CH1.SmartSensor = 1 for a smart probe;
-//   DTM.SN, DTM.Firmware, DTM.Hardware; the same for CH2.
+//   DTM.CJC = °C at the terminals (the cold junction); DTM.SN, DTM.Firmware, DTM.Hardware; the same
+//   for CH2.
+// A smart reference probe: DTM.CH1.SmartSensor = 1 plugs one (the live-data flag); with
+// DTM.CH1.Probe.Kind = CVD | SPRT it is the probe DTM.CH1.Probe.* describes, in place of
+// DTM.CH1.Sensor: Name, SN, R0 (Rtp of an SPRT), A, B, C, D, A4, B4, W660 (W(660.323 °C)), TMin,
+// TMax (°C), Date (yyyy-MM-dd), Days (valid days), Note; Checksum, when given, is stored in place of
+// the record's own sum (a damaged record). Its resistance at Value is that of its own coefficients;
+// command 45 reads its record.
+// The module's fault block: DTM.Faults = the fault bits set, comma-separated, named as the
+// instrument's LivedataDiagnosis names them (Stm32_TMP_ERR, AD1_SPI_CRC_ERR, TMP117_1_ERR, D_3V_ERR,
+// ...); its readings DTM.STM32_TMP (board °C), DTM.AD_PWR, DTM.AD_REF, DTM.D_3V (V).
 // Frame: as SelreFen's CPPI-V2 dispatcher states it (SOF 0xA5 reply, 0xA6 burst; addresses,
 // 16-bit command, 16-bit length, status + block, additive checksum).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
+using SelreFen.Formulae.Temperature;
+using SelreFen.Formulae.Temperature.RTDS;
 
 namespace DeviceSimulator
 {
@@ -41,6 +53,18 @@ namespace DeviceSimulator
         /// command 42 (0x01 fault block, 0x02 raw values).
         /// </summary>
         private const byte FLAG_FAULTS = 0x01, FLAG_ORIGINAL = 0x02, FLAG_AUTO_DETECT = 0x08, FLAG_CJC = 0x10;
+
+        /// <summary>
+        /// The fault bits by the names LivedataDiagnosis gives them: byte index (high) and mask (low).
+        /// The AD1 and AD2 names, and TMP117_1 and TMP117_2, share their bits there.
+        /// </summary>
+        private static readonly Dictionary<string, int> FaultBits = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "AD1_SPI_CRC_ERR", 0x210 }, { "AD1_REF_DET_ERR", 0x208 }, { "AD1_DLDO_PSM_ERR", 0x204 }, { "AD1_ALDO_PSM_ERR", 0x202 }, { "AD1_TMP_ERR", 0x201 },
+            { "AD2_SPI_CRC_ERR", 0x210 }, { "AD2_REF_DET_ERR", 0x208 }, { "AD2_DLDO_PSM_ERR", 0x204 }, { "AD2_ALDO_PSM_ERR", 0x202 }, { "AD2_TMP_ERR", 0x201 },
+            { "TMP117_1_ERR", 0x680 }, { "TMP117_2_ERR", 0x680 },
+            { "Stm32_TMP_ERR", 0x740 }, { "D_3V_ERR", 0x704 }, { "AD_REF_ERR", 0x702 }, { "AD_PWR_ERR", 0x701 },
+        };
         #endregion
 
         private readonly List<byte> rx = new List<byte>();
@@ -159,7 +183,7 @@ namespace DeviceSimulator
                     return new byte[0];
                 case CMD_READ_SENSOR:
                     if (block.Length < 5 || block[0] < 1 || block[0] > 2) break;
-                    byte[] record = sensorRecords[block[0] - 1];
+                    byte[] record = sensorRecords[block[0] - 1] ?? ProbeRecord(block[0] - 1);
                     int length = (block[3] << 8) | block[4];
                     if (record == null) { status = STATUS_NO_DATA; return new byte[0]; }
                     byte[] read = new byte[length + 1];
@@ -216,15 +240,15 @@ namespace DeviceSimulator
         #region Live data
         /// <summary>
         /// Byte 0 flags, then per channel: item, value (mV or Ω) and CJC (°C), with the raw value
-        /// after the value and the raw CJC after the CJC when original; then 8 fault bytes (none set)
-        /// when faults. Floats are big-endian.
+        /// after the value and the raw CJC after the CJC when original; then the fault block when
+        /// faults. Floats are big-endian.
         /// </summary>
         private byte[] LiveData(bool faults, bool original)
         {
             List<byte> data = new List<byte>();
             byte flags = (byte)((faults ? FLAG_FAULTS : 0) | (original ? FLAG_ORIGINAL : 0) | (autoDetect ? FLAG_AUTO_DETECT : 0) | (innerCjc ? FLAG_CJC : 0));
-            if (Config.Get("DTM.CH1.SmartSensor", "0") == "1") flags |= 0x40;
-            if (Config.Get("DTM.CH2.SmartSensor", "0") == "1") flags |= 0x80;
+            if (IsSmart(0)) flags |= 0x40;
+            if (IsSmart(1)) flags |= 0x80;
             data.Add(flags);
             double cjc = Config.GetDouble("DTM.CJC", 23);
             for (int ch = 0; ch < 2; ch++)
@@ -236,8 +260,28 @@ namespace DeviceSimulator
                 data.AddRange(Float(cjc));
                 if (original) data.AddRange(Float(cjc));
             }
-            if (faults) data.AddRange(new byte[8]);
+            if (faults) data.AddRange(FaultBlock());
             return data.ToArray();
+        }
+
+        /// <summary>
+        /// Eight fault bytes with the bits DTM.Faults names, then the board temperature (°C), the AD
+        /// supply, the AD reference and the 3 V supply (V) as floats.
+        /// </summary>
+        private byte[] FaultBlock()
+        {
+            byte[] bits = new byte[8];
+            foreach (string name in Config.Get("DTM.Faults", "").Split(','))
+            {
+                int bit;
+                if (FaultBits.TryGetValue(name.Trim(), out bit)) bits[bit >> 8] |= (byte)bit;
+            }
+            List<byte> block = new List<byte>(bits);
+            block.AddRange(Float(Config.GetDouble("DTM.STM32_TMP", 25)));
+            block.AddRange(Float(Config.GetDouble("DTM.AD_PWR", 3.0)));
+            block.AddRange(Float(Config.GetDouble("DTM.AD_REF", 2.5)));
+            block.AddRange(Float(Config.GetDouble("DTM.D_3V", 3.3)));
+            return block.ToArray();
         }
 
         /// <summary>
@@ -248,7 +292,7 @@ namespace DeviceSimulator
             if (!autoDetect) return items[ch];
             switch (Sensor(ch))
             {
-                case "PT100": case "PT1000": case "OHM": return RtdItem[ch];
+                case "PT100": case "PT1000": case "OHM": case "PROBE": return RtdItem[ch];
                 case "K": case "MV": return TcItem[ch];
                 default: return ITEM_NONE;
             }
@@ -270,6 +314,7 @@ namespace DeviceSimulator
                 {
                     case "PT100": return Thermometry.PlatinumResistance(value, 100);
                     case "PT1000": return Thermometry.PlatinumResistance(value, 1000);
+                    case "PROBE": return Probe(ch).ConvertToElectrical(value);
                     case "OHM": return value;
                     default: return 1e6;
                 }
@@ -288,14 +333,103 @@ namespace DeviceSimulator
 
         private string Sensor(int ch)
         {
-            return Config.Get("DTM.CH" + (ch + 1) + ".Sensor", "None").ToUpperInvariant();
+            return ProbeKind(ch) != null ? "PROBE" : Config.Get("DTM.CH" + (ch + 1) + ".Sensor", "None").ToUpperInvariant();
         }
 
         private static byte[] Float(double value)
         {
-            byte[] bytes = BitConverter.GetBytes((float)value);
+            return BigEndian(BitConverter.GetBytes((float)value));
+        }
+
+        private static byte[] BigEndian(byte[] bytes)
+        {
             if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
             return bytes;
+        }
+        #endregion
+
+        #region Smart probe
+        /// <summary>
+        /// A smart probe is plugged in on the channel.
+        /// </summary>
+        private bool IsSmart(int ch)
+        {
+            return Config.Get("DTM.CH" + (ch + 1) + ".SmartSensor", "0") == "1";
+        }
+
+        /// <summary>
+        /// CVD or SPRT: the kind of the plugged probe; null without one or without a known kind (no
+        /// record, and the channel keeps its Sensor).
+        /// </summary>
+        private string ProbeKind(int ch)
+        {
+            string kind = Config.Get("DTM.CH" + (ch + 1) + ".Probe.Kind", "").ToUpperInvariant();
+            return IsSmart(ch) && (kind == "CVD" || kind == "SPRT") ? kind : null;
+        }
+
+        private double ProbeValue(int ch, string key)
+        {
+            return Config.GetDouble("DTM.CH" + (ch + 1) + ".Probe." + key, 0);
+        }
+
+        /// <summary>
+        /// The probe as a sensor of its own coefficients (Callendar–Van Dusen, or ITS-90 with its
+        /// deviation function).
+        /// </summary>
+        private TemperatureSensor Probe(int ch)
+        {
+            Func<string, double> k = key => ProbeValue(ch, key);
+            if (ProbeKind(ch) == "SPRT")
+                return new SPRT("", k("R0"), k("W660"), k("A"), k("B"), k("C"), k("D"), k("A4"), k("B4"), k("TMin"), k("TMax"));
+            return new RTD("", "", k("R0"), k("A"), k("B"), k("C"), k("TMin"), k("TMax"));
+        }
+
+        /// <summary>
+        /// The record a plugged probe carries (null: none, or no kind), in the instrument's
+        /// version-1 layout: version (2 bytes) in a 16-byte head, the additive checksum (4 bytes) of
+        /// the body, the body, zeros to 227 bytes. Body: kind (1 CVD, 2 SPRT), name, SN (16 bytes
+        /// UTF-8 each), year (2), month, day, valid days (2), note (16), TMin, TMax (floats), R0/Rtp,
+        /// A, B, C, D, A4, B4, W660 (doubles), LRType, HRType (0); all big-endian.
+        /// </summary>
+        private byte[] ProbeRecord(int ch)
+        {
+            string kind = ProbeKind(ch);
+            if (kind == null) return null;
+            string key = "DTM.CH" + (ch + 1) + ".Probe.";
+            List<byte> body = new List<byte> { (byte)(kind == "CVD" ? 1 : 2) };
+            body.AddRange(Text(Config.Get(key + "Name", "")));
+            body.AddRange(Text(Config.Get(key + "SN", "")));
+            DateTime date;
+            DateTime.TryParseExact(Config.Get(key + "Date", ""), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
+            body.AddRange(BigEndian(BitConverter.GetBytes((short)date.Year)));
+            body.Add((byte)date.Month);
+            body.Add((byte)date.Day);
+            body.AddRange(BigEndian(BitConverter.GetBytes((ushort)Config.GetDouble(key + "Days", 365))));
+            body.AddRange(Text(Config.Get(key + "Note", "")));
+            body.AddRange(Float(ProbeValue(ch, "TMin")));
+            body.AddRange(Float(ProbeValue(ch, "TMax")));
+            foreach (string c in new[] { "R0", "A", "B", "C", "D", "A4", "B4", "W660" })
+                body.AddRange(BigEndian(BitConverter.GetBytes(ProbeValue(ch, c))));
+            body.AddRange(new byte[2]);
+            uint sum = 0;
+            foreach (byte b in body) sum += b;
+            List<byte> record = new List<byte>(new byte[16]);
+            record[1] = 1;
+            record.AddRange(BigEndian(BitConverter.GetBytes((uint)Config.GetDouble(key + "Checksum", sum))));
+            record.AddRange(body);
+            record.AddRange(new byte[227 - record.Count]);
+            return record.ToArray();
+        }
+
+        /// <summary>
+        /// Text in a 16-byte slot, UTF-8, zero-padded.
+        /// </summary>
+        private static byte[] Text(string text)
+        {
+            byte[] slot = new byte[16];
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            Array.Copy(bytes, slot, Math.Min(16, bytes.Length));
+            return slot;
         }
         #endregion
     }

@@ -1,11 +1,17 @@
 using System;
+using System.IO;
+using System.Linq;
 using BRILERO.Core.Settings;
 using System.Threading;
 using BRILERO.Module.Base;
+using BRILERO.Module.ChannelConfigs;
 using BRILERO.Module.Common;
 using BRILERO.Module.Temperature;
 using BRILERO.Module.Temperature.Channels;
 using DeviceSimulator;
+using SelreFen.Application.ExceptionV2;
+using SelreFen.SensorLib.DataAccess;
+using SelreFen.SensorLib.Enums;
 using Xunit;
 
 namespace BRILERO.Tests.Devices
@@ -24,6 +30,8 @@ namespace BRILERO.Tests.Devices
 
             public OnlineModule()
             {
+                // As the start: texts in the instrument's language (the module checks' fault texts).
+                Resources.StringsManager.SetCurrentLanguage("en-US");
                 Config.Set("DTM.CH1.Sensor", "Pt100");
                 Config.Set("DTM.CH1.Value", 25);
                 Config.Set("DTM.CH2.Sensor", "K");
@@ -181,6 +189,59 @@ namespace BRILERO.Tests.Devices
                 Assert.True(commands.RestoreCalibrationData(CalibrationRole.User, 2));
             }
             Assert.False(commands.GetCalibrationData(CalibrationRole.User, 2, out _));
+        }
+
+        [Fact]
+        public void SmartProbeIsAddedToTheLibraryAndMeasuredWith()
+        {
+            // R0 100.5 Ω: read as a Pt100, the probe's resistance at 25 °C would show 26.3 °C.
+            TemperatureMChannel ch1 = Temperature.Entity.CurrentMChannel1;
+            Assert.IsType<RTD_MChannel>(ch1);
+            ChannelConfig config = ch1.CurrentConfig;
+            string library = TableUUTSensor.FileName;
+            TableUUTSensor.FileName = Path.Combine(Path.GetTempPath(), "BRILERO.Tests.SensorLib." + Guid.NewGuid() + ".txt");
+            foreach (string[] kv in new[] { new[] { "Kind", "CVD" }, new[] { "Name", "PRT-S" }, new[] { "SN", "S1001" }, new[] { "R0", "100.5" },
+                new[] { "A", "3.9083e-3" }, new[] { "B", "-5.775e-7" }, new[] { "C", "-4.183e-12" }, new[] { "TMin", "-50" },
+                new[] { "TMax", "420" }, new[] { "Date", "2025-03-01" } })
+                module.Config.Set("DTM.CH1.Probe." + kv[0], kv[1]);
+            module.Config.Set("DTM.CH1.SmartSensor", 1);
+            try
+            {
+                for (int i = 0; i < 40 && TableUUTSensor.GetSensor("PRT-S", "S1001", SensorType.RTDCVD, true) == null; i++) Thread.Sleep(100);
+                Assert.NotNull(TableUUTSensor.GetSensor("PRT-S", "S1001", SensorType.RTDCVD, true));
+                Assert.True(ch1.SmartRtdOnline);
+                Assert.Equal(100.5, ch1.SmartRefSensorInfo.R0_Rtp);
+                Assert.Equal(25.0, Settled(() => ch1.PV.Value, 25.0), 2);
+            }
+            finally
+            {
+                module.Config.Set("DTM.CH1.SmartSensor", 0);
+                for (int i = 0; i < 40 && ch1.SmartRtdOnline; i++) Thread.Sleep(100);
+                ch1.SetConfig(config);
+                File.Delete(TableUUTSensor.FileName);
+                TableUUTSensor.FileName = library;
+            }
+        }
+
+        [Fact]
+        public void ModuleFaultIsListedWithinACheckPeriodAndClearedWhenGone()
+        {
+            // Stm32_TMP_ERR is checked every 10 s (TMSModuleMapping) as fault 0xCA.
+            Func<bool> listed = () => ExceptionManager.DiagnosableExceptions.Any(e => e.ErrorCode == 0xCA);
+            module.Config.Set("DTM.STM32_TMP", 61);
+            module.Config.Set("DTM.Faults", "Stm32_TMP_ERR");
+            try
+            {
+                for (int i = 0; i < 120 && !listed(); i++) Thread.Sleep(100);
+                Assert.True(listed());
+            }
+            finally
+            {
+                module.Config.Set("DTM.Faults", "");
+                module.Config.Set("DTM.STM32_TMP", 25);
+            }
+            for (int i = 0; i < 120 && listed(); i++) Thread.Sleep(100);
+            Assert.False(listed());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using APTAT.Common;
-using APTAT.DeploymentCore.Descent.Helpers;
 using BRILERO.Application.Models;
 using BRILERO.Application.Services;
 using Xunit;
@@ -14,10 +13,13 @@ namespace BRILERO.Application.Tests
 {
     /// <summary>
     /// The tool's container as App.OnStartup fills it, and a loopback network: a temporary hosts
-    /// folder (one admin share per target) and the test directory server.
+    /// folder (one admin share per target), given as a user gives it (ADDT_HOSTS_ROOT), and the test
+    /// directory server.
     /// </summary>
     internal static class Tool
     {
+        private static readonly string Hosts = Path.Combine(Path.GetTempPath(), "addt-test-" + Guid.NewGuid().ToString("N"));
+
         private static readonly Lazy<CompositionHelper> Container = new Lazy<CompositionHelper>(() =>
         {
             CompositionHelper.Instance.RegisterModules(new[]
@@ -30,20 +32,28 @@ namespace BRILERO.Application.Tests
             return CompositionHelper.Instance;
         });
 
+        static Tool()
+        {
+            Environment.SetEnvironmentVariable("ADDT_HOSTS_ROOT", Hosts);
+        }
+
         public static T Resolve<T>()
         {
             return Container.Value.Resolve<T>();
         }
 
         /// <summary>
-        /// A fresh hosts folder with these targets ("127.0.0.3:x64:LAB": 64-bit, in workgroup LAB).
+        /// The hosts folder with these targets only ("127.0.0.3:x64:LAB": 64-bit, in workgroup LAB).
         /// </summary>
         public static string Network(params string[] hosts)
         {
-            var root = Path.Combine(Path.GetTempPath(), "addt-test-" + Guid.NewGuid().ToString("N"));
+            if (Directory.Exists(Hosts))
+            {
+                Directory.Delete(Hosts, true);
+            }
             foreach (var host in hosts.Select(h => h.Split(':')))
             {
-                var admin = Path.Combine(root, host[0], "ADMIN$");
+                var admin = Path.Combine(Hosts, host[0], "ADMIN$");
                 Directory.CreateDirectory(admin);
                 if (host.Contains("x64"))
                 {
@@ -51,11 +61,10 @@ namespace BRILERO.Application.Tests
                 }
                 if (host.Length > 1 && host.Last() != "x64")
                 {
-                    File.WriteAllText(Path.Combine(root, host[0], "WORKGROUP"), host.Last());
+                    File.WriteAllText(Path.Combine(Hosts, host[0], "WORKGROUP"), host.Last());
                 }
             }
-            DescentHelper.HostsRoot = root;
-            return root;
+            return Hosts;
         }
 
         /// <summary>

@@ -23,6 +23,48 @@ namespace BRILERO.Application.Tests
         private readonly MainViewModel _viewModel = Tool.Resolve<MainViewModel>();
 
         [Fact]
+        public void WholeDomainSelectedUnexpandedDeploysToTheOnlineComputersOfItsUnits()
+        {
+            Tool.StartDirectory();
+            Tool.Network("127.0.0.1");
+            var viewModel = Start(v => v.Package = "[4 KB] " + Tool.Package("app.msi", 4096));
+            // The current domain, looked up on leaving the licence, is offered before the tree is asked.
+            Until(() => viewModel.UseCurrentDomainForActiveDirectory);
+            OpenSource(viewModel, ChangeScreenTypes.ActiveDirectoryCredentials);
+            Click(viewModel.DiscoverActiveDirectoryCommand);
+            Until(() => !viewModel.HasProgress);
+            var domain = viewModel.ActiveDirectoryItems.Single();
+            Assert.Equal(new[] { "Servers", "Workstations" }, domain.Items.Select(i => i.Name));
+            Ui(() => domain.IsSelected = true);
+            Click(viewModel.ChangeScreenCommand, ChangeScreenTypes.DiscoveryTargets);
+
+            Deploy(viewModel);
+
+            var computers = viewModel.Results.Single().Items;
+            Assert.Equal(new[] { "localhost", "pc01.corp.local", "pc02.corp.local" }, computers.Select(c => c.Name));
+            Assert.Equal(new[] { "Successfully installed.", "Endpoint is offline.", "Endpoint is offline." }, computers.Select(c => c.Value));
+        }
+
+        [Fact]
+        public void WholeWorkgroupPickedUnexpandedDeploysToEachOfItsComputers()
+        {
+            Tool.Network("127.0.0.2:WORKGROUP", "127.0.0.3:x64:LAB", "127.0.0.4:lab");
+            var viewModel = Start(v => v.Package = "[4 KB] " + Tool.Package("app.msi", 4096));
+            OpenSource(viewModel, ChangeScreenTypes.WorkgroupCredentials);
+            Click(viewModel.DiscoverWorkgroupCommand);
+            Until(() => !viewModel.HasProgress);
+            Assert.Equal(new[] { "LAB", "WORKGROUP" }, viewModel.WorkgroupItems.Select(i => i.Name));
+            Ui(() => viewModel.WorkgroupItems[0].IsSelected = true);
+            Click(viewModel.ChangeScreenCommand, ChangeScreenTypes.DiscoveryTargets);
+
+            Deploy(viewModel);
+
+            var computers = viewModel.Results.Single().Items;
+            Assert.Equal(new[] { "127.0.0.3", "127.0.0.4" }, computers.Select(c => c.Name));
+            Assert.All(computers, c => Assert.Equal("Successfully installed.", c.Value));
+        }
+
+        [Fact]
         public void AddressesDeployWithProgressAndTheMissing64BitPackageFails()
         {
             var hosts = Tool.Network("127.0.0.2", "127.0.0.3:x64");

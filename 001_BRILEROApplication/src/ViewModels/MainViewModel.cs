@@ -1398,6 +1398,11 @@ namespace BRILERO.Application.ViewModels
             StopAvailable = true;
             GenerateReportAvailable = false;
 
+            // A selected domain, unit or workgroup stands for the computers below it: what was
+            // never expanded is loaded now.
+            await LoadSelectedItems(ActiveDirectoryItems, ExpandActiveDirectoryTree);
+            await LoadSelectedItems(WorkgroupItems, ExpandWorkgroupTree);
+
             ProgressMessage = "Discovering Computers...";
             Progress = 100;
 
@@ -1443,6 +1448,18 @@ namespace BRILERO.Application.ViewModels
             }
 
             OnAggregatedDeploymentItemsResolved(resolved);
+        }
+
+        /// <summary>
+        /// Loads the children of the selected nodes that were never loaded, down to the computers.
+        /// </summary>
+        private async Task LoadSelectedItems(IEnumerable<DirectoryItem> items, Func<DirectoryItem, Task> expand)
+        {
+            foreach (var item in items.Where(a => a != null && a.IsSelected != false && a.Items != null))
+            {
+                await expand(item);
+                await LoadSelectedItems(item.Items, expand);
+            }
         }
 
         private void OnAggregatedDeploymentItemsResolved(AggregatedDeploymentItemsResolvedEventArgs e)

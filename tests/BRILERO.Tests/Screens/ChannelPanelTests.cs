@@ -212,9 +212,19 @@ namespace BRILERO.Tests.Screens
             using (ucControlCenter centre = new ucControlCenter(false))
             {
                 centre.Show();
-                ucRuningInfoButton tm2 = Part<ucRuningInfoButton>(centre, "_TM2");
-                Assert.True(WaitFor(() => { double v; return double.TryParse(tm2.ValueText, out v) && Math.Abs(v - 100) < 0.05; }));
-                Assert.Equal("°C", tm2.UnitText);
+                try
+                {
+                    ucRuningInfoButton tm2 = Part<ucRuningInfoButton>(centre, "_TM2");
+                    Assert.True(WaitFor(() => { double v; return double.TryParse(tm2.ValueText, out v) && Math.Abs(v - 100) < 0.05; }));
+                    Assert.Equal("°C", tm2.UnitText);
+                }
+                finally
+                {
+                    // Closed, as the program's pull-down ends it: its closing unhooks the module events. Only disposed, it
+                    // stayed on the temperature module, and the next channel change ran its tile fallback on the module's
+                    // thread, which ended that thread (ObjectDisposedException).
+                    centre.Close();
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using BRILERO.SCPI;
 using Bots.Terminal.App.Models;
+using Bots.Terminal.App.ViweModel;
 using Bots.TestBench.Device.Base.Comm;
 using Bots.TestBench.Device.Upgrade;
 using SelreFen.Comm.Core;
@@ -148,22 +149,30 @@ namespace Bots.Terminal.App.Tests
         }
 
         [Fact]
-        public void PackageChosenInTheSettingsReachesTheInstrumentWholeAndIsStarted()
+        public void PackageChosenOnTheRemoteServiceIsFetchedAndReachesTheInstrumentWholeAndIsStarted()
         {
-            string chosen = Path.Combine(Path.GetTempPath(), "BRILERO_V9." + Guid.NewGuid().ToString("N") + ".zip");
-            File.WriteAllBytes(chosen, Package());
+            string store = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(store, "CONST602"));
+            File.WriteAllBytes(Path.Combine(store, "CONST602", "BRILERO_V9.zip"), Package());
             try
             {
                 UpgradeModule module = ScanInstrument();
                 UpgradeDevice host = module.UpgradeDevice;
-                // As the details window applies its Settings dialog: an edited copy of the setting with the chosen file.
+                // As the details window applies its Settings dialog: an edited copy of the setting, its file chosen
+                // on the remote service as SelectRemoteFile does.
                 UpgradeSetting edited = (UpgradeSetting)host.UpgradeSetting.Clone();
-                edited.UpgradeFiles[0].LocalFilePath = chosen;
-                edited.UpgradeFiles[0].FileName = Path.GetFileName(chosen);
-                edited.UpgradeFiles[0].IsManualSelected = true;
+                UpgradeFile file = edited.UpgradeFiles[0];
+                file.RemoteServicePath = new Uri(store + "/").AbsoluteUri;
+                RemoteUpgradeFileSelectViewModel remote = new RemoteUpgradeFileSelectViewModel(file);
+                remote.LoadCmd.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => !remote.IsLoadding && remote.RemoteUpgradeFiles.Any(), 10000));
+                remote.Current = remote.RemoteUpgradeFiles.Single();
+                remote.OKCommand.Execute(null);
+                file.IsManualSelected = true;
+                file.InitFile();
                 host.UpgradeSetting = edited;
                 host.RefreshUpdateVersion();
-                Assert.Equal(Path.GetFileNameWithoutExtension(chosen), host.UpdateVersion);
+                Assert.Equal("BRILERO_V9", host.UpdateVersion);
                 ScpiListener.Entity.Execute("*CLS");
 
                 Upgrade(module);
@@ -178,7 +187,11 @@ namespace Bots.Terminal.App.Tests
             }
             finally
             {
-                File.Delete(chosen);
+                Directory.Delete(store, true);
+                if (Directory.Exists(Path.Combine(Root, "FirmwareProgram", "Cache")))
+                {
+                    Directory.Delete(Path.Combine(Root, "FirmwareProgram", "Cache"), true);
+                }
                 File.Delete(UpdateFile);
             }
         }

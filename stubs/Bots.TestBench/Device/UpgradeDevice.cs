@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using Bots.TestBench.Device.Base;
+using Bots.TestBench.Util;
 
 namespace Bots.TestBench.Device.Upgrade
 {
@@ -192,13 +193,18 @@ namespace Bots.TestBench.Device.Upgrade
             {
                 return "Upgrade failed: no package";
             }
-            // The chosen file, else the package of that name in the setting's folder (under the program's folder).
+            // The chosen file, else the package of that name in the setting's folder (under the program's folder), else
+            // the package chosen on the remote service, fetched into the cache folder first.
             string package = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UpgradeFile.LocalFilePath ?? string.Empty);
             if (Directory.Exists(package))
             {
                 package = Path.Combine(package, UpgradeFile.FileName ?? string.Empty);
             }
-            if (!File.Exists(package))
+            if (Path.GetFileName(package) != UpgradeFile.FileName || !File.Exists(package))
+            {
+                package = UpgradeFileHelper.Download(UpgradeFile);
+            }
+            if (package == null || !File.Exists(package))
             {
                 return "Upgrade failed: no package";
             }

@@ -3,12 +3,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using Bots.TestBench.Device.Upgrade;
 using Newtonsoft.Json;
 
 namespace Bots.TestBench.Util
 {
     /// <summary>
-    /// Lists the upgrade files of the remote file service.
+    /// Lists the upgrade files of the remote file service and fetches one.
     /// </summary>
     public static class UpgradeFileHelper
     {
@@ -35,6 +36,31 @@ namespace Bots.TestBench.Util
                 FileFullName = Path.GetFileName(f),
                 CreateTime = File.GetLastWriteTime(f)
             }));
+        }
+
+        /// <summary>
+        /// Fetches the package the file's download address names (the part after api/upgradeFile/Download/) from the
+        /// service into the file's cache folder (under the program's folder); gives its path, null when there is none.
+        /// </summary>
+        public static string Download(UpgradeFile file)
+        {
+            const string marker = "api/upgradeFile/Download/";
+            int at = file.RemoteFilePath.IndexOf(marker);
+            Uri uri;
+            if (at < 0 || !Uri.TryCreate(file.RemoteServicePath, UriKind.Absolute, out uri) || !uri.IsFile)
+            {
+                return null;
+            }
+            string source = Path.Combine(uri.LocalPath, file.RemoteFilePath.Substring(at + marker.Length).Replace('\\', Path.DirectorySeparatorChar));
+            if (!File.Exists(source))
+            {
+                return null;
+            }
+            string cache = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file.LocalCachePath ?? string.Empty);
+            Directory.CreateDirectory(cache);
+            string package = Path.Combine(cache, Path.GetFileName(source));
+            File.Copy(source, package, true);
+            return package;
         }
     }
 }

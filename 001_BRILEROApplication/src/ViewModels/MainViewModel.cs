@@ -1843,8 +1843,8 @@ namespace BRILERO.Application.ViewModels
                     // The report call returns a pair of PDF path and CSV path. An empty PDF path
                     // ends the busy indicator here. Otherwise StopGenerateReportProgress is
                     // expected to do it.
-                    ReportPDFPath = reportTuple.Item1;
-                    ReportCSVPath = reportTuple.Item2;
+                    ReportPDFPath = reportTuple?.Item1;
+                    ReportCSVPath = reportTuple?.Item2;
                     if (string.IsNullOrEmpty(ReportPDFPath))
                     {
                         InternalProgress = 0;

@@ -200,7 +200,7 @@ namespace BRILERO.Core.Descent
 
                         _response.Response += fileLines[1];
                         _response.Response = "";
-                        string text = reader.ReadLine();
+                        string text;
                         while ((text = reader.ReadLine()) != null)
                             _response.Response += text;
                         reader.Close();
@@ -255,9 +255,9 @@ namespace BRILERO.Core.Descent
                                 throw new DescentException(DescentStatus.ServiceCrashedError, "Agent was crashed.");
                             }
                         }
-                        // Any poll that does not throw refills the crash budget, whether the
-                        // service was seen running or not.
-                        if (checkServiceCrashedCount >= 0) checkServiceCrashedCount = 20;
+                        // A poll that does not see the service stopped refills the crash
+                        // budget.
+                        else checkServiceCrashedCount = 20;
 
 
                         // Progress line must hold two fields; only the first, the percentage, is

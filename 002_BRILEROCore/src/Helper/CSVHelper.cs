@@ -118,7 +118,10 @@ namespace BRILERO.Core.Helper
                 var val = pi.GetValue(o);
                 if (val != null)
                 {
-                    fields.Append(val.ToString());
+                    var s = val.ToString();
+                    if (s != null && ((!string.IsNullOrEmpty(separator) && s.Contains(separator)) || s.IndexOfAny(new[] { '"', '\r', '\n' }) >= 0))
+                        s = "\"" + s.Replace("\"", "\"\"") + "\"";
+                    fields.Append(s);
                 }    
             }
 

@@ -18,10 +18,12 @@ namespace BRILERO.Core.Helper
                 return false;
             }
 
-            // True only when the stored value is a boolean true; a missing value or any other type
-            // gives false.
-            var isInstalled = descentPackageState.GetValue(valueName) as bool?;
-            return isInstalled == true;
+            // True only when the stored value is a non-zero number or a "1"/"true" string; a missing value
+            // or any other type gives false.
+            var isInstalled = descentPackageState.GetValue(valueName);
+            return isInstalled is int i ? i != 0
+                : isInstalled is long l ? l != 0
+                : isInstalled is string s && (s.Trim() == "1" || (bool.TryParse(s.Trim(), out var b) && b));
         }
     }
 }

@@ -343,6 +343,7 @@ namespace BRILERO.Windows.Forms
                 if (this._LocalizableOptionsTextKeywords != null && this._LocalizableOptionsTextKeywords.Length > 0)
                 {
                     this._OptionTexts = new string[this._LocalizableOptionsTextKeywords.Length];
+                    this.OptionsCount = this._LocalizableOptionsTextKeywords.Length;
                     for (int i = 0; i < this.LocalizeableOptionsTextKeywords.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(this.LocalizeableOptionsTextKeywords[i]))

@@ -195,13 +195,16 @@ namespace BRILERO.Windows.Forms {
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e) {
+			// A missing timer means a held Enter has already been sent by the timer.
+			bool enterSent = _holdingTimer == null;
 			if (_holdingTimer != null)
 				_holdingTimer.Enabled = false;
 			_holdKeyCode = 0;
 
 			Graphics g = CreateGraphics();
 			int keycode = _currentPanel.OnMouseUp(g, e.X, e.Y);
-			OnBtnClick(keycode);
+			if (!enterSent)
+				OnBtnClick(keycode);
 			g.Dispose();
 		}
 

@@ -51,6 +51,10 @@ namespace BRILERO.Tests.Controls
                 Press(keypad, Keys.Enter);
                 Assert.Equal(1, enters);
                 Assert.Equal("Qq", typed);
+
+                // Enter held past the repeat delay is sent once.
+                Touch.Hold(keypad, 440, 300, 800);
+                Assert.Equal(2, enters);
             }
         }
 

@@ -48,6 +48,22 @@ namespace BRILERO.Tests.Controls
         }
 
         /// <summary>
+        /// A finger held on the control for the milliseconds given, the form's timers running.
+        /// </summary>
+        public static void Hold(Control control, int x, int y, int milliseconds)
+        {
+            Send(control, "OnMouseDown", x, y);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Send(control, "OnMouseUp", x, y);
+            Application.DoEvents();
+        }
+
+        /// <summary>
         /// A hardware key released on a form.
         /// </summary>
         public static void Key(Form form, Keys key)

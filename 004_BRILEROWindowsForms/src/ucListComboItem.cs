@@ -220,7 +220,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeFont()
         {
-            return (!this.Font.Name.Equals("Lucida Sans Unicode") && this.Font.Size != 16f && this.Font.Style != FontStyle.Bold);
+            return (!this.Font.Name.Equals("Lucida Sans Unicode") || this.Font.Size != 16f || this.Font.Style != FontStyle.Bold);
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace BRILERO.Windows.Forms
         }
         private bool ShouldSerializeTextFont()
         {
-            return (!this.textFont.Name.Equals("Lucida Sans Unicode") && this.textFont.Size != 16f && this.textFont.Style != FontStyle.Bold);
+            return (!this.textFont.Name.Equals("Lucida Sans Unicode") || this.textFont.Size != 16f || this.textFont.Style != FontStyle.Bold);
         }
 
         public string HeadText
@@ -430,9 +430,7 @@ namespace BRILERO.Windows.Forms
                 _OptionTexts = value;
                 if (_OptionTexts != null)
                 {
-                    // OptionsCount is written only here. The popup builds OptionsCount rows and
-                    // reads OptionsTexts[i] for each, so keyword lists must have at least that
-                    // many entries.
+                    // The popup builds OptionsCount rows and reads OptionsTexts[i] for each.
                     OptionsCount = _OptionTexts.Length;
                     // The popup sizes itself and builds its rows only in its constructor, so it is
                     // closed here to be rebuilt with the new list on the next tap.
@@ -462,6 +460,7 @@ namespace BRILERO.Windows.Forms
                     if (_LocalizableOptionsTextKeywords.Length > 0)
                     {
                         _OptionTexts = new string[_LocalizableOptionsTextKeywords.Length];
+                        OptionsCount = _LocalizableOptionsTextKeywords.Length;
                         for (int i = 0; i < LocalizeableOptionsTextKeywords.Length; i++)
                         {
                             if (!string.IsNullOrEmpty(LocalizeableOptionsTextKeywords[i]))

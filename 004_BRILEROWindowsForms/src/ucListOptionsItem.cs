@@ -148,7 +148,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeFont()
         {
-            return !Font.Name.Equals(@"Lucida Sans Unicode") && Font.Size != 16f && Font.Style != FontStyle.Bold;
+            return !Font.Name.Equals(@"Lucida Sans Unicode") || Font.Size != 14f || Font.Style != FontStyle.Bold;
         }
 
         /// <summary>相关文本的字体</summary>
@@ -180,7 +180,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeTextFont()
         {
-            return !textFont.Name.Equals(@"Lucida Sans Unicode") && textFont.Size != 15 && textFont.Style != FontStyle.Bold;
+            return !textFont.Name.Equals(@"Lucida Sans Unicode") || textFont.Size != 15 || textFont.Style != FontStyle.Bold;
         }
 
         /// <summary>列表项标题图</summary>
@@ -768,7 +768,7 @@ namespace BRILERO.Windows.Forms
                 //绘制选项文字
                 if (this.ItemStyle == ListOptionsItemStyle.ImageEdit)
                 {
-                    Image itemImage = this.OptionImages == null ? null : this.OptionImages[i];
+                    Image itemImage = this.OptionImages == null || i >= this.OptionImages.Length ? null : this.OptionImages[i];
                     if (itemImage != null)
                     {
                         //选项不可用,则以灰度显示
@@ -786,7 +786,7 @@ namespace BRILERO.Windows.Forms
                 }
                 else
                 {
-                    string txt = texts == null ? string.Empty : texts[i];
+                    string txt = texts == null || i >= texts.Length ? string.Empty : texts[i];
                     Color dfColor = OptionEnables[i] ? this.optionItemTextColor : ForeColor;
                     GraphicsHelper.DrawString(g, txt, TextFont, dfColor, this._DestRects[i], Alignment.MiddleCenter, true);
                 }

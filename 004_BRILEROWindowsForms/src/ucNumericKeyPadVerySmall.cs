@@ -108,7 +108,7 @@ namespace BRILERO.Windows.Forms
 
                 else if (value == TextStyle.IPAddress)
 
-                    this._buttons[10].Enabled = false;
+                { this._buttons[10].Enabled = false; this._buttons[11].Enabled = true; }
 
                 else
 
@@ -419,6 +419,8 @@ namespace BRILERO.Windows.Forms
 
             this.InitializeComponents();
 
+            base.OnResize(e);
+
             this.Refresh();
 
         }
@@ -639,7 +641,7 @@ namespace BRILERO.Windows.Forms
 
 
 
-            if (this._activeIndex >= 0 && this._buttons[this._activeIndex].Enabled)
+            if (this._activeIndex >= 0 && this._buttons[this._activeIndex].Enabled && this._buttons[this._activeIndex].Key != Keys.Enter)
             {
 
                 this.OnBtnClicked(this._buttons[this._activeIndex]);

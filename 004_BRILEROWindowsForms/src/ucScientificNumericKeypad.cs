@@ -121,12 +121,13 @@ namespace BRILERO.Windows.Forms
                 if (value == TextStyle.Integer)
                 {
                     // Integer disables both sign and decimal. IPAddress disables only the sign and
-                    // leaves the decimal key in its previous state. Exp is never disabled here.
+                    // enables the decimal key. Exp is never disabled here.
                     _buttons[10].Enabled = _buttons[11].Enabled = false;
                 }
                 else if (value == TextStyle.IPAddress)
                 {
                     _buttons[10].Enabled = false;
+                    _buttons[11].Enabled = true;
                 }
                 else
                 {
@@ -162,6 +163,8 @@ namespace BRILERO.Windows.Forms
         protected override void OnResize(EventArgs e)
         {
             InitializeComponents();
+            base.OnResize(e);
+            Invalidate();
         }
 
         private void InitializeComponents()
@@ -363,9 +366,10 @@ namespace BRILERO.Windows.Forms
                                 }
                                 else if (_buttons[i].Key == Keys.Decimal)
                                 {
-                                    // Only one point is allowed in the whole text, exponent
-                                    // included. After "12.E+" a decimal press does nothing.
-                                    if (Text.IndexOf('.') == -1)
+                                    // Outside IP address style, only one point is allowed in the
+                                    // whole text, exponent included. After "12.E+" a decimal press
+                                    // does nothing.
+                                    if (Style == TextStyle.IPAddress || Text.IndexOf('.') == -1)
                                     {
                                         Text += ".";
                                     }

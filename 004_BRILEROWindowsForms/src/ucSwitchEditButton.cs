@@ -48,11 +48,11 @@ namespace BRILERO.Windows.Forms
             }
         }
         /// <summary>
-        /// The designer writes SwitchOn only while it is false.
+        /// The designer writes SwitchOn only while it is true.
         /// </summary>
         private bool ShouldSerializeSwitchOn()
         {
-            return !_SwitchOn;
+            return _SwitchOn;
         }
 
         private bool _EditZoneEnabledWhenSwitchOn = true;
@@ -146,7 +146,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeFont()
         {
-            return !this.Font.Name.Equals("Lucida Sans Unicode") && this.Font.Size != 16f && this.Font.Style != FontStyle.Bold;
+            return !this.Font.Name.Equals("Lucida Sans Unicode") || this.Font.Size != 16f || this.Font.Style != FontStyle.Bold;
         }
 
         private Font textFont = new Font("Lucida Sans Unicode", 16f, FontStyle.Bold);
@@ -182,7 +182,7 @@ namespace BRILERO.Windows.Forms
         }
         private bool ShouldSerializeTextFont()
         {
-            return !textFont.Name.Equals("Lucida Sans Unicode") && textFont.Size != 16f && textFont.Style != FontStyle.Bold;
+            return !textFont.Name.Equals("Lucida Sans Unicode") || textFont.Size != 16f || textFont.Style != FontStyle.Bold;
         }
 
         private String headText = null;

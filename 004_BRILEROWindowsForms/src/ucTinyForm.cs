@@ -111,6 +111,7 @@ namespace BRILERO.Windows.Forms
 
 				case WM.NCACTIVATE:
 				case WM.ACTIVATE:
+					IntPtr activateResult = Native.CallWindowProc(prevWndProc, hWnd, msg, wParam, lParam);
 					// Determines where will be the client rect
 					RECT rc = new RECT();
 					Native.GetWindowRect(hWnd, ref rc);
@@ -130,7 +131,7 @@ namespace BRILERO.Windows.Forms
 					border.Dispose();
 					g.Dispose();
 					Native.ReleaseDC(hWnd, hDC);
-					return IntPtr.Zero;
+					return activateResult;
 
 				// These messages return zero and are never passed to the previous procedure.
 				case WM.SHOWWINDOW:
@@ -166,9 +167,9 @@ namespace BRILERO.Windows.Forms
 					DC.Clear(BorderColor);
 					// Paints the system window client area in black
 					Brush clientBrush = new SolidBrush(Color.Black);
-					// With a 720 x 540 client area, this fills 720 x 563 from (1, 1) inside the
-					// 722 x 565 window. Only a 1-pixel BorderColor frame stays visible.
-					DC.FillRectangle(clientBrush, new Rectangle(1, 1, ClientRectangle.Width, ClientRectangle.Height + TITLEBAR_HEIGHT - 1));
+					// Inside the 722 x 565 window, this fills 720 x 563 from (1, 1). Only a
+					// 1-pixel BorderColor frame stays visible.
+					DC.FillRectangle(clientBrush, new Rectangle(1, 1, rcWin.Width - 2, rcWin.Height - 2));
 
 					// Create the event args paint event
 					PaintEventArgs eventArgs = new PaintEventArgs(DC, ClientRectangle);
@@ -187,7 +188,7 @@ namespace BRILERO.Windows.Forms
 					// The form wont call any more the paint requests
 					return IntPtr.Zero;
 				case WM.SETFOCUS:
-					return IntPtr.Zero;
+					return Native.CallWindowProc(prevWndProc, hWnd, msg, wParam, lParam);
 				default:
 					return Native.CallWindowProc(prevWndProc, hWnd, msg, wParam, lParam);
 			}

@@ -13,9 +13,11 @@ namespace BRILERO.BackUp
         private static string AutorunPath = "\\SD Card\\AutoRun\\RecoverMonitor.exe";
         private static string SDCardBootloaderPath = "\\SD Card\\BackUp\\Recovery\\boot_serialport_recovery.exe";
 
-        private static string[] BootloaderList = { "boot_serialport_recovery.exe", "Bootloader.exe", "Bootloader.exe" };
-        private static string[] AutoRunList = { "AutoRun\\RecoverMonitor.exe","AutoRun\\RecoveryMonitor.Config"};
-        private static string[] SDCardBootloaderList = { "BackUp\\Recovery\\boot_serialport_recovery.exe", "BackUp\\Recovery\\Recovery.config" };
+        // Each list ends with its group's marker file, so a group whose copy failed part way is
+        // copied again on the next check.
+        private static string[] BootloaderList = { "Bootloader.exe", "Bootloader.exe", "boot_serialport_recovery.exe" };
+        private static string[] AutoRunList = { "AutoRun\\RecoveryMonitor.Config", "AutoRun\\RecoverMonitor.exe" };
+        private static string[] SDCardBootloaderList = { "BackUp\\Recovery\\Recovery.config", "BackUp\\Recovery\\boot_serialport_recovery.exe" };
 
         public static void Check()
         {

@@ -414,16 +414,16 @@ namespace BRILERO.SCPI
                         BMP388.ReadCalibrationDate(pointData, out year, out month, out day);
                         if (success && pointData.Flag == 60)
                         {
-                            returnString = $"{pointData.RefValues[0]},{pointData.RefValues[0]},{year},{month},{day}";
+                            returnString = $"{pointData.RefValues[0]},{pointData.MeaValues[0]},{year},{month},{day}";
                         }
                         break;
                     case 2:
                         success &= BMP388.ReadProduceCalibrationData(out produceData);
                         if (success && produceData.Flag == 60)
                         {
-                            returnString = $"{produceData.RefValues[0]},{produceData.RefValues[0]}," +
-                                $"{produceData.RefValues[1]},{produceData.RefValues[1]}," +
-                                $"{produceData.RefValues[2]},{produceData.RefValues[2]},{year},{month},{day}";
+                            returnString = $"{produceData.RefValues[0]},{produceData.MeaValues[0]}," +
+                                $"{produceData.RefValues[1]},{produceData.MeaValues[1]}," +
+                                $"{produceData.RefValues[2]},{produceData.MeaValues[2]},{year},{month},{day}";
                         }
                         break;
                     default:
@@ -521,7 +521,7 @@ namespace BRILERO.SCPI
                     else if (refValue.Count == 2)
                         produceData = new BMPCalibrationProducePointData(refValue[0], meaValue[0], refValue[1], meaValue[1]);
                     else produceData = new BMPCalibrationProducePointData(refValue[0], meaValue[0], refValue[1], meaValue[1], refValue[2], meaValue[2]);
-                    if (refValue.Count == 1)
+                    if (refValue.Count <= 3)
                     {
                         BMP388.WriteProduceCalibrationData(produceData);
                         return true;

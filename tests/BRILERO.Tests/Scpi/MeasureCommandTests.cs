@@ -136,10 +136,14 @@ namespace BRILERO.Tests.Scpi
                 Assert.Equal("100,99.5,110,110.25,2026,12,1", Send("CAL:BAR:DATA? 123456,0"));
                 // The calibration is kept in the history on the memory card.
                 Assert.NotEmpty(System.IO.Directory.GetFiles("/SD Card/Maintenance/CalibrationHistory/BMP", "*2026-12-01 00_00_00.*cal"));
+                // The single point answers its reference and its measured value.
+                Send("CAL:BAR:DATA 123456,1,\"100\",\"99.5\",2026,12,1");
+                Assert.Equal("100,99.5,2026,12,1", Send("CAL:BAR:DATA? 123456,1"));
             }
             finally
             {
                 Send("CAL:BAR:PRES 123456,0");
+                Send("CAL:BAR:PRES 123456,1");
             }
             Assert.Equal("No Data!", Send("CAL:BAR:DATA? 123456,0"));
             Assert.Equal("0,\"No error\"", Error());

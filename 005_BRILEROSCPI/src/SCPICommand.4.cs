@@ -49,7 +49,6 @@ namespace BRILERO.SCPI
                 {
                     if (file.DirectoryName == startupPath)
                     {
-                        Assembly assembly = Assembly.LoadFrom(file.FullName);
                         Version v = Native.GetProductVersionCe(file.FullName);
                         builder += string.Format("\"{0}\",{1}\n", file.Name, v == null ? "Null" : v.ToString());
                     }
@@ -58,7 +57,6 @@ namespace BRILERO.SCPI
                 files = SearchFiles("*.exe", startupPath);
                 foreach (FileInfo file in files)
                 {
-                    Assembly assembly = Assembly.LoadFrom(file.FullName);
                     Version v = Native.GetProductVersionCe(file.FullName);
                     builder += string.Format("\"{0}\",{1}\n", file.Name, v == null ? "Null" : v.ToString());
                 }

@@ -788,9 +788,18 @@ namespace BRILERO.SCPI
                     return false;
                 }
                 FileMode fileMode = commandInfo.ParamInfo[2].Value == "APPend" ? FileMode.Append : FileMode.Truncate;
+                byte[] bytes;
+                try
+                {
+                    bytes = Convert.FromBase64String(block);
+                }
+                catch
+                {
+                    AddMessageToErrorQueue(ExecutionError.Parameter_Error, commandInfo);
+                    return false;
+                }
                 using (FileStream fs = new FileStream(path, fileMode, FileAccess.Write))
                 {
-                    byte[] bytes = Convert.FromBase64String(block);
                     fs.Write(bytes, 0, bytes.Length);
                 }
 

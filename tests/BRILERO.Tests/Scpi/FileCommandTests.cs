@@ -85,6 +85,10 @@ namespace BRILERO.Tests.Scpi
                 Assert.Equal("11,\"a.txt\",\"FILE\",11", Send(string.Format("MMEM:CAT? \"{0}\"", dir)));
                 Assert.Equal(Crc(Encoding.ASCII.GetBytes("hello world")), Send(string.Format("MMEM:CHEC? \"{0}\",CRC16", file)));
                 Assert.Equal("0,\"No error\"", Error());
+                // A block that is not base64 is refused before the file is cut.
+                Send(string.Format("MMEM:DATA \"{0}\",abc,TRUNcate", file));
+                Assert.StartsWith("-220,", Error());
+                Assert.Equal("hello world", Send(string.Format("MMEM:DATA? \"{0}\"", file)));
             }
             finally
             {

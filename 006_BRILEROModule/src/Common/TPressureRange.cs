@@ -76,7 +76,7 @@ namespace BRILERO.Module.Common {
                     nLrvLimit += p;
                     if (nLrvLimit < 0) nLrvLimit = 0;
                     nUrvLimit += p;
-                } else {
+                } else if (range.PType == PressureType.Absolute) {
                     nLrv -= p;
                     nUrv -= p;
                     nLrvLimit -= p;

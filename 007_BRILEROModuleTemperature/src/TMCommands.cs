@@ -147,7 +147,7 @@ namespace BRILERO.Module.Temperature
         }
         public bool RChangeOrientDelay(ushort delay)
         {
-            iCppiV2Telegram response = Dispatcher.Execute(new iCppiTelegram(Address, 48, BitConverter.GetBytes(delay))) as iCppiV2Telegram;
+            iCppiV2Telegram response = Dispatcher.Execute(new iCppiV2Telegram(Address, 48, new byte[] { (byte)(delay >> 8), (byte)delay })) as iCppiV2Telegram;
             if (iCppiV2Telegram.IsStatusOk(response))
             {
                 return true;

@@ -762,10 +762,12 @@ namespace BRILERO.Module.Temperature
                         }
                         else
                         {
-                            bMeasureItem1 = true;
                             // Only codes that GetFunctionType maps to a key of MChannel1Dic can be
-                            // looked up here. Any other code makes the indexer throw.
-                            CurrentMChannel1 = MChannel1Dic[GetFunctionType(LiveData.MeasureItem1)];
+                            // looked up here. Any other code keeps the channel and skips this side.
+                            TemperatureMChannel mCh1;
+                            bMeasureItem1 = MChannel1Dic.TryGetValue(GetFunctionType(LiveData.MeasureItem1), out mCh1);
+                            if (bMeasureItem1)
+                                CurrentMChannel1 = mCh1;
                         }
                     }
                     else
@@ -782,8 +784,10 @@ namespace BRILERO.Module.Temperature
                         }
                         else
                         {
-                            bMeasureItem2 = true;
-                            CurrentMChannel2 = MChannel2Dic[GetFunctionType(LiveData.MeasureItem2)];
+                            TemperatureMChannel mCh2;
+                            bMeasureItem2 = MChannel2Dic.TryGetValue(GetFunctionType(LiveData.MeasureItem2), out mCh2);
+                            if (bMeasureItem2)
+                                CurrentMChannel2 = mCh2;
                         }
                     }
                     else

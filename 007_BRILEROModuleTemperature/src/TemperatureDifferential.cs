@@ -426,7 +426,7 @@ namespace BRILERO.Module.Temperature
             this.InnerRange = new TRange("", 6, (this.CurrentConfig as TemperatureDifferentialConfig).DecimalsForSensor,
                  Settings.TemperatureDifferentialModuleConfig.LRV,
                 Settings.TemperatureDifferentialModuleConfig.URV,
-                (this.CurrentConfig as TemperatureDifferentialConfig).TUnit, "", double.MinValue, double.MaxValue, 7);
+                (this.CurrentConfig as TemperatureDifferentialConfig).TUnit, "", lrvLimit, urvLimit, 7);
             // Names longer than 15 characters are cut to 15 and end in "...".
             this.Name = this.InnerRange.ToString().Length > 15 ? this.InnerRange.ToString().Substring(0, 15) + "..." : this.InnerRange.ToString();
             this.Range = new TRange(this.InnerRange);  

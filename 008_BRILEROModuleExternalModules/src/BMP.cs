@@ -201,6 +201,7 @@ namespace BRILERO.Module.ExternalModules
             // Only one polling thread is started; further calls do nothing while tRunning is set.
             if (tRunning == null)
             {
+                bExitRunningThread = false;
                 tRunning = new Thread(OnLiveDataRunning)
                 {
                     IsBackground = true,

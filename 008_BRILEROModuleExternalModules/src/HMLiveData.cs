@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace BRILERO.Module.ExternalModules
 {
@@ -73,13 +74,12 @@ namespace BRILERO.Module.ExternalModules
                 // Needs at least ten fields, though only indices 1, 3, 5 and 7 are read.
                 if (tokens.Length > 9)
                 {
-                    // Single.Parse follows the current culture, so a mismatched decimal separator
-                    // throws and yields false.
-                    livedata.humidity = Single.Parse(tokens[1]);
+                    // The probe always sends '.' as decimal separator, whatever the culture.
+                    livedata.humidity = Single.Parse(tokens[1], NumberStyles.Float, CultureInfo.InvariantCulture);
                     // Only the exact string "1" sets an alarm; anything else, including padded
                     // text, means off.
                     livedata.humidityAlarm = tokens[3].Equals("1")?true:false;
-                    livedata.temperature = Single.Parse(tokens[5]);
+                    livedata.temperature = Single.Parse(tokens[5], NumberStyles.Float, CultureInfo.InvariantCulture);
                     livedata.temperatureAlarm = tokens[7].Equals("1")?true:false;
 
                     return true;

@@ -16,6 +16,18 @@ namespace BRILERO.Tests.Module
             Assert.True(data.HumidityAlarm);
             Assert.Equal(23.25f, data.Temperature);
             Assert.False(data.TemperatureAlarm);
+            // The probe's '.' stays the decimal point where the culture writes ','.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.True(HMLiveData.TryParse("RH;45.5;HA;1;T;23.25;TA;0;x;y", out data));
+                Assert.Equal(45.5f, data.Humidity);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

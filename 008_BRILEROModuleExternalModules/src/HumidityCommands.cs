@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using SelreFen.Comm.Dispatcher;
@@ -136,10 +137,9 @@ namespace BRILERO.Module.ExternalModules
         /// </summary>
         public bool SavePointCalData(float refValue)
         {
-            // refValue is formatted with the current thread culture, so its decimal separator
-            // follows that culture. With a '.' culture, address 50 and 11.3 give "{F50HCA
-            // 0;1;0;11.3;}".
-            byte[] bufferOut = Encoding.ASCII.GetBytes(string.Format("{{F{0}HCA 0;1;0;{1};}}\r\n\n", Address, refValue));
+            // refValue is formatted with the invariant culture, so its decimal separator
+            // is always '.'. Address 50 and 11.3 give "{F50HCA 0;1;0;11.3;}".
+            byte[] bufferOut = Encoding.ASCII.GetBytes(string.Format(CultureInfo.InvariantCulture, "{{F{0}HCA 0;1;0;{1};}}\r\n\n", Address, refValue));
             iUniversalResponse resp = Dispatcher.Execute(new iUniversalCommand(bufferOut, new char[] { '\r' }), new iUniversalPolicy(500)) as iUniversalResponse;
             // The reply must contain "OK" in any letter case. Any other non-empty reply counts as
             // failure.
@@ -224,7 +224,7 @@ namespace BRILERO.Module.ExternalModules
             // The enum casts send each member's position, so ModuleSelect gives 0 to 2 and
             // FuctionSelect 0 to 3. Address 99, HumidityAgainstReferenceInstrument, Adjust and
             // 11.3 send "{F99HCA 0;1;1;11.3}". Unlike SavePointCalData, no ';' follows the value.
-            byte[] bufferOut = Encoding.ASCII.GetBytes(string.Format("{{F{0}HCA 0;{1};{2};{3}}}\r\n\n", Address, (int)module, (int)fuc, referenceValue));
+            byte[] bufferOut = Encoding.ASCII.GetBytes(string.Format(CultureInfo.InvariantCulture, "{{F{0}HCA 0;{1};{2};{3}}}\r\n\n", Address, (int)module, (int)fuc, referenceValue));
             iUniversalResponse resp = Dispatcher.Execute(new iUniversalCommand(bufferOut, new char[] { '\r' }), new iUniversalPolicy(500)) as iUniversalResponse;
             if (resp != null && !string.IsNullOrEmpty(resp.DataStr))
             {

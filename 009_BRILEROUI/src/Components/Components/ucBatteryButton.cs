@@ -81,6 +81,13 @@ namespace BRILERO.UI.Components.Components
                 this.batteryIndicator.BatteryStatus = batteryStatus;
             });
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                PowerManager.OnBatteryStatusInfoChanged -= PowerManager_OnBatteryStatusInfoChanged;
+            base.Dispose(disposing);
+        }
         #endregion
 
         #region exMethod

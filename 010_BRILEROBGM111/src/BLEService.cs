@@ -119,6 +119,8 @@ namespace BRILERO.BGM111 {
 			// starts.
 			try {
 				bRet = _SerialComm.Open();
+				if (!bRet)
+					return false;
 
 				output = new BGM111Native.OutputDelegate(_Output);
 				input = new BGM111Native.InputDelegate(_Input);
@@ -284,6 +286,7 @@ namespace BRILERO.BGM111 {
 					HandleEvents(ref packet);
 				}
 
+				lock (_senddatas) {
 				if (_senddatas.Count > 0 && _senddatas[0].Count > 0) {
 					byte[] FrameToSend = _senddatas[0].ToArray();
 					// The frame is split into MaxPackLength packets. For example, 45 bytes gives
@@ -299,6 +302,7 @@ namespace BRILERO.BGM111 {
 					// The frame is dropped after one attempt whatever SendData returned, even when
 					// no connection matched.
 					_senddatas.RemoveAt(0);
+				}
 				}
 			}
 		}
@@ -347,6 +351,8 @@ namespace BRILERO.BGM111 {
 					break;
 				case BGM111Native.msg_evt_gatt_server_characteristic_status_id:
 					ble_msg_gatt_server_characteristic_status_evt_t cs = ble_msg_gatt_server_characteristic_status_evt_t.TryParse(evt.data);
+					if (cs == null)
+						break;
 					// This characteristic becomes the one used for sending and for matching
 					// incoming values.
 					Attribute = cs.characteristic;
@@ -364,11 +370,11 @@ namespace BRILERO.BGM111 {
 					// Values on other attributes are ignored. Before the handshake, only a value
 					// starting with '@' is accepted; it completes the handshake and is not
 					// forwarded.
-					if (av.attribute == Attribute) {
+					if (av != null && av.attribute == Attribute) {
 						if (HandShaked) {
 							if (OnDataReceived != null)
 								OnDataReceived(av.connection, av.attribute, av.value);
-						} else if (av.value.data[0] == '@') {
+						} else if (av.value != null && av.value.data != null && av.value.data.Any() && av.value.data[0] == '@') {
 							StopHandshakeTimeout();
 							HandShaked = true;
 						}
@@ -567,7 +573,7 @@ namespace BRILERO.BGM111 {
 			if (data != null && data.Length > 0) {
 				// Null or empty data is ignored. The bytes are copied, and the frame thread is
 				// woken to send them.
-				_senddatas.Add(new List<byte>(data));
+				lock (_senddatas) _senddatas.Add(new List<byte>(data));
 				if (_Wait2ReceiveEvent != null)
 					this._Wait2ReceiveEvent.Set();
 			}

@@ -273,12 +273,14 @@ namespace BRILERO.UI.Base.Channels
         {
             get { return _currentChannel; }
             // Assigning the same channel again is harmless, because RegisterModuleEvents removes
-            // before it adds. A null value only resets the three texts to "---".
+            // before it adds. A null value resets the three texts to "---" and detaches the unit tap.
             set
             {
+                RegisterModuleEvents(false);
                 _currentChannel = value;
                 if (_currentChannel == null) // Clear value
                 {
+                    this.lblUnit.Tapped -= new EventHandler(lblUnit_Tapped);
                     this.lblItem.Text = "---";
                     this.lblUnit.Text = "---";
                     this.lblValue.Text = "---";
@@ -559,13 +561,14 @@ namespace BRILERO.UI.Base.Channels
         {
             SelreFen.OS.UIHelper.UIThread(this, new UIThreadDelegate(() =>
             {
-                // A sender that is not a PressureChannel is cast to HumidityModule. Only those two
-                // module types may raise this event.
-                if (sender is PressureChannel)
+                // Only the current channel updates the panel. The value text is taken from a
+                // PressureModule or HumidityModule sender.
+                if (!object.ReferenceEquals(sender, CurrentChannel)) return;
+                if (sender is PressureModule)
                 {
                     lblValue.Text = ((PressureModule)sender).PVText;
                 }
-                else // humidity
+                else if (sender is HumidityModule) // humidity
                 {
                     lblValue.Text = ((HumidityModule)sender).PVText;
                 }
@@ -888,7 +891,7 @@ namespace BRILERO.UI.Base.Channels
         /// </summary>
         private void OnResetClick(object sender, EventArgs e)
         {
-            if (CurrentChannel.DataStatisticFunc != null) CurrentChannel.DataStatisticFunc.Reset(); 
+            if (CurrentChannel != null && CurrentChannel.DataStatisticFunc != null) CurrentChannel.DataStatisticFunc.Reset(); 
         }
 
         /// <summary>
@@ -896,14 +899,14 @@ namespace BRILERO.UI.Base.Channels
         /// </summary>
         private void btnMenu_Tapped(object sender, EventArgs e)
         {
-            if (CurrentChannel.IsOnline) BTNMenu.Show(btnMenu, _toolMenuPopupDirection);
+            if (CurrentChannel != null && CurrentChannel.IsOnline) BTNMenu.Show(btnMenu, _toolMenuPopupDirection);
         }
         /// <summary>
         /// Both an offline channel and a failed zero play the error sound.
         /// </summary>
         private void btnZero_Tapped(object sender, EventArgs e)
         {
-            if (!CurrentChannel.IsOnline) BRILERO.Core.Sound.Error();
+            if (CurrentChannel == null || !CurrentChannel.IsOnline) BRILERO.Core.Sound.Error();
             else if (!CurrentChannel.Zero()) BRILERO.Core.Sound.Error();
         }
         #endregion

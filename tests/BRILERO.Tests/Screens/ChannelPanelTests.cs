@@ -35,8 +35,11 @@ namespace BRILERO.Tests.Screens
             global::Resources.StringsManager.SetCurrentLanguage("en-US");
         }
 
+        private readonly ExternalPortsFixture ports;
+
         public ChannelPanelTests(TemperatureModuleTests.OnlineModule module, ExternalPortsFixture ports)
         {
+            this.ports = ports;
             ChannelManager.Entity.Mode = ManagerMode.Thermometer;
         }
 
@@ -145,6 +148,30 @@ namespace BRILERO.Tests.Screens
                     channel.ChannelSettings.FilterConfig = new BRILERO.Module.Functions.FilterConfig(channel.ChannelSettings.FilterConfig) { Enable = false };
                     channel.ChannelSettings.TareConfig = new BRILERO.Module.Functions.TareConfig(false, 0, channel.Unit.Id);
                 }
+            }
+        }
+
+        [Fact]
+        public void PanelOfAnUnpluggedModuleShowsDashesAndItsButtonsStillAnswer()
+        {
+            var panel = new ucExtMeasure(2);
+            using (Form form = Touch.Host(panel))
+            {
+                Assert.True(WaitFor(() => ExternalModules.Entity.ExtPA.IsOnline && panel.CurrentChannel != null));
+                ports.Pressure.Stop();
+                try
+                {
+                    Assert.True(WaitFor(() => panel.CurrentChannel == null));
+                    Assert.Equal("---", Part<ucNumericLabel>(panel, "lblValue").Text);
+                    Touch.Tap(Part<ucButton>(panel, "btnMenu"), 10, 10);
+                    Touch.Tap(Part<ucButton>(panel, "btnZero"), 10, 10);
+                    Assert.False(Part<ucMeasureBtnMenu>(panel, "BTNMenu").Visible);
+                }
+                finally
+                {
+                    SimulatedDevices.Plug(ports.Pressure, ExternalModules.PortAName);
+                }
+                Assert.True(WaitFor(() => panel.CurrentChannel != null && Reads(Part<ucNumericLabel>(panel, "lblValue"), 150)));
             }
         }
 

@@ -542,6 +542,7 @@ namespace BRILERO.UI.Base
                 Temperature.Entity.CurrentTMDiffChannel.OnChannelUnitChanged += new OnUnitChangedEventHandler(CurrentTMDiffChannel_OnChannelUnitChanged);
 
                 CurrentTMDiffChannel_OnProcessValueChanged(Temperature.Entity.CurrentTMDiffChannel);
+                CurrentMChannel1_OnProcessValueChanged(Temperature.Entity.CurrentMChannel1);
                 CurrentMChannel2_OnProcessValueChanged(Temperature.Entity.CurrentMChannel2);
 
                 CurrentMChannel1_OnChannelUnitChanged(Temperature.Entity.CurrentMChannel1, Temperature.Entity.CurrentMChannel1.Unit);

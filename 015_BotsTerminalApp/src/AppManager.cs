@@ -340,11 +340,10 @@ namespace Bots.Terminal.App
                                         // they are probed. This delay also holds up the rest of
                                         // the scan.
                                         Thread.Sleep(10000);
-                                        // Deletes the whole C:/Temp folder, not only the driver
-                                        // subfolder, so the next missing-driver case extracts
-                                        // again.
-                                        if (Directory.Exists(temppath))
-                                            Directory.Delete(temppath, true);
+                                        // Deletes only the extracted driver subfolder, so the next
+                                        // missing-driver case extracts again.
+                                        if (Directory.Exists(temppath + "/driver"))
+                                            Directory.Delete(temppath + "/driver", true);
                                         Instance.Mgs = Application.Current.FindResource("StatusMessage_DeviceFinish").ToString();
                                     }
                                 }

@@ -108,14 +108,23 @@ namespace Bots.Terminal.App.ViweModel
         #region 初始化数据
         /// <summary>
         /// async void so the command can call it without awaiting; an exception thrown inside
-        /// LoadData is not caught here and IsLoadding stays true.
+        /// LoadData is caught here and IsLoadding is reset.
         /// </summary>
         async void LoadDataAsync()
         {
             IsLoadding = true;
-            // The remote queries run on a worker thread; the returned count is not used.
-            int result = await System.Threading.Tasks.Task.Run<int>(() => LoadData());
-            IsLoadding = false;
+            try
+            {
+                // The remote queries run on a worker thread; the returned count is not used.
+                int result = await System.Threading.Tasks.Task.Run<int>(() => LoadData());
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                IsLoadding = false;
+            }
         }
 
         private int LoadData()

@@ -148,6 +148,7 @@ namespace BRILERO.RemoteLink
             string flashroadSoftVer;
             string boardVer;
             GetSystemVersion(out flashroadSoftVer, out boardVer);
+            ComponentsVersion = string.Format("{0};{1}", flashroadSoftVer, boardVer);
 
             Category = "BRILERO";
             MainVersion = BRILERO.Core.Settings.BRILEROHost.AppVersion.ToString();//版本编号   

@@ -158,7 +158,7 @@ namespace BRILERO.Windows.Forms
         }
         private bool ShouldSerializeValueTextFont()
         {
-            return valueTextFont.Name.Equals("Lucida Sans Unicode") == false && valueTextFont.Size != 16 && valueTextFont.Style != FontStyle.Bold;
+            return valueTextFont.Name.Equals("Lucida Sans Unicode") == false || valueTextFont.Size != 16 || valueTextFont.Style != FontStyle.Bold;
         }
 
         private bool active = false;

@@ -144,7 +144,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeFont()
         {
-            return Font.Name.Equals("Lucida Sans Unicode") == false && Font.Size != 16 && Font.Style != FontStyle.Bold;
+            return Font.Name.Equals("Lucida Sans Unicode") == false || Font.Size != 16 || Font.Style != FontStyle.Bold;
         }
 
         private Font textFont = new Font("Lucida Sans Unicode", 14, FontStyle.Bold);
@@ -181,7 +181,7 @@ namespace BRILERO.Windows.Forms
         }
         private bool ShouldSerializeTextFont()
         {
-            return textFont.Name.Equals("Lucida Sans Unicode") == false && textFont.Size != 13 && textFont.Style != FontStyle.Bold;
+            return textFont.Name.Equals("Lucida Sans Unicode") == false || textFont.Size != 14 || textFont.Style != FontStyle.Bold;
         }
 
         private Image headImage = null;

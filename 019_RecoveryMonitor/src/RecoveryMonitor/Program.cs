@@ -51,21 +51,21 @@ namespace RecoveryMonitor
       RecoveryMonitorConfig.IsSystemUpdate = true;
       try
       {
-        System.IO.DirectoryInfo DirInfo = new System.IO.DirectoryInfo("\\SD Card\\ZipPath");
-        System.IO.FileInfo[] FileInfo = null;
+        System.IO.DirectoryInfo zipDir = new System.IO.DirectoryInfo("\\SD Card\\ZipPath");
+        System.IO.FileInfo[] binFiles = null;
         // A name of one character or blank falls back to the "*.bin" pattern; only the first match
         // is kept.
         if (fileName.Trim().Length > 1)
         {
-          FileInfo = DirInfo.GetFiles(fileName);
+          binFiles = zipDir.GetFiles(fileName);
         }
         else
         {
-          FileInfo = DirInfo.GetFiles("*.bin");
+          binFiles = zipDir.GetFiles("*.bin");
         }
         char[] chArray;
-        if (FileInfo != null && FileInfo.Length >= 1)
-          RecoveryMonitorConfig.BinPath = FileInfo[0].FullName;
+        if (binFiles != null && binFiles.Length >= 1)
+          RecoveryMonitorConfig.BinPath = binFiles[0].FullName;
         chArray = new char[1]{'V'};
         // Keeps the text after the first 'V' of KernelVersion; a value without 'V' throws and
         // leaves SystemVersion unchanged.
@@ -137,19 +137,19 @@ namespace RecoveryMonitor
     public static bool CheckAppNormal(string appName, string bootName)
     {
       // 1073741826 is TH32CS_SNAPNOHEAPS (1073741824) plus TH32CS_SNAPPROCESS (2).
-      IntPtr hWnd = Native.CreateToolhelp32Snapshot(1073741826U, 0U);
+      IntPtr snapshot = Native.CreateToolhelp32Snapshot(1073741826U, 0U);
       bool flag = false;
-      if (hWnd == new IntPtr(-1))
+      if (snapshot == new IntPtr(INVALID_HANDLE_VALUE))
         return flag;
       try
       {
-        Native.PROCESSENTRY lppe1 = new Native.PROCESSENTRY();
-        lppe1.dwSize = (uint) Marshal.SizeOf(lppe1);
+        Native.PROCESSENTRY entry = new Native.PROCESSENTRY();
+        entry.dwSize = (uint) Marshal.SizeOf(entry);
         StringBuilder path = new StringBuilder(1024);
-        for (int Process32First = Native.Process32First(hWnd, ref lppe1); Process32First == 1; Process32First = Native.Process32Next(hWnd, ref lppe1))
+        for (int found = Native.Process32First(snapshot, ref entry); found == 1; found = Native.Process32Next(snapshot, ref entry))
         {
-          IntPtr module = new IntPtr((int) lppe1.th32ProcessID);
-          Native.GetModuleFileName(module, path, path.Capacity);
+          IntPtr process = new IntPtr((int) entry.th32ProcessID);
+          Native.GetModuleFileName(process, path, path.Capacity);
           // Case-insensitive substring match on either name.
           if (path.ToString().ToLower().Contains(appName.ToLower()) || path.ToString().ToLower().Contains(bootName.ToLower()))
           {
@@ -160,32 +160,32 @@ namespace RecoveryMonitor
       }
       finally
       {
-        Native.CloseToolhelp32Snapshot(hWnd);
+        Native.CloseToolhelp32Snapshot(snapshot);
       }
       return flag;
     }
 
     public static bool KillApp(string appName, string bootName)
     {
-      IntPtr hWnd = Native.CreateToolhelp32Snapshot(1073741826U, 0U);
-      if (hWnd == new IntPtr(-1))
+      IntPtr snapshot = Native.CreateToolhelp32Snapshot(1073741826U, 0U);
+      if (snapshot == new IntPtr(INVALID_HANDLE_VALUE))
         return false;
       try
       {
-        Native.PROCESSENTRY lppe1 = new Native.PROCESSENTRY();
-        lppe1.dwSize = (uint) Marshal.SizeOf(lppe1);
+        Native.PROCESSENTRY entry = new Native.PROCESSENTRY();
+        entry.dwSize = (uint) Marshal.SizeOf(entry);
         StringBuilder path = new StringBuilder(1024);
-        for (int Process32First = Native.Process32First(hWnd, ref lppe1); Process32First == 1; Process32First = Native.Process32Next(hWnd, ref lppe1))
+        for (int found = Native.Process32First(snapshot, ref entry); found == 1; found = Native.Process32Next(snapshot, ref entry))
         {
-          IntPtr module = new IntPtr((int) lppe1.th32ProcessID);
-          Native.GetModuleFileName(module, path, path.Capacity);
+          IntPtr process = new IntPtr((int) entry.th32ProcessID);
+          Native.GetModuleFileName(process, path, path.Capacity);
           if (path.ToString().ToLower().Contains(appName.ToLower()) || path.ToString().ToLower().Contains(bootName.ToLower()))
-            return CEProcess.Kill(module);
+            return CEProcess.Kill(process);
         }
       }
       finally
       {
-        Native.CloseToolhelp32Snapshot(hWnd);
+        Native.CloseToolhelp32Snapshot(snapshot);
       }
       return false;
     }

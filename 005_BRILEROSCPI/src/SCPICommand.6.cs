@@ -357,14 +357,14 @@ namespace BRILERO.SCPI
         }
         private static bool SetBatterryBacklightState(CommandInfo commandInfo)
         {
-            int ansa = int.Parse(commandInfo.ParamInfo[0].Value);
-            if (ansa == 0)
+            int option = int.Parse(commandInfo.ParamInfo[0].Value);
+            if (option == 0)
             {
                 SystemSettings.AutoBacklightOffOption = 0;
                 return true;
 
             }
-            else if (ansa == 1)
+            else if (option == 1)
             {
                 SystemSettings.AutoBacklightOffOption = 1;
                 return true;
@@ -383,10 +383,10 @@ namespace BRILERO.SCPI
 
         private static bool SetBatteryBacklightTime(CommandInfo commandInfo)
         {
-            int ansa = int.Parse(commandInfo.ParamInfo[0].Value);
-            if ((ansa < SystemSettings.BacklightOffTimeoutOptions.Length) && (ansa > -1))
+            int option = int.Parse(commandInfo.ParamInfo[0].Value);
+            if ((option < SystemSettings.BacklightOffTimeoutOptions.Length) && (option > -1))
             {
-                SystemSettings.AutoBacklightOffOption = ansa;
+                SystemSettings.AutoBacklightOffOption = option;
                 PowerManager.ResetStandByTimeout(false);
             }
             else
@@ -410,10 +410,10 @@ namespace BRILERO.SCPI
                 return false;
             }
 
-            int ansa = int.Parse(commandInfo.ParamInfo[0].Value);
-            if (ansa > -1 && ansa < 5)
+            int option = int.Parse(commandInfo.ParamInfo[0].Value);
+            if (option > -1 && option < SystemSettings.AutoSleepTimeoutOptions.Length)
             {
-                SystemSettings.AutoSleepOption = ansa;
+                SystemSettings.AutoSleepOption = option;
                 return true;
             }
             else
@@ -473,11 +473,9 @@ namespace BRILERO.SCPI
 
             if (commandInfo.ParamInfo[0].Value == "1" || commandInfo.ParamInfo[0].Value == "ON")
             {
-                var islegal = false;
+                bool started = BGM111.BLEService.Instance.StartBroadcasting();
 
-                islegal = BGM111.BLEService.Instance.StartBroadcasting();
-
-                if (!islegal)
+                if (!started)
                 {
                     AddMessageToErrorQueue(CustomError.Open_BlueTooth_Failed, commandInfo);
                     return false;

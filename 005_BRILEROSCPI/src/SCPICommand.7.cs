@@ -669,8 +669,7 @@ namespace BRILERO.SCPI
             {
                 LogHelper.WriteInfo(typeof(SCPICommand), err.StackTrace);
             }
-            bool Succeedful = true;
-            return Succeedful;
+            return true;
         } 
         /// <summary>
         /// 根据数据视图名称返回类型对象

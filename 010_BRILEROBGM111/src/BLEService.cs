@@ -187,23 +187,23 @@ namespace BRILERO.BGM111 {
 			uint dwError = 0;
 			uint cbInQue = 0;
 
-			int m_Handle = _SerialComm.Handle;
+			int handle = _SerialComm.Handle;
 
 			// -1 means the port has no open handle, and the thread ends at once.
-			if (m_Handle == -1) return;
+			if (handle == -1) return;
 
-			iSerialPort.SetCommMask(m_Handle, iSerialPort.EV_RXCHAR);
+			iSerialPort.SetCommMask(handle, iSerialPort.EV_RXCHAR);
 			while (true) {
-				if (iSerialPort.WaitCommEvent(m_Handle, out eventMask, System.IntPtr.Zero)) {
+				if (iSerialPort.WaitCommEvent(handle, out eventMask, System.IntPtr.Zero)) {
 					// The mask is set again after each event before checking what arrived.
-					iSerialPort.SetCommMask(m_Handle, iSerialPort.EV_RXCHAR);
+					iSerialPort.SetCommMask(handle, iSerialPort.EV_RXCHAR);
 
 					// 收到数据
 					if ((eventMask & iSerialPort.EV_RXCHAR) != 0) {
 						// On a line error the queued input is purged. Otherwise the event is
 						// signalled only when bytes are waiting.
-						if (iSerialPort.ClearCommError((IntPtr)m_Handle, ref dwError, ref linestatue) == true && dwError != 0) {
-							iSerialPort.PurgeComm(m_Handle, 5u);
+						if (iSerialPort.ClearCommError((IntPtr)handle, ref dwError, ref linestatue) == true && dwError != 0) {
+							iSerialPort.PurgeComm(handle, 5u);
 						} else {
 							cbInQue = linestatue.cbInQue;
 							if (cbInQue != 0) {

@@ -427,8 +427,7 @@ namespace BRILERO.UI.Base
                 //Bluetooth
                 if (BRILEROHost.BTEnable)
                 {
-                    var enginea = BLEService.Instance;
-                    enginea.OnStatusChanged += Entity_OnBLEStateChanged;
+                    BLEService.Instance.OnStatusChanged += Entity_OnBLEStateChanged;
                     // The current status is passed as both the current and the previous status.
                     // The handler reads only the current one.
                     Entity_OnBLEStateChanged(BLEService.Instance.Status, BLEService.Instance.Status);

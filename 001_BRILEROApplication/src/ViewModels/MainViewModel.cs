@@ -1471,7 +1471,7 @@ namespace BRILERO.Application.ViewModels
 
                 return;
             }
-            Func<string, string> f = s =>
+            Func<string, string> stripTag = s =>
             {
                 // Strips the leading bracketed tag from a selected entry, e.g. "[x]
                 // C:\pkg\setup.msi" becomes "C:\pkg\setup.msi". The value must contain "] ". If it
@@ -1481,8 +1481,8 @@ namespace BRILERO.Application.ViewModels
             var installationParameters = IsInstallationParametersSpecified ? InstallationParameters : string.Empty;
             // _package is only read here once CanChangeScreen has let the user leave Packages, so
             // it holds a selected "[...]" value and not the placeholder.
-            var package = f.Invoke((string)_package);
-            var transform = (HasTransform == false) ? null : f.Invoke((string)_transform);
+            var package = stripTag.Invoke(_package);
+            var transform = (HasTransform == false) ? null : stripTag.Invoke(_transform);
             // The package kind is chosen by file extension only. Anything that does not end in
             // "exe" (any case) is treated as MSI and gets the transform.
             var installPackageInfo = package.ToLower().EndsWith("exe")
@@ -1496,8 +1496,8 @@ namespace BRILERO.Application.ViewModels
                 // are turned on.
                 installationParameters = IsInstallationParameters64Specified ? InstallationParameters64 : installationParameters;
 
-                var package64 = f.Invoke((string)_package64);
-                var transform64 = (HasTransform64 == false) ? null : f.Invoke((string)_transform64);
+                var package64 = stripTag.Invoke(_package64);
+                var transform64 = (HasTransform64 == false) ? null : stripTag.Invoke(_transform64);
                 installPackageInfo64 = package64.ToLower().EndsWith("exe")
                     ? InstallPackageInfo.CreateExePackageInfo(package64, installationParameters, TargetSystemType.x64, false)
                     : InstallPackageInfo.CreateMsiPackageInfo(package64, transform64, installationParameters, TargetSystemType.x64, false);
@@ -1971,7 +1971,7 @@ namespace BRILERO.Application.ViewModels
 
         private Uri _darkThemeUri = new Uri("/BRILERO.Application;component/Themes/DarkCyan.xaml", UriKind.Relative);
         private Uri _lightThemeUri = new Uri("/BRILERO.Application;component/Themes/LightCyan.xaml", UriKind.Relative);
-        private Uri _light2ThemeUri = new Uri("/BRILERO.Application;component/Themes/LightBlue.xaml", UriKind.Relative);
+        private Uri _lightBlueThemeUri = new Uri("/BRILERO.Application;component/Themes/LightBlue.xaml", UriKind.Relative);
         public bool? _deployToWindowsServers = false;
         public bool? _deployToWindowsWorkstations = true;
         public bool? _deployTox86 = true;
@@ -1990,7 +1990,7 @@ namespace BRILERO.Application.ViewModels
                     return _darkThemeUri;
                 }
 
-                return _lightCyanTheme ? _lightThemeUri : _light2ThemeUri;
+                return _lightCyanTheme ? _lightThemeUri : _lightBlueThemeUri;
             }
         }
 

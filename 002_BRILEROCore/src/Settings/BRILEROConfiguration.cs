@@ -1,6 +1,4 @@
 using SelreFen.IO.Profile;
-using ce = SelreFen.OS.Native;
-using brilero = SelreFen.Drawing;
 using SelreFen.OS;
 
 namespace BRILERO.Core.Settings

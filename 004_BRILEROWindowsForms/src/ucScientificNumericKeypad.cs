@@ -180,14 +180,14 @@ namespace BRILERO.Windows.Forms
 
             // Margins scale with size at about 1/88 of each dimension, rounded up. Example: a
             // 352-pixel width gives margin 4.
-            int margin = (int)Math.Ceiling((float)(Width / 88f));
-            int topMargin = (int)Math.Ceiling((float)(Height / 88f));
+            int margin = (int)Math.Ceiling(Width / 88f);
+            int topMargin = (int)Math.Ceiling(Height / 88f);
 
             // The four columns share the width minus five margins. Example with 352 and margin 4:
             // ceil(332/4) = 83, which is made even as 82.
-            int width = (int)Math.Ceiling((float)((Width - margin * 5) / 4f));
+            int width = (int)Math.Ceiling((Width - margin * 5) / 4f);
             width = width % 2 == 0 ? width : width - 1;
-            int height = (int)Math.Ceiling((float)((Height - margin * 5) / 4f));
+            int height = (int)Math.Ceiling((Height - margin * 5) / 4f);
             height = height % 2 == 0 ? height : height - 1;
 
             // The 5-pixel origin offset does not scale with size.
@@ -611,9 +611,9 @@ namespace BRILERO.Windows.Forms
             ptList.Add(new Point(bitmap.Width * 3 / 8 + offsetWidth, bitmap.Height / 2 - drawWidth / 2));
             ptList.Add(new Point(bitmap.Width * 3 / 8 + offsetWidth, bitmap.Height / 2 - offsetWidth - 1));
 
-            SolidBrush content = new SolidBrush(active ? ActivedTextColor : TextColor);
-            g.FillPolygon(content, ptList.ToArray());
-            content.Dispose(); content = null;
+            SolidBrush brush = new SolidBrush(active ? ActivedTextColor : TextColor);
+            g.FillPolygon(brush, ptList.ToArray());
+            brush.Dispose(); brush = null;
             g.Dispose();
             reg.Dispose(); reg = null;
 
@@ -659,11 +659,11 @@ namespace BRILERO.Windows.Forms
             layout.Add(new Point(center.X + width1, center.Y - width1));
             layout.Add(new Point(center.X + width1, center.Y + width1));
             layout.Add(new Point(center.X - width1, center.Y + width1));
-            Pen apex = new Pen(active ? ActivedTextColor : TextColor, 2);
-            g.DrawPolygon(apex, layout.ToArray());
-            g.DrawLine(apex, center.X - width2, center.Y - width2, center.X + width2, center.Y + width2);
-            g.DrawLine(apex, center.X - width2, center.Y + width2, center.X + width2, center.Y - width2);
-            apex.Dispose(); apex = null;
+            Pen symbolPen = new Pen(active ? ActivedTextColor : TextColor, 2);
+            g.DrawPolygon(symbolPen, layout.ToArray());
+            g.DrawLine(symbolPen, center.X - width2, center.Y - width2, center.X + width2, center.Y + width2);
+            g.DrawLine(symbolPen, center.X - width2, center.Y + width2, center.X + width2, center.Y - width2);
+            symbolPen.Dispose(); symbolPen = null;
             g.Dispose();
             reg.Dispose(); reg = null;
 

@@ -1162,15 +1162,15 @@ namespace BRILERO.UI.Components
                         // 29th.
                         if (delta + currentDate.Day == 0)
                         {
-                            CurrentDate = CurrentDate.AddDays((double)(monthDays - 1));
+                            CurrentDate = CurrentDate.AddDays(monthDays - 1);
                         }
                         else if (delta + currentDate.Day == monthDays + 1)
                         {
-                            CurrentDate = CurrentDate.AddDays((double)(1 - monthDays));
+                            CurrentDate = CurrentDate.AddDays(1 - monthDays);
                         }
                         else
                         {
-                            CurrentDate = CurrentDate.AddDays((double)(delta));
+                            CurrentDate = CurrentDate.AddDays(delta);
                         }
                         return true;
                     }

@@ -466,10 +466,9 @@ namespace BRILERO.Windows.Forms
 
             // 绘制 Toggle 区域
             Rectangle switchRect = new Rectangle(TextPadding, HeadTextHeight, headTextWidth, this.SwitchZoneHeight - this.HeadTextHeight);
-            // With the defaults, this is (10, 65, 340, 60). The literal 5 equals
-            // Seperate_Zone_Height, so it lines up vertically with EditRect while keeping the side
-            // padding.
-            Rectangle editValueRect = new Rectangle(TextPadding, this.SwitchZoneHeight + 5, headTextWidth, Height - this.SwitchZoneHeight - Seperate_Zone_Height);
+            // With the defaults, this is (10, 65, 340, 60). Seperate_Zone_Height lines it up
+            // vertically with EditRect while keeping the side padding.
+            Rectangle editValueRect = new Rectangle(TextPadding, this.SwitchZoneHeight + Seperate_Zone_Height, headTextWidth, Height - this.SwitchZoneHeight - Seperate_Zone_Height);
 
             g.Clear(BackColor);
 

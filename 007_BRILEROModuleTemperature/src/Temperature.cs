@@ -1164,7 +1164,7 @@ namespace BRILERO.Module.Temperature
                 case 6:
                     type = FunctionType.TMChannel1;
                     break;
-                case 241:
+                case CommandTable.MEASURE_ITEM_DEFAULT_1:
                     type = FunctionType.AUTO_CH1;
                     break;
                 case 5:
@@ -1173,7 +1173,7 @@ namespace BRILERO.Module.Temperature
                 case 7:
                     type = FunctionType.TMChannel2;
                     break;
-                case 242:
+                case CommandTable.MEASURE_ITEM_DEFAULT_2:
                     type = FunctionType.AUTO_CH2;
                     break;
             }

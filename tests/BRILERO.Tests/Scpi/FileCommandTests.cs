@@ -14,7 +14,7 @@ namespace BRILERO.Tests.Scpi
 {
     /// <summary>
     /// The snapshot, diagnostic, maintenance, file, program, trace, update and data manager
-    /// commands (G4 §2 J14–J21), on the SD card folder (\SD Card).
+    /// commands, on the SD card folder (\SD Card).
     /// </summary>
     [Collection(ScpiCollection.Name)]
     public class FileCommandTests

@@ -6,7 +6,7 @@ using static BRILERO.Tests.Scpi.ScpiFixture;
 namespace BRILERO.Tests.Scpi
 {
     /// <summary>
-    /// The measurement commands (G4 §2 J2–J8) against the simulated DTM and pressure module.
+    /// The measurement commands against the simulated DTM and pressure module.
     /// </summary>
     [Collection(ScpiCollection.Name)]
     public class MeasureCommandTests

@@ -11,7 +11,7 @@ using static BRILERO.Tests.Scpi.ScpiFixture;
 namespace BRILERO.Tests.Scpi
 {
     /// <summary>
-    /// The framework, identity, preference, clock, power and Bluetooth commands (G4 §2 J1, J9–J13).
+    /// The framework, identity, preference, clock, power and Bluetooth commands.
     /// </summary>
     [Collection(ScpiCollection.Name)]
     public class SystemCommandTests

@@ -48,11 +48,11 @@ namespace BRILERO.Windows.Forms
             }
         }
         /// <summary>
-        /// The designer writes SwitchOn only while it is false.
+        /// The designer writes SwitchOn only while it is true.
         /// </summary>
         private bool ShouldSerializeSwitchOn()
         {
-            return !_SwitchOn;
+            return _SwitchOn;
         }
 
         private bool _EditZoneEnabledWhenSwitchOn = true;
@@ -146,7 +146,7 @@ namespace BRILERO.Windows.Forms
 
         private bool ShouldSerializeFont()
         {
-            return !this.Font.Name.Equals("Lucida Sans Unicode") && this.Font.Size != 16f && this.Font.Style != FontStyle.Bold;
+            return !this.Font.Name.Equals("Lucida Sans Unicode") || this.Font.Size != 16f || this.Font.Style != FontStyle.Bold;
         }
 
         private Font textFont = new Font("Lucida Sans Unicode", 16f, FontStyle.Bold);
@@ -182,7 +182,7 @@ namespace BRILERO.Windows.Forms
         }
         private bool ShouldSerializeTextFont()
         {
-            return !textFont.Name.Equals("Lucida Sans Unicode") && textFont.Size != 16f && textFont.Style != FontStyle.Bold;
+            return !textFont.Name.Equals("Lucida Sans Unicode") || textFont.Size != 16f || textFont.Style != FontStyle.Bold;
         }
 
         private String headText = null;
@@ -466,10 +466,9 @@ namespace BRILERO.Windows.Forms
 
             // 绘制 Toggle 区域
             Rectangle switchRect = new Rectangle(TextPadding, HeadTextHeight, headTextWidth, this.SwitchZoneHeight - this.HeadTextHeight);
-            // With the defaults, this is (10, 65, 340, 60). The literal 5 equals
-            // Seperate_Zone_Height, so it lines up vertically with EditRect while keeping the side
-            // padding.
-            Rectangle editValueRect = new Rectangle(TextPadding, this.SwitchZoneHeight + 5, headTextWidth, Height - this.SwitchZoneHeight - Seperate_Zone_Height);
+            // With the defaults, this is (10, 65, 340, 60). Seperate_Zone_Height lines it up
+            // vertically with EditRect while keeping the side padding.
+            Rectangle editValueRect = new Rectangle(TextPadding, this.SwitchZoneHeight + Seperate_Zone_Height, headTextWidth, Height - this.SwitchZoneHeight - Seperate_Zone_Height);
 
             g.Clear(BackColor);
 

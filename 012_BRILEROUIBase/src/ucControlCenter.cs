@@ -427,8 +427,7 @@ namespace BRILERO.UI.Base
                 //Bluetooth
                 if (BRILEROHost.BTEnable)
                 {
-                    var enginea = BLEService.Instance;
-                    enginea.OnStatusChanged += Entity_OnBLEStateChanged;
+                    BLEService.Instance.OnStatusChanged += Entity_OnBLEStateChanged;
                     // The current status is passed as both the current and the previous status.
                     // The handler reads only the current one.
                     Entity_OnBLEStateChanged(BLEService.Instance.Status, BLEService.Instance.Status);
@@ -542,6 +541,7 @@ namespace BRILERO.UI.Base
                 Temperature.Entity.CurrentTMDiffChannel.OnChannelUnitChanged += new OnUnitChangedEventHandler(CurrentTMDiffChannel_OnChannelUnitChanged);
 
                 CurrentTMDiffChannel_OnProcessValueChanged(Temperature.Entity.CurrentTMDiffChannel);
+                CurrentMChannel1_OnProcessValueChanged(Temperature.Entity.CurrentMChannel1);
                 CurrentMChannel2_OnProcessValueChanged(Temperature.Entity.CurrentMChannel2);
 
                 CurrentMChannel1_OnChannelUnitChanged(Temperature.Entity.CurrentMChannel1, Temperature.Entity.CurrentMChannel1.Unit);

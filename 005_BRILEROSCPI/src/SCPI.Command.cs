@@ -512,9 +512,6 @@ namespace BRILERO.SCPI
                 else if (channelObject != null && channelObject.IsOnline && channelObject.FilterSupport)
                 {
                     channelObject.ChannelSettings.FilterConfig = filter;
-                    // Only this non-pressure path writes "CCC" to the output. The pressure path
-                    // returns the SetConfig result and writes nothing.
-                    SelreFen.Protocols.SCPI.ScpiListener.Entity.WriteToOutBuffer("CCC");
                     return true;
                 }
                 else

@@ -64,6 +64,9 @@ namespace BRILERO.Tests.Scpi
                 Send("MEAS:MINM:ENAB CH1,1");
                 Assert.Equal("1", Send("MEAS:FILT:ENAB? CH1"));
                 Assert.Equal("1", Send("MEAS:MINM:ENAB? CH1"));
+                // A setting answers nothing; the query after it reads its own answer.
+                Assert.Null(Send("MEAS:FILT CH1,0,0.5"));
+                Assert.Equal("0,0.5", Send("MEAS:FILT? CH1"));
                 Assert.Equal("0,\"No error\"", Error());
             }
             finally

@@ -483,11 +483,12 @@ namespace BRILERO.UI.Base.Channels
             {
                 BaseChannel bc = null;
                 // In data logger mode _channelNo is a list index, so the panel's own channel is
-                // read; otherwise 0, 1 and 5 pick the temperature channel.
+                // read; otherwise 0, 1 and 5 pick the temperature channel, and any other number
+                // falls back to channel 1 as in the constructor.
                 if (ChannelManager.Entity.Mode == ManagerMode.DataLogger) bc = CurrentChannel; else
                 switch (_channelNo)
                 {
-                    case 0: bc = entity.CurrentMChannel1; break;
+                    case 0: default: bc = entity.CurrentMChannel1; break;
                     case 1: bc = entity.CurrentMChannel2; break;
                     case 5: bc = entity.CurrentTMDiffChannel; break;
                 }
@@ -544,7 +545,7 @@ namespace BRILERO.UI.Base.Channels
                 if (ChannelManager.Entity.Mode == ManagerMode.DataLogger) bc = CurrentChannel; else
                 switch (_channelNo)
                 {
-                    case 0: bc = entity.CurrentMChannel1; break;
+                    case 0: default: bc = entity.CurrentMChannel1; break;
                     case 1: bc = entity.CurrentMChannel2; break;
                     case 5: bc = entity.CurrentTMDiffChannel; break;
                 }

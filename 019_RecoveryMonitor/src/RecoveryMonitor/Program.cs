@@ -105,9 +105,9 @@ namespace RecoveryMonitor
             PlatformHelper.SetVIDPID(RecoveryMonitorConfig.VendorId, RecoveryMonitorConfig.ProductId);
             PlatformHelper.Reboot(500U);
           }
-          // The attempt count drops only when flashing reports success.
-          if (PlatformHelper.UpdateSystem(RecoveryMonitorConfig.BinPath))
-            --RecoveryMonitorConfig.RebootCount;
+          // Every attempt counts, whether or not flashing reports success.
+          PlatformHelper.UpdateSystem(RecoveryMonitorConfig.BinPath);
+          --RecoveryMonitorConfig.RebootCount;
           PlatformHelper.ReBoot();
         }
       }

@@ -110,7 +110,7 @@ namespace BRILERO.Tests.RecoveryMonitor
         }
 
         [Fact]
-        public void MissingImageIsNotFlashedAndKeepsTheAttempts()
+        public void MissingImageIsNotFlashedAndTwoFailedAttemptsEndTheRequest()
         {
             Run("UpdateOS", "missing_" + Path.GetFileName(image), "\"\"");
             Assert.Equal("", Value("BinPath"));
@@ -118,8 +118,14 @@ namespace BRILERO.Tests.RecoveryMonitor
             Run();
             Assert.Contains("UpdateSystem failed", PlatformLog);
             Assert.Contains("V1.2.3", KernelVersion);
-            Assert.Equal("2", Value("RebootCount"));
+            Assert.Equal("1", Value("RebootCount"));
             Assert.Equal("True", Value("IsSystemUpdate"));
+
+            Run();
+            Assert.Equal("0", Value("RebootCount"));
+            Run();
+            Assert.Equal("False", Value("IsSystemUpdate"));
+            Assert.Contains("Reboot(500)", PlatformLog);
         }
 
         [Fact]

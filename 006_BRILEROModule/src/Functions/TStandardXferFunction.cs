@@ -131,11 +131,11 @@ namespace BRILERO.Module.Functions {
             switch (funcType) {
                 case XferFunType.Linear: return x;
                 case XferFunType.Square: return x * x;
-                // Abs keeps the root defined for inputs below InputLrv; the caller restores the
+                // Abs keeps the roots defined for inputs below InputLrv; the caller restores the
                 // direction.
                 case XferFunType.SquareRoot: return Math.Sqrt(Math.Abs(x));
-                case XferFunType.Pow3SquareRoot: return Math.Pow(x, 1.5);
-                case XferFunType.Pow5SquareRoot: return Math.Pow(x, 2.5);
+                case XferFunType.Pow3SquareRoot: return Math.Pow(Math.Abs(x), 1.5);
+                case XferFunType.Pow5SquareRoot: return Math.Pow(Math.Abs(x), 2.5);
                 default: return x;
             }
         }
@@ -145,8 +145,8 @@ namespace BRILERO.Module.Functions {
                 case XferFunType.Linear: return x;
                 case XferFunType.Square: return Math.Sqrt(Math.Abs(x));
                 case XferFunType.SquareRoot: return x * x;
-                case XferFunType.Pow3SquareRoot: return Math.Pow(x, 2.0 / 3.0);
-                case XferFunType.Pow5SquareRoot: return Math.Pow(x, 0.4);
+                case XferFunType.Pow3SquareRoot: return Math.Pow(Math.Abs(x), 2.0 / 3.0);
+                case XferFunType.Pow5SquareRoot: return Math.Pow(Math.Abs(x), 0.4);
                 default: return x;
             }
         }

@@ -71,6 +71,8 @@ namespace BRILERO.Tests.Model
                 new TRange(5, 4, 20, ElectricUnit.mV, ""), new TRange(5, 0, 100, new TextualUnit("%"), ""));
             double output = f.GetNominalOutput(12);
             Assert.Equal(12, f.GetNominalInput(output), 9);
+            // Below the input range the curve is mirrored about its lower end.
+            Assert.Equal(2, f.GetNominalInput(f.GetNominalOutput(2)), 9);
             if (type == XferFunType.Linear) Assert.Equal(50, output, 9);
         }
     }

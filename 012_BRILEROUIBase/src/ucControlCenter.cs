@@ -690,6 +690,14 @@ namespace BRILERO.UI.Base
         {
             UIHelper.UIThread(this, () =>
             {
+                // The tile's handlers leave the slot's former channel and follow the new one.
+                foreach (BaseChannel channel in Temperature.MChannel2Dic.Values)
+                {
+                    channel.OnProcessValueChanged -= CurrentMChannel2_OnProcessValueChanged;
+                    channel.OnChannelUnitChanged -= new OnUnitChangedEventHandler(CurrentMChannel2_OnChannelUnitChanged);
+                }
+                Temperature.Entity.CurrentMChannel2.OnProcessValueChanged += CurrentMChannel2_OnProcessValueChanged;
+                Temperature.Entity.CurrentMChannel2.OnChannelUnitChanged += new OnUnitChangedEventHandler(CurrentMChannel2_OnChannelUnitChanged);
                 _TM2.HeaderImage = Temperature.Entity.CurrentMChannel2.ActiveImage;
                 _TM2.UnitText = Temperature.Entity.CurrentMChannel2.UnitName;
                 _TM2.ValueText = Temperature.Entity.CurrentMChannel2.PVText;
@@ -705,6 +713,14 @@ namespace BRILERO.UI.Base
         {
             UIHelper.UIThread(this, () =>
             {
+                // The tile's handlers leave the slot's former channel and follow the new one.
+                foreach (BaseChannel channel in Temperature.MChannel1Dic.Values)
+                {
+                    channel.OnProcessValueChanged -= CurrentMChannel1_OnProcessValueChanged;
+                    channel.OnChannelUnitChanged -= new OnUnitChangedEventHandler(CurrentMChannel1_OnChannelUnitChanged);
+                }
+                Temperature.Entity.CurrentMChannel1.OnProcessValueChanged += CurrentMChannel1_OnProcessValueChanged;
+                Temperature.Entity.CurrentMChannel1.OnChannelUnitChanged += new OnUnitChangedEventHandler(CurrentMChannel1_OnChannelUnitChanged);
                 _TM1.HeaderImage = Temperature.Entity.CurrentMChannel1.ActiveImage;
                 _TM1.UnitText = Temperature.Entity.CurrentMChannel1.UnitName;
                 _TM1.ValueText = Temperature.Entity.CurrentMChannel1.PVText;

@@ -44,9 +44,9 @@ namespace BRILERO.UI.Components.Components
         private const int _HeadPadding = 12;
         private const int _Image_Text_Gap = 3;
         /// <summary>
-        /// Header text starts at x=45 here instead of 64 in the base.
+        /// Header text starts right of the battery indicator (14 + 52), past the image-text gap.
         /// </summary>
-        private const int _HeadTextPadding = 45;
+        private const int _HeadTextPadding = 14 + 52 + _Image_Text_Gap;
         #endregion
 
         /// <summary>

@@ -52,6 +52,24 @@ namespace BRILERO.Tests.Screens
         }
 
         [Fact]
+        public void CountdownPopupAnswersItselfAndMarksTheTimeout()
+        {
+            using (IMessagePopup popup = new IMessagePopup("Restart?", "Title", MessageBoxButtons.YesNo, MessageBoxIcon.Question, 1000, true))
+            {
+                popup.Show();
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (popup.Result == DialogResult.None && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
+
+                Assert.Equal(DialogResult.Yes, popup.Result);
+                Assert.True(popup.IsTimeOut);
+            }
+        }
+
+        [Fact]
         public void DateTimeValueTapOpensTheNumericBoxWhichRefusesAMinuteOutsideItsRange()
         {
             var editor = new ucDateTime { DateType = DateType.HourMinuteSecond, CurrentTime = new DateTime(2026, 1, 2, 10, 20, 30) };

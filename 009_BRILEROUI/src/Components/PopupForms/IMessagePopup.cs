@@ -244,11 +244,11 @@ namespace BRILERO.UI.Components.PopupForms
             this._timeout -= timer.Interval;
             if (this._timeout <= 0)
             {
+                this.IsTimeOut = true;
                 this.timer.Enabled = false;
                 this.timer.Tick -= new EventHandler(visibleTimer_Tick);
-                // When the countdown runs out, OK and OKCancel resolve to OK and YesNo resolves to
-                // Yes. Other button sets leave Result unchanged, and IsTimeOut is not set on this
-                // path.
+                // When the countdown runs out, IsTimeOut is set, OK and OKCancel resolve to OK and
+                // YesNo resolves to Yes. Other button sets leave Result unchanged.
                 if (this._buttons == MessageBoxButtons.OK)
                 {
                     Result = DialogResult.OK;

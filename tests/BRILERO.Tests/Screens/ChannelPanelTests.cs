@@ -72,6 +72,15 @@ namespace BRILERO.Tests.Screens
             return true;
         }
 
+        /// <summary>
+        /// Whether the listener takes the channel's readings.
+        /// </summary>
+        private static bool Hears(BaseChannel channel, object listener)
+        {
+            Delegate handlers = (Delegate)typeof(BaseChannel).GetField("OnProcessValueChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(channel);
+            return handlers != null && handlers.GetInvocationList().Any(d => d.Target == listener);
+        }
+
         private static bool Reads(ucLabel value, double expected)
         {
             double v;
@@ -83,10 +92,14 @@ namespace BRILERO.Tests.Screens
         {
             var ch1 = new ucTemperatureMeasure(1);
             var extA = new ucExtMeasure(2) { Top = 340 };
+            // A number with no slot of its own falls back to channel 1.
+            var fallback = new ucTemperatureMeasure(2) { Top = 560 };
             using (Form form = Touch.Host(ch1))
             {
                 form.Controls.Add(extA);
+                form.Controls.Add(fallback);
                 Assert.True(WaitFor(() => Reads(Part<ucNumericLabel>(ch1, "lblValue"), 100)));
+                Assert.True(WaitFor(() => Part<ucNumericLabel>(fallback, "lblValue").Text == Temperature.Entity.CurrentMChannel1.PVText));
                 Assert.True(WaitFor(() => ExternalModules.Entity.ExtPA.IsOnline && Reads(Part<ucNumericLabel>(extA, "lblValue"), 150)));
             }
         }
@@ -244,6 +257,20 @@ namespace BRILERO.Tests.Screens
                     ucRuningInfoButton tm2 = Part<ucRuningInfoButton>(centre, "_TM2");
                     Assert.True(WaitFor(() => { double v; return double.TryParse(tm2.ValueText, out v) && Math.Abs(v - 100) < 0.05; }));
                     Assert.Equal("°C", tm2.UnitText);
+
+                    // A function change while the centre is open: the tile leaves the former channel for the new one.
+                    BaseChannel old = Temperature.Entity.CurrentMChannel2;
+                    BaseChannel rtd = Temperature.MChannel2Dic.Values.OfType<RTD_MChannel>().First();
+                    try
+                    {
+                        ChannelManager.Entity.LoadChannel(rtd.FunctionType, null);
+                        Assert.True(WaitFor(() => Hears(rtd, centre) && !Hears(old, centre)));
+                    }
+                    finally
+                    {
+                        ChannelManager.Entity.LoadChannel(old.FunctionType, null);
+                    }
+                    Assert.True(WaitFor(() => Hears(old, centre) && !Hears(rtd, centre)));
                 }
                 finally
                 {
